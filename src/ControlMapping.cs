@@ -1,0 +1,14 @@
+using Boo.Lang.Runtime;
+using UnityEngine;
+[System.Serializable]
+public class ControlMapping
+{
+	/// <summary>
+	/// Kept as a string so it can be given to the string-based Input key calls.
+	/// </summary>
+	public string keyboardKey;
+
+	public UnityEngine.KeyCode joystickKey;
+
+	public UnityEngine.GUITexture buttonRect;
+}

@@ -1,0 +1,69 @@
+using UnityEngine;
+
+using System;
+[Serializable]
+public class DiaryHelper : MonoBehaviour
+{
+    public DiaryHelper()
+    {
+    }
+
+
+    //Standard Notes
+    public static void OpenStandardDiary(string code, int picCode)
+    {
+        //Load lng from settings!!!
+        string currentLanguage = PlayerPrefs.GetString("Language");
+        
+
+        TextAsset language = (TextAsset)Resources.Load("Diary/" + code + currentLanguage, typeof(TextAsset));
+
+        if (language == null)
+        {
+            currentLanguage = "English";
+            language = (TextAsset)Resources.Load("Diary/" + code + currentLanguage, typeof(TextAsset));
+        }
+
+        //Clean Old Note
+        CleanOldDiary();
+
+        GameObject diaryPrefab = (GameObject)Resources.Load("Prefabs/Gui/Diary/StandartNote", typeof(GameObject));
+        GameObject diary = (GameObject)Instantiate(diaryPrefab);
+        StandardNoteElement stWindow = diary.GetComponent<StandardNoteElement>();
+
+        diary.transform.SetParent(LevelControl.gameGui.diaryContent);
+        stWindow.messageCode = language.text;
+        stWindow.Init();
+        SetDiaryPic(picCode);
+
+        LevelControl.gameGui.diaryPanel.gameObject.SetActive(true);
+        LevelControl.guiHolder.gameObject.SetActive(false);
+    }
+
+    /// <summary>
+    /// Only 0 and 1 are mapped. Any other value sets the sprite to null.
+    /// </summary>
+    public static void SetDiaryPic(int val)
+    {
+        Sprite diaryTexture = null;
+        if (val == 0)
+            diaryTexture = (Resources.Load<Sprite>("Textures/Gui/PauseMenu/NoteBackground") as Sprite);
+        else if (val == 1)
+            diaryTexture = (Resources.Load<Sprite>("Textures/Gui/PauseMenu/NoteBackgroundLandabex") as Sprite);
+        LevelControl.gameGui.diaryPic.sprite = diaryTexture;
+    }
+
+    public static void CleanOldDiary()
+    {
+        // Destroy is deferred to the end of the frame, so the old child still counts in childCount
+        // until then.
+        if (LevelControl.gameGui.diaryContent.childCount > 0)
+            Destroy(LevelControl.gameGui.diaryContent.GetChild(0).gameObject);
+    }
+
+    public static void CloseDiary()
+    {
+        LevelControl.guiHolder.gameObject.SetActive(true);
+        LevelControl.gameGui.diaryPanel.gameObject.SetActive(false);
+    }
+}

@@ -1,0 +1,628 @@
+using System;
+using UnityEngine;
+using UnityEngine.AI;
+
+[System.Serializable]
+public class NetLevelControl : MonoBehaviour {
+	[System.NonSerialized]
+	public int maxEnemiesInSector = 5;
+	[System.NonSerialized]
+	public string currentLevelCodename = "Unknown";
+	[System.NonSerialized]
+	public int currentSector;
+	[System.NonSerialized]
+	public Transform currentSectorModule;
+	[System.NonSerialized]
+	public static GameObject currentPatrolPoints;
+	[System.NonSerialized]
+	public Transform[] spawners;
+	[System.NonSerialized]
+	public Transform[] specSpawners;
+	[System.NonSerialized]
+	public Transform[] thugSpawners;
+	[System.NonSerialized]
+	public Transform[] neutralSpawners;
+	[System.NonSerialized]
+	public NetEnemySpawner spawnScript;
+	
+	public Transform[] enemiesOnSector;
+	
+	[System.NonSerialized]
+	public static Camera playerCamera;
+	[System.NonSerialized]
+	public static GameObject player;
+	[System.NonSerialized]
+	public static NetPlayerStateMachine playerStateMachine;
+	[System.NonSerialized]
+	public static NetWeaponController playerWeapon;
+	[System.NonSerialized]
+	public static PlayerDamageReciever playerDamage;
+	[System.NonSerialized]
+	public static NetObjectPools objPools;
+	[System.NonSerialized]
+	public static NetGameGui gameGui;
+	[System.NonSerialized]
+	public static MusicPlayer musicPlayer;
+	[System.NonSerialized]
+	public static Transform guiHolder;
+	[System.NonSerialized]
+	public MotorMotionInput motionInput;
+	[System.NonSerialized]
+	public NetJoystick joystick;
+	
+	[System.NonSerialized]
+	public static float uiData;
+	
+	//Spawn management
+	[System.NonSerialized]
+	public static int enemiesWaitingForRespawn = 0;
+	[System.NonSerialized]
+	public Timer respawnTimer;
+	[System.NonSerialized]
+	public Transform[] spawnerOfType;
+	[System.NonSerialized]
+	public Transform lastSpawner;
+	[System.NonSerialized]
+	public int lastSpawnerId = 0;
+	[System.NonSerialized]
+	public SkinnedMeshRenderer skinnedMesh;
+	[System.NonSerialized]
+	public spawnTypes respawnType = spawnTypes.random;
+	[System.NonSerialized]
+	public bool spawnByFurtherSpawner = true;
+	[System.NonSerialized]
+	public float respawnTime = 10;
+	
+	public delegate void SpawnDelegate();
+	public SpawnDelegate spawnMethod;
+	
+	[System.NonSerialized]
+	public static bool loadAtStart = true;
+	[System.NonSerialized]
+	public static bool allowPause = true;
+	[System.NonSerialized]
+	public Transform[] playerSpawners;
+	[System.NonSerialized]
+	public GameObject[] sectorModules;
+	[System.NonSerialized]
+	public static int startFromSector = 0;
+	public SceneParams @params;
+	
+
+	public NetLevelControl () {
+		spawnMethod = SpawnByRandom;
+	}
+
+	public virtual void Awake () {
+		allowPause = true;
+		musicPlayer = GetComponentInChildren<MusicPlayer>() as MusicPlayer;
+		LoadSceneParameters ();
+		AssignPlayer ();		
+	}
+
+	public virtual void Start () {
+		// Loading must run before the sector is revealed, because it sets currentSector.
+		if (loadAtStart)
+			LoadLastSession ();
+		else if (startFromSector != 0)
+			StartFromSector (startFromSector);
+		else
+			LoadFromSceneParams ();
+			
+		RevealCurrentSector ();
+		AssignCurrentSectorVariables ();
+		GenerateEnemies ();
+		// loadAtStart is static and outlives the scene. It is set back to true so the next load
+		// resumes the save unless SetStartingSector clears it again.
+		loadAtStart = true;	
+	}
+
+	/// <summary>
+	/// If the type is none of the three handled here, spawnMethod keeps its previous value.
+	/// </summary>
+	public virtual void ConfigureSpawnMethod ( spawnTypes type,   float inSpawnTime,   bool enableFurtherSpawner ) {
+		respawnType = type;
+		if (respawnType == spawnTypes.random)
+			spawnMethod = SpawnByRandom;
+		else if (respawnType == spawnTypes.burst) {
+			if (inSpawnTime < 30)
+				Debug.LogWarning("seem like respawn time too short for burst mode. Please, check sector-portal settings");
+			spawnMethod = BurstSpawn;
+		} else if (respawnType == spawnTypes.manual)
+			spawnMethod = ManualSpawn;
+		respawnTime = inSpawnTime;
+		spawnByFurtherSpawner = enableFurtherSpawner;
+	}
+
+	/// <summary>
+	/// Both fields are static, so they survive the level restart that follows and steer what Start
+	/// loads.
+	/// </summary>
+	public virtual void SetStartingSector ( int number ) {
+		startFromSector = number;
+		loadAtStart = false;
+		gameGui.RestartLevel();
+	}
+
+	public virtual void Update () {
+		spawnMethod ();
+	}
+
+	public virtual void SpawnByRandom () {
+		// Respawning begins only once more than respawnTime seconds have passed since the last
+		// reset.
+		if (respawnTimer.Seconds() <= respawnTime)
+			return;
+		if (enemiesWaitingForRespawn > 0)
+			FindEnemyToRespawn ();
+	}
+
+	public virtual void BurstSpawn () {
+		if (respawnTimer.Seconds() <= respawnTime)
+			return;
+		if (enemiesWaitingForRespawn > 0)
+			ReviveAllDead ();
+	}
+
+	public virtual void ManualSpawn () {
+	}
+
+	public virtual void LoadSceneParameters () {
+		@params = GameObject.Find("_SceneParameters").GetComponent<SceneParams>() as SceneParams;
+		currentLevelCodename = @params.sceneName;
+		sectorModules = @params.sectorModules;
+		playerSpawners = @params.playerSpawners;
+		respawnType = @params.respawnType;
+		respawnTime = @params.respawnTime;
+		spawnByFurtherSpawner = @params.spawnByFurtherSpawner;
+		ConfigureSpawnMethod ( respawnType, respawnTime, spawnByFurtherSpawner );
+	}
+
+	public virtual void AssignPlayer () {
+		player = GlobalVar.playerGO;
+		playerStateMachine = GlobalVar.playerState;
+		playerWeapon = GlobalVar.playerWeapon;
+		playerDamage = player.GetComponent<PlayerDamageReciever>();
+		playerWeapon.ForceStart ();
+		objPools = GetComponent<NetObjectPools>();
+		motionInput = GlobalVar.motionInput;
+		joystick = gameObject.GetComponentInChildren<NetJoystick>();
+		playerWeapon.maximumBullets.autoBullets = @params.maxBullets;
+		playerWeapon.maximumBullets.pistolBullets = @params.maxMm42;
+		playerWeapon.maximumBullets.shotgunBullets = @params.maxShells;
+		playerWeapon.maxGrenades = @params.maxGrenades;
+		gameGui = GlobalVar.gameGui;
+		guiHolder = GlobalVar.guiHolder;
+	}
+
+	public virtual void StartFromSector ( object sectorNumber ) {
+		// A value that is not a boxed int becomes 0. Sector N uses playerSpawners[N - 1], so
+		// sector 3 spawns at playerSpawners[2], and the number must be 1 or more.
+		currentSector =  (sectorNumber as int? ?? default(int));
+		int i = currentSector - 1;
+		player.transform.position = playerSpawners[i].position;
+		// The saved spawner rotation is turned 90 degrees about X before it is given to the player
+		// and the camera.
+		Quaternion newRot = playerSpawners[i].rotation * Quaternion.Euler(90, 0, 0);
+		player.transform.rotation = newRot;
+		motionInput.SetCameraRotation(newRot);
+		joystick.SetAimingData();
+		LoadFromSceneParams();
+	}
+
+	public virtual void ForceLoad () {
+		LoadLastSession ();
+		DestroyLastSector ();
+		RevealCurrentSector ();
+		AssignCurrentSectorVariables ();
+		GenerateEnemies ();
+	}
+
+	public virtual void LoadLastSession () {
+		if (PlayerPrefs.HasKey(((string)(currentLevelCodename + "SavedData")))) {
+			string savedData = PlayerPrefs.GetString(((string)(currentLevelCodename + "SavedData")));
+			string[] separator = savedData.Split(':');
+			// These indices must match the field order written by SaveLevelData.
+			player.transform.position = new Vector3(float.Parse(separator[0]), float.Parse(separator[1]), float.Parse(separator[2]));
+			Quaternion newRot = new Quaternion(float.Parse(separator[3]), float.Parse(separator[4]), float.Parse(separator[5]), float.Parse(separator[6]));
+			playerDamage.health = float.Parse(separator[15]);
+			gameGui.UpdateHealthText(playerDamage.health);
+			player.transform.rotation = newRot;
+			motionInput.SetCameraRotation(newRot);
+			joystick.SetAimingData();
+			currentSector = int.Parse(separator[7]);
+			if (int.Parse(separator[16]) == 1)
+				playerWeapon.AddHealthPack ();
+			// Ammo, weapons and grenades are restored only when the saved sector is not 0. For
+			// sector 0 the player keeps the values already on the weapon controller.
+			if (currentSector != 0) {
+				playerWeapon.shells = int.Parse(separator[12]);
+				playerWeapon.mm42 = int.Parse(separator[13]);
+				playerWeapon.bullets = int.Parse(separator[14]);
+				playerWeapon.arrows = int.Parse(separator[17]);
+				playerWeapon.subGrenades = int.Parse(separator[18]);
+				if (int.Parse(separator[8]) != 0) {
+					Transform wpnt = NetWeaponLoader.GetWeaponById(int.Parse(separator[8]));
+					playerWeapon.LoadWeapon(wpnt);
+					// A secondary weapon is loaded only after a primary one, and the saved current
+					// weapon is selected only when both exist.
+					if (int.Parse(separator[9]) != 0) {
+						Transform wpnt2 = NetWeaponLoader.GetWeaponById(int.Parse(separator[9]));
+						playerWeapon.LoadWeapon(wpnt2);
+						playerWeapon.SelectWeapon(int.Parse(separator[10]));
+					}
+				}
+				if (int.Parse(separator[11]) != 0) {
+					playerWeapon.grenades = int.Parse(separator[11]);
+					playerWeapon.state.inGameGui.SetGrenadeGui(playerWeapon.grenades);
+				}
+			}
+		} else
+			LoadFromSceneParams ();
+	}
+
+	public virtual void LoadFromSceneParams () {
+		playerWeapon.shells = @params.startshells;
+		playerWeapon.mm42 = @params.startmm42;
+		playerWeapon.bullets = @params.startbullets;
+		playerWeapon.arrows = @params.startArrows;
+		playerWeapon.subGrenades = @params.startSubGrenades;
+		playerWeapon.maxGrenades = @params.maxGrenades;
+		if (@params.givePrimaryWeapon != 0) {
+			Transform wpnt = NetWeaponLoader.GetWeaponById(@params.givePrimaryWeapon);
+			playerWeapon.LoadWeapon(wpnt);
+			if (@params.giveSecondaryWeapon != 0) {
+				Transform wpnt2 = NetWeaponLoader.GetWeaponById(@params.giveSecondaryWeapon);
+				playerWeapon.LoadWeapon(wpnt2);
+			}
+		}
+	}
+
+	public virtual void SaveLevelData () {
+		
+		string pistol = null;
+		string shotgun = null;
+		
+		if ((UnityEngine.Object)playerWeapon.weapons[1]) {
+			pistol = ((ProtoWeapon)((GameObject)((Transform)playerWeapon.weapons[2]).gameObject).GetComponent<ProtoWeapon>()).id + string.Empty;
+			if ((UnityEngine.Object)playerWeapon.weapons[3]) {
+				shotgun = ((ProtoWeapon)((GameObject)((Transform)playerWeapon.weapons[3]).gameObject).GetComponent<ProtoWeapon>()).id + string.Empty;
+			} else {
+				shotgun = "0";
+			}
+		} else {
+			Debug.Log( ( new System.Text.StringBuilder( "player have no weapon" ) ) . ToString() );
+			pistol = "0";
+			shotgun = "0";
+		}
+		// The save string is colon-separated, and LoadLastSession reads it by position: 0–2
+		// position, 3–6 rotation, 7 sector, 8 primary weapon id, 9 secondary weapon id, 10 current
+		// weapon, 11 grenades, 12 shells, 13 mm42, 14 bullets, 15 health, 16 health pack, 17
+		// arrows, 18 sub-grenades. New fields must go at the end. Position and rotation are
+		// rounded to 2 decimals, so position (1.234, 0, -5.678) is saved as "1.23:0:-5.68".
+		string save = Math.Round(((double)player.transform.position.x), 2) + ":" + Math.Round(((double)player.transform.position.y), 2) + ":" + Math.Round(((double)player.transform.position.z), 2) + ":" + Math.Round(((double)player.transform.rotation.x), 2) + ":" + Math.Round(((double)player.transform.rotation.y), 2) + ":" + Math.Round(((double)player.transform.rotation.z), 2) + ":" + Math.Round(((double)player.transform.rotation.w), 2) + ":" + currentSector + ":" + pistol + ":" + shotgun + ":" + playerWeapon.currentWeapon + ":" + playerWeapon.grenades + ":" + playerWeapon.shells + ":" + playerWeapon.mm42 + ":" + playerWeapon.bullets + ":" + playerDamage.health + ":" + playerWeapon.gotHealthPack + ":" + playerWeapon.arrows + ":" + playerWeapon.subGrenades;
+		PlayerPrefs.SetString(((string)(currentLevelCodename + "SavedData")), save);
+		print((new System.Text.StringBuilder( "game saved with data " ) ).Append( save ).ToString() );
+	}
+
+	public virtual void AutoloadSwitch ( bool val ) {
+		loadAtStart = val;
+		// The setting is stored as 1 or 0.
+		PlayerPrefs.SetInt("Autoload", val == true ? ((int)1) : ((int)0));
+	}
+
+	public static void SetToRespawnLine () {
+		enemiesWaitingForRespawn++;
+	}
+
+	public virtual void RevealCurrentSector () {
+		// Only the module at index currentSector stays active. Sector 0 is module 0, while player
+		// spawners are offset by one.
+		for (int i = 0; i < sectorModules.Length; i++) {
+			if (i == currentSector)
+				sectorModules[i].gameObject.SetActive(true);
+			else
+				sectorModules[i].gameObject.SetActive(false);
+		}
+	}
+
+	/// <summary>
+	/// The enemies are destroyed, but the array keeps its length.
+	/// </summary>
+	public virtual void DestroyLastSector () {
+		for (int i = 0; i < enemiesOnSector.Length; i++)
+			Destroy(((Transform)enemiesOnSector[i])
+					.gameObject);
+		currentPatrolPoints = null;
+	}
+
+	/// <summary>
+	/// Unlike DestroyLastSector, this also empties the array.
+	/// </summary>
+	public virtual void DestroyAllEnemies () {
+		for (int i = 0; i < enemiesOnSector.Length; i++)
+			Destroy(((Transform)enemiesOnSector[i]).gameObject);
+		enemiesOnSector = new Transform[0];
+	}
+
+	/// <summary>
+	/// The enemies survive under the current sector module but are no longer tracked for respawn.
+	/// </summary>
+	public virtual void CleanEnemyArray () {
+		for (int i = 0; i < enemiesOnSector.Length; i++)
+			enemiesOnSector[i].gameObject.transform.parent = currentSectorModule
+					.transform;
+		enemiesOnSector = new Transform[0];
+	}
+
+	public virtual void AssignCurrentSectorVariables () {
+		playerCamera = GameObject.Find("PlayerCamera").GetComponent<Camera>();
+		respawnTimer = new Timer();
+		respawnTimer.Reset();
+		enemiesWaitingForRespawn = 0;
+		// currentSector must be a valid index into sectorModules.
+		currentSectorModule = sectorModules[currentSector].transform;
+		if (currentSectorModule == null)
+			Debug.Log( ( new System.Text.StringBuilder( ( new System.Text.StringBuilder( string.Empty ) ) . Append( currentSector ) . ToString() ) ) . Append( " does not exist" ) . ToString() );
+		// The patrol point group is the child named after the sector number, for example "2" for
+		// sector 2.
+		currentPatrolPoints = ((Transform)@params.levelPatrolPoints.Find(currentSector + string.Empty))
+				.gameObject;
+		print((new System.Text.StringBuilder( "current patrol points is " ) ).Append( ((UnityEngine.Object)currentPatrolPoints).name ).ToString() );
+		Transform spawnersToLoadEnemies = currentSectorModule.Find("Spawners");
+		if (spawnersToLoadEnemies)
+			spawners = new Transform[spawnersToLoadEnemies.childCount];
+		else {
+			Debug.LogError( "There in no spawners on sector " + currentSector + ".\nCall your system administrator a faggot" );
+			return;
+		}
+		UnityScript.Lang.Array specList = new UnityScript.Lang.Array();
+		UnityScript.Lang.Array thugList = new UnityScript.Lang.Array();
+		UnityScript.Lang.Array neutralList = new UnityScript.Lang.Array();
+		// Spawners marked generateOnly go into no respawn list. Arena and Ambush spawners share
+		// the thug list. An unknown type returns early, which leaves the spec, thug and neutral
+		// arrays from the previous sector.
+		for (int i = 0; i < spawners.Length; i++) {
+			spawners[i] = spawnersToLoadEnemies.GetChild(i);
+			spawnScript = ((GameObject)(spawners[i]).gameObject).GetComponent<NetEnemySpawner>() as NetEnemySpawner;
+			if (spawnScript.generationType == gType.Spec && !spawnScript.generateOnly) {
+					specList.Push(spawnersToLoadEnemies.GetChild(i));
+			} else if (spawnScript.generationType == gType.Thug && !spawnScript.generateOnly) {
+					thugList.Push(spawnersToLoadEnemies.GetChild(i));
+			} else if (spawnScript.generationType == gType.Neutral && !spawnScript.generateOnly) {
+					neutralList.Push(spawnersToLoadEnemies.GetChild(i));
+			} else if ( spawnScript.generationType == gType.Arena && ! spawnScript.generateOnly) {
+					thugList.Push(spawnersToLoadEnemies.GetChild(i));
+			} else if ( spawnScript.generationType == gType.Ambush && ! spawnScript.generateOnly) {
+					thugList.Push(spawnersToLoadEnemies.GetChild(i));
+			} else if ( ! spawnScript.generateOnly) {
+					Debug.LogWarning( "Can't get spawn type of spawner " + spawners[i].name );
+					return;
+			}
+		}
+		specSpawners = (specList.ToBuiltin(typeof( Transform ))) as Transform[];
+		thugSpawners = (thugList.ToBuiltin(typeof( Transform ))) as Transform[];
+		neutralSpawners = (neutralList.ToBuiltin(typeof( Transform ))) as Transform[];
+		print( "spec spawners on map: " + specSpawners.Length + " | thug spawners on map: " + thugSpawners.Length + " | neutral spawners on map: " + neutralSpawners.Length );
+	}
+
+	public virtual void GenerateEnemies () {
+		NetEnemySpawner spawnerSpawner = null;
+		int enemyVarId = 0;
+		int spawnerLimitCounter;
+		spawnerLimitCounter = default(int);
+		UnityScript.Lang.Array availSpawners = new UnityScript.Lang.Array();
+		for (int i = 0; i < (int)spawners.Length; i++) {
+			spawnerSpawner = ((GameObject)((Transform)spawners[i]).gameObject).GetComponent<NetEnemySpawner>() as NetEnemySpawner;
+			// Spawners whose first generation is None add nothing to the capacity and get no
+			// enemies.
+			if (spawnerSpawner.firstGeneration == firstGen.None) {
+				continue;
+			}
+			spawnerLimitCounter += spawnerSpawner.generationLimit;
+			availSpawners.Push(spawners[i]);
+		}
+		// The array holds exactly the sum of the generation limits. Limits 2 and 3 give 5 slots,
+		// and ChangeToNextId wraps the write index after the last slot.
+		maxEnemiesInSector = spawnerLimitCounter;
+		enemiesOnSector = new Transform[maxEnemiesInSector];
+		Transform[] availSpawnersArray = (availSpawners.ToBuiltin(typeof( Transform ))) as Transform[];
+		for (int i = 0; i < (int)availSpawnersArray.Length; i++) {
+			spawnerSpawner = ((GameObject)((Transform)availSpawnersArray[i]).gameObject).GetComponent<NetEnemySpawner>() as NetEnemySpawner;
+			for (int l = 0; l < spawnerSpawner.generationLimit; l++) {
+				Transform gEnemy = ((EnemySpawner)((GameObject)((Transform)availSpawnersArray[i]).gameObject).GetComponent<EnemySpawner>() as EnemySpawner).GenerateNewEnemy();
+				((MainDamageReciever)((GameObject)((Transform)gEnemy).gameObject).GetComponent<MainDamageReciever>() as MainDamageReciever).levelControl = ((LevelControl)((GameObject)this.gameObject).GetComponent<LevelControl>() as LevelControl);
+				((UnityEngine.Object)((GameObject)((Transform)gEnemy).gameObject)).name = ((UnityEngine.Object)((GameObject)((Transform)gEnemy).gameObject)).name + " no " + i;
+				enemiesOnSector[enemyVarId] = gEnemy;
+				enemyVarId = ChangeToNextId(enemyVarId, maxEnemiesInSector);
+			}
+		}
+	}
+
+	public virtual Transform GenerateEnemyAtRuntime ( Transform mSpawner ) {
+		EnemySpawner spawnerSpawner = null;
+		spawnerSpawner = ((GameObject)((Transform)mSpawner).gameObject).GetComponent<EnemySpawner>() as EnemySpawner;
+		Transform gEnemy = spawnerSpawner.GenerateNewEnemy();
+		((MainDamageReciever)((GameObject)((Transform)gEnemy).gameObject).GetComponent<MainDamageReciever>() as MainDamageReciever).levelControl = ((LevelControl)((GameObject)this.gameObject).GetComponent<LevelControl>() as LevelControl);
+		// The array grows by one, so the new enemy takes part in later respawn searches.
+		UnityScript.Lang.Array futureList = new UnityScript.Lang.Array();
+		for (int i = 0; i < enemiesOnSector.Length; i++) futureList.Add(enemiesOnSector[i]);
+		futureList.Add(gEnemy);
+		enemiesOnSector = (futureList.ToBuiltin(typeof( Transform ))) as Transform[];
+		return ((Transform)gEnemy);
+	}
+
+	public virtual void FindEnemyToRespawn () {
+		// The timer restarts even when no enemy qualifies, so the next try comes a full
+		// respawnTime later.
+		respawnTimer.Reset();
+		for (int i = 0; i < enemiesOnSector.Length; i++) {
+			MainDamageReciever r = ((GameObject)((Transform)enemiesOnSector[i]).gameObject).GetComponent<MainDamageReciever>() as MainDamageReciever;
+			// At most one enemy revives per call, and it must be off screen at the time.
+			if (r.readyToRespawn && !IsVisibleByCamera(playerCamera, enemiesOnSector[i].gameObject)) {
+				Transform spawner = FindBestSpawnerOfType(((Transform)enemiesOnSector[i]).tag);
+				((Transform)enemiesOnSector[i]).position = ((Transform)spawner).position;
+				((Transform)enemiesOnSector[i]).rotation = ((Transform)spawner).rotation;
+				((Transform)enemiesOnSector[i]).SendMessage("MainRevive");
+				enemiesWaitingForRespawn--;
+				break;
+			}
+		}
+	}
+
+	/// <summary>
+	/// Burst mode revives every ready enemy at once, even ones in view.
+	/// </summary>
+	public virtual void ReviveAllDead () {
+		respawnTimer.Reset();
+		for (int i = 0; i < enemiesOnSector.Length; i++) {
+			MainDamageReciever r = ((GameObject)((Transform)enemiesOnSector[i]).gameObject).GetComponent<MainDamageReciever>() as MainDamageReciever;
+			if (r.readyToRespawn) {
+				Transform spawner = FindBestSpawnerOfType(((Transform)enemiesOnSector[i]).tag);
+				((Transform)enemiesOnSector[i]).position = ((Transform)spawner).position;
+				((Transform)enemiesOnSector[i]).rotation = ((Transform)spawner).rotation;
+				((Transform)enemiesOnSector[i]).SendMessage("MainRevive");
+				enemiesWaitingForRespawn--;
+			}
+		}
+	}
+
+	public virtual bool IsVisibleByCamera ( Camera cam, GameObject go ) {
+		Plane[] fruciList1 = GeometryUtility.CalculateFrustumPlanes(cam);
+		// The object needs at least one SkinnedMeshRenderer among its children. The first one
+		// found decides visibility by its bounds.
+		skinnedMesh = (SkinnedMeshRenderer)go.GetComponentsInChildren<SkinnedMeshRenderer>()[0];
+		return GeometryUtility.TestPlanesAABB(fruciList1, ((Renderer)skinnedMesh).bounds);
+	}
+
+	public virtual Transform FindBestSpawnerOfType ( string eTag ) {
+		// "Swat" maps to spec spawners, the two EveryonesEnemy tags map to neutral spawners, and
+		// every other tag maps to thug spawners.
+		if (eTag == "Swat")
+			spawnerOfType = specSpawners;
+		else if (eTag == "EveryonesEnemy" || eTag == "EveryonesEnemyInactive")
+			spawnerOfType = neutralSpawners;
+		else
+			spawnerOfType = thugSpawners;
+		if (spawnerOfType.Length == 0) {
+			Debug.LogWarning("Can't copy array. May Be it's empty");
+			return null;
+		}
+		if (spawnerOfType.Length == 1)
+			return spawnerOfType[0];
+		Transform currentSpawner;
+		// This picks the spawner farthest from the player, skipping the one used last. Index 0 is
+		// the starting candidate even if it was the last used. With spawners at distances 5, 20
+		// and 12, the one at 20 wins.
+		if (spawnByFurtherSpawner) {
+			currentSpawner = spawnerOfType[0];
+			for (int i = 1; i < spawnerOfType.Length; i++) {
+				if (spawnerOfType[i] == lastSpawner)
+					continue;
+				float distance = Vector3.Distance(player.transform.position, currentSpawner.position);
+				float currentDist = Vector3.Distance(player.transform.position, spawnerOfType[i].position);
+				if (distance >= currentDist)
+					continue;
+				currentSpawner = spawnerOfType[i];
+			}
+		} else {
+			// This is round-robin. The index is reset when the current list is shorter than the
+			// one it last advanced through.
+			if (lastSpawnerId >= spawnerOfType.Length)
+				lastSpawnerId = 0;
+			currentSpawner = spawnerOfType[lastSpawnerId];
+			lastSpawnerId = ChangeToNextId(lastSpawnerId, spawnerOfType.Length);
+		}
+		// This is recorded in both modes so the far-spawner mode can skip it next time.
+		lastSpawner = currentSpawner;
+		return currentSpawner;
+	}
+
+	public virtual void ManualPlaceEnemies ( Transform spawner ) {
+		Transform[] _spawner = new Transform[] {spawner};
+		ManualPlaceEnemies(_spawner);
+	}
+
+	/// <summary>
+	/// Only enemies tagged with the first spawner's generation tag are reused. Dead ones are taken
+	/// first, then living ones, then new ones are generated, until there is one enemy per spawner.
+	/// </summary>
+	public virtual void ManualPlaceEnemies ( Transform[] spawners ) {
+		EnemySpawner spawnerSpawner = ((GameObject)((Transform)spawners[0]).gameObject).GetComponent<EnemySpawner>() as EnemySpawner;
+		int spawnerLimitCounter = spawners.Length;
+		UnityScript.Lang.Array readySpawners = new UnityScript.Lang.Array();
+		UnityScript.Lang.Array waitSpawners = new UnityScript.Lang.Array();
+		// With no enemies on the sector, new enemies are generated per spawner and left where each
+		// spawner's generator puts them. They are not moved or revived here.
+		if (enemiesOnSector.Length == 0) {
+			for (int i = 0; i < spawners.Length; i++) 
+				GenerateEnemyAtRuntime(spawners[i]);
+		} else {
+			int i = 0;
+			for (; i < enemiesOnSector.Length; i++) {
+				if (spawnerLimitCounter == 0) {
+					break;
+				}
+				if (((Transform)enemiesOnSector[i]).tag != spawnerSpawner.generationTag) {
+					continue;
+				}
+				MainDamageReciever r = ((GameObject)((Transform)enemiesOnSector[i]).gameObject).GetComponent<MainDamageReciever>() as MainDamageReciever;
+				if (r.readyToRespawn) {
+					readySpawners.Add(enemiesOnSector[i]);
+					spawnerLimitCounter--;
+					// Each dead enemy taken here leaves the respawn queue, so the waiting count is
+					// lowered with it.
+					enemiesWaitingForRespawn--;
+				} else {
+					waitSpawners.Add(enemiesOnSector[i]);
+				}
+			}
+			if (spawnerLimitCounter > 0) {
+				i = 0;
+				// Living enemies are pulled from wherever they are and repositioned too.
+				for (; i < waitSpawners.length; i++) {
+					if (waitSpawners.length == 0)
+						break;
+					if (spawnerLimitCounter == 0)
+						break;
+					readySpawners.Add(waitSpawners[i]);
+					spawnerLimitCounter--;
+				}
+			}
+			if (spawnerLimitCounter > 0) {
+				int toGenerate = spawnerLimitCounter;
+				for (int l = 0; l < toGenerate; l++) {
+					Transform f = GenerateEnemyAtRuntime(spawners[0]);
+					readySpawners.Add(f);
+					spawnerLimitCounter--;
+				}
+			}
+			Transform[] readySpawnersArray = (readySpawners.ToBuiltin(typeof( Transform ))) as Transform[];
+			// Enemy j goes to spawner j. The navigation agent is disabled first so the new
+			// position is set directly rather than through the agent.
+			for (int j = 0; j < spawners.Length; j++) {
+				NavMeshAgent ai = readySpawnersArray[j].GetComponent<NavMeshAgent>();
+				((Behaviour)ai).enabled = false;
+				readySpawnersArray[j].position = spawners[j].position;
+				readySpawnersArray[j].rotation = spawners[j].rotation;
+				readySpawnersArray[j].SendMessage("MainRevive");
+			}
+		}
+	}
+
+	/// <summary>
+	/// The index wraps to 0 on reaching the limit. ChangeToNextId(4, 5) returns 0.
+	/// </summary>
+	public virtual int ChangeToNextId ( int id, int limit ) {
+		int nextId = id;
+		nextId += 1;
+		if (nextId == limit)
+			nextId = 0;
+		return nextId;
+	}
+
+	public virtual float getUiData () {
+		return playerDamage.health;
+	}
+
+}
