@@ -20,8 +20,8 @@ public class ARENASectorPassOpener : MonoBehaviour
     {
         bool a = true;
         if (ArenaStatus.waveInProgress == a) return;
-        LevelControl.playerStateMachine.ExternalAction(actionAnimation, actionAnimation.length, 0.1f, gameObject, true);
-        LevelControl.playerStateMachine.RotateToOverTime(Quaternion.LookRotation(transform.position - owner.position), 0.3f);
+        NetLevelControl.playerStateMachine.ExternalAction(actionAnimation, actionAnimation.length, 0.1f, gameObject, true);
+        NetLevelControl.playerStateMachine.RotateToOverTime(Quaternion.LookRotation(transform.position - owner.position), 0.3f);
         thisCollider.enabled = false;
         actionMark.SetActive(false);
         CheckSectorPass();
@@ -35,7 +35,7 @@ public class ARENASectorPassOpener : MonoBehaviour
         {
             DiaryHelper.OpenStandardDiary("ArenaAlreadyCleared", (int)diaryPic);
         }
-        else if (PlayerPrefs.GetInt("sector" + LevelControl.staticParams.arenaName + sectorId) == 1) //CHECK SECTOR PASS
+        else if (PlayerPrefs.GetInt("sector" + NetLevelControl.staticParams.arenaName + sectorId) == 1) //CHECK SECTOR PASS
         {
             door.OpenDoor();
         }
@@ -50,7 +50,7 @@ public class ARENASectorPassOpener : MonoBehaviour
 
     public virtual void End()
 	{
-		LevelControl.playerStateMachine.EndExternalAction(true);
+		NetLevelControl.playerStateMachine.EndExternalAction(true);
 		thisCollider.enabled = true;
 		actionMark.SetActive(true);
 	}

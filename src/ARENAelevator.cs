@@ -54,8 +54,8 @@ using UnityEngine;
 		{
 			// Hands player control to the elevator for the clip length; the collider and mark are
 			// hidden so it cannot start again mid-ride.
-			LevelControl.playerStateMachine.ExternalAction(actionAnimation, actionAnimation.length, 0.1f, base.gameObject, true);
-			LevelControl.playerStateMachine.RotateToOverTime(Quaternion.LookRotation(base.transform.position - owner.position), 0.3f);
+			NetLevelControl.playerStateMachine.ExternalAction(actionAnimation, actionAnimation.length, 0.1f, base.gameObject, true);
+			NetLevelControl.playerStateMachine.RotateToOverTime(Quaternion.LookRotation(base.transform.position - owner.position), 0.3f);
 			moveTimer.Reset();
 			currentAction = new Action(this.Moving);
 			thisCollider.enabled = false;
@@ -70,7 +70,7 @@ using UnityEngine;
 			{
 				currentAction = new Action(this.WaitALittle);
 				waitTimer.Reset();
-				LevelControl.playerStateMachine.EndExternalAction(true);
+				NetLevelControl.playerStateMachine.EndExternalAction(true);
 			}
 			else
 			{

@@ -22,7 +22,7 @@ public class AnimationController : MonoBehaviour {
 	public Animation thisAnimation;
 	public delegate void animate();
 	[System.NonSerialized]
-	public animate currentAnimation;
+	public System.Action currentAnimation;
 	[System.NonSerialized]
 	public CharacterController charCont;
 	[System.NonSerialized]

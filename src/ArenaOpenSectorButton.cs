@@ -34,7 +34,7 @@ public class ArenaOpenSectorButton : MonoBehaviour
 
     public void Initialize()
     {
-        int[] arenaArray1 = LevelControl.staticParams.arenaOpenableSectors;
+        int[] arenaArray1 = NetLevelControl.staticParams.arenaOpenableSectors;
 
         // Hidden first, then shown if any entry of arenaOpenableSectors matches; an empty list
         // keeps it hidden.
@@ -117,7 +117,7 @@ public class ArenaOpenSectorButton : MonoBehaviour
 
         // Same PlayerPrefs key as the arena door reads: "sector" + arena name + sectorId, with 1
         // meaning bought.
-        if (PlayerPrefs.GetInt("sector" + LevelControl.staticParams.arenaName + sectorId) == 1)
+        if (PlayerPrefs.GetInt("sector" + NetLevelControl.staticParams.arenaName + sectorId) == 1)
         {
             supportIcon.color = Color.green;
             
@@ -138,7 +138,7 @@ public class ArenaOpenSectorButton : MonoBehaviour
     public void BuyThis()
     {
 
-        ArenaStore.BuySectorPass(sectorId, price, LevelControl.staticParams.arenaName);
+        ArenaStore.BuySectorPass(sectorId, price, NetLevelControl.staticParams.arenaName);
     }
 
     public void Main()

@@ -180,7 +180,7 @@ public class ArenaStore
         GameObject loadedGun = (GameObject)Resources.Load(currentWeapon[3], typeof(GameObject));
         GameObject currentGun = (GameObject)UnityEngine.Object.Instantiate(loadedGun);
         // The slot index passed on is selectedSlot + 1, so slot 1 maps to 2 and slot 2 maps to 3.
-        LevelControl.playerWeapon.SetBoughtWeapon(currentGun.transform, selectedSlot + 1);
+        NetLevelControl.playerWeapon.SetBoughtWeapon(currentGun.transform, selectedSlot + 1);
 	}
 
     public static void UpdateStats()
@@ -197,13 +197,13 @@ public class ArenaStore
 
     public static void UpdateAmmo()
     {
-        pistolBulletText.text = LevelControl.playerWeapon.mm42 + "/" + Exp.maxPR;
-        smgText.text = LevelControl.playerWeapon.bullets + "/" + Exp.maxBL;
-        shotgunText.text = LevelControl.playerWeapon.shells + "/" + Exp.maxSS;
-        grenadesText.text = LevelControl.playerWeapon.grenades + "/" + Exp.maxGN;
-        medPackText.text = LevelControl.playerWeapon.gotHealthPack + "/1";
-        crossbowAmmoText.text = LevelControl.playerWeapon.arrows + "/∞";
-        launcherbowAmmoText.text = LevelControl.playerWeapon.subGrenades + "/∞";
+        pistolBulletText.text = NetLevelControl.playerWeapon.mm42 + "/" + Exp.maxPR;
+        smgText.text = NetLevelControl.playerWeapon.bullets + "/" + Exp.maxBL;
+        shotgunText.text = NetLevelControl.playerWeapon.shells + "/" + Exp.maxSS;
+        grenadesText.text = NetLevelControl.playerWeapon.grenades + "/" + Exp.maxGN;
+        medPackText.text = NetLevelControl.playerWeapon.gotHealthPack + "/1";
+        crossbowAmmoText.text = NetLevelControl.playerWeapon.arrows + "/∞";
+        launcherbowAmmoText.text = NetLevelControl.playerWeapon.subGrenades + "/∞";
     }
 
     public static void OpenStore(Transform term)
@@ -241,8 +241,8 @@ public class ArenaStore
 	    Cursor.visible = true;
 	    Cursor.lockState  = CursorLockMode.Confined;
 
-	    InGameGUI.arenaStats.gameObject.SetActive(false);
-	    LevelControl.guiHolder.gameObject.SetActive(false);
+	    NetGameGui.arenaStats.gameObject.SetActive(false);
+	    NetLevelControl.guiHolder.gameObject.SetActive(false);
 
 	    arenaTerminal.transform.localPosition = new Vector3(0, 0, 1);
 
@@ -262,9 +262,9 @@ public class ArenaStore
         arenaTerminal.SetActive(false);
 	    Cursor.lockState  = CursorLockMode.Locked;
 
-        InGameGUI.arenaStats.gameObject.SetActive(true);
-        InGameGUI.UpdateArenaStats();
-	    LevelControl.guiHolder.gameObject.SetActive(true);
+        NetGameGui.arenaStats.gameObject.SetActive(true);
+        NetGameGui.UpdateArenaStats();
+	    NetLevelControl.guiHolder.gameObject.SetActive(true);
 
         // These restore the values OpenStore changed; the order is the reverse of the order in
         // which they were set.
@@ -283,47 +283,47 @@ public class ArenaStore
         {
             // The cap is tested before adding, so one purchase may go past the max by up to count
             // - 1.
-            if (LevelControl.playerWeapon.mm42 < Exp.maxPR)
+            if (NetLevelControl.playerWeapon.mm42 < Exp.maxPR)
             {
                 Exp.cache -= cost;
-                LevelControl.playerWeapon.AddMm42(count);
+                NetLevelControl.playerWeapon.AddMm42(count);
                 UpdateStats();
             }
         }
         else if (type == 1)
         {
-            if (LevelControl.playerWeapon.bullets < Exp.maxBL)
+            if (NetLevelControl.playerWeapon.bullets < Exp.maxBL)
             {
                 Exp.cache -= cost;
-                LevelControl.playerWeapon.AddBullets(count);
+                NetLevelControl.playerWeapon.AddBullets(count);
                 UpdateStats();
             }
         }
         else if (type == 2)
         {
-            if (LevelControl.playerWeapon.shells < Exp.maxSS)
+            if (NetLevelControl.playerWeapon.shells < Exp.maxSS)
             {
                 Exp.cache -= cost;
-                LevelControl.playerWeapon.AddShells(count);
+                NetLevelControl.playerWeapon.AddShells(count);
                 UpdateStats();
             }
         }
         else if (type == 3)
         {
-			if (LevelControl.playerWeapon.grenades < Exp.maxGN)
+			if (NetLevelControl.playerWeapon.grenades < Exp.maxGN)
             {
                 Exp.cache -= cost;
 				// Grenades and med packs ignore count and add a fixed amount.
-				LevelControl.playerWeapon.AddGrenade();
+				NetLevelControl.playerWeapon.AddGrenade();
                 UpdateStats();
             }
         }
         else if (type == 4)
         {
-			if (LevelControl.playerWeapon.gotHealthPack != 1)
+			if (NetLevelControl.playerWeapon.gotHealthPack != 1)
             {
                 Exp.cache -= cost;
-                LevelControl.playerWeapon.AddHealthPack();
+                NetLevelControl.playerWeapon.AddHealthPack();
                 UpdateStats();
             }
         }
@@ -331,13 +331,13 @@ public class ArenaStore
         {
             Debug.Log("hui");
             Exp.cache -= cost;
-            LevelControl.playerWeapon.AddArrows(count);
+            NetLevelControl.playerWeapon.AddArrows(count);
             UpdateStats();
         }
         else if (type == 6)
         {
             Exp.cache -= cost;
-            LevelControl.playerWeapon.AddSubGrenades(count);
+            NetLevelControl.playerWeapon.AddSubGrenades(count);
             UpdateStats();
         }
         UpdateAmmo();
@@ -376,7 +376,7 @@ public class ArenaStore
     {
         string[] currentSupport = supportList[id].Split(new char[] { ':' });
         GameObject loadedGun = (GameObject)Resources.Load(currentSupport[3], typeof(GameObject));
-        GameObject currentGun = (GameObject)UnityEngine.Object.Instantiate(loadedGun, LevelControl.playerWeapon.transform.position, Quaternion.identity);
+        GameObject currentGun = (GameObject)UnityEngine.Object.Instantiate(loadedGun, NetLevelControl.playerWeapon.transform.position, Quaternion.identity);
         supportGO = currentGun;
 
         supportGO.SendMessage("TurnArenaMode");

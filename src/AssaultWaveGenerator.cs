@@ -9,7 +9,7 @@ public class AssaultWaveGenerator : MonoBehaviour
 	[NonSerialized]
 	public int lastSpawnerId;
 	[NonSerialized]
-	public LevelControl levelControl;
+	public NetLevelControl levelControl;
 	[NonSerialized]
 	public MainDamageReciever damRec;
 	public GameObject sectorLabels;
@@ -63,7 +63,7 @@ public class AssaultWaveGenerator : MonoBehaviour
 		ambushAudio = gameObject.AddComponent<AudioSource>();
 		closedDoorSound = (AudioClip)Resources.Load("Sounds/Assault/Noises/SteelDoorClose", typeof(AudioClip));
 		lastSpawnTimer = new Timer();
-		levelControl = GameObject.Find("_global").GetComponent<LevelControl>();
+		levelControl = GameObject.Find("_global").GetComponent<NetLevelControl>();
 	}
 
 	public virtual void Update()
@@ -99,7 +99,7 @@ public class AssaultWaveGenerator : MonoBehaviour
 		// Counter equals line count, so a trailing newline in the file adds an empty entry and one
 		// extra enemy.
 		enemiesOnWave = spawnList.Length;
-		LevelControl.gameGui.LoadArenaStats();
+		NetLevelControl.gameGui.LoadArenaStats();
 		UpdateEnemyCount();
 	}
 
@@ -116,15 +116,15 @@ public class AssaultWaveGenerator : MonoBehaviour
 	public virtual void StartAction()
 	{
 		ArenaStatus.waveInProgress = true;
-		// Resetting first clears the previous wave's counters and the LevelControl spawner links
+		// Resetting first clears the previous wave's counters and the NetLevelControl spawner links
 		// before the new list is loaded.
 		ResetSettings();
 		CloseAllDoors();
 		SplitSettingsFile();
 		PlaceSupportNearPlayer();
 		sectorLabels.SetActive(false);
-		LevelControl.musicPlayer.StartActionMusic();
-		InGameGUI.MakeWaveMessage(GetTranslate.ByCode("WAVESTARTS"), 0);
+		NetLevelControl.musicPlayer.StartActionMusic();
+		NetGameGui.MakeWaveMessage(GetTranslate.ByCode("WAVESTARTS"), 0);
 		if (doors.Length > 0)
 		{
 			Invoke("CloseAllDoors", cameraMoveTime);
@@ -142,14 +142,14 @@ public class AssaultWaveGenerator : MonoBehaviour
 			// the agent.
 			agent.enabled = false;
 			// Places the support 0.2 units behind the player.
-			agent.transform.position = LevelControl.player.transform.position - LevelControl.player.transform.forward * 0.2f;
+			agent.transform.position = NetLevelControl.player.transform.position - NetLevelControl.player.transform.forward * 0.2f;
 			agent.enabled = true;
 		}
 	}
 
 	public virtual void EndAmbush()
 	{
-		LevelControl.musicPlayer.StopActionMusic();
+		NetLevelControl.musicPlayer.StopActionMusic();
 		if (doors.Length > 0)
 		{
 			Invoke("OpenAllDoors", cameraMoveTime);
@@ -161,7 +161,7 @@ public class AssaultWaveGenerator : MonoBehaviour
 	public virtual void FirstGeneration()
 	{
 		ambushStarted = true;
-		LevelControl.enemiesWaitingForRespawn = 0;
+		NetLevelControl.enemiesWaitingForRespawn = 0;
 		levelControl.DestroyAllEnemies();
 		if (spawners.Length > 0)
 		{
@@ -183,7 +183,7 @@ public class AssaultWaveGenerator : MonoBehaviour
 		}
 		// A kill raises enemiesWaitingForRespawn elsewhere; each queued slot spawns the next list
 		// entry, at most one per spawnTime seconds.
-		if (LevelControl.enemiesWaitingForRespawn > 0 && !(lastSpawnTimer.Seconds() <= spawnTime))
+		if (NetLevelControl.enemiesWaitingForRespawn > 0 && !(lastSpawnTimer.Seconds() <= spawnTime))
 		{
 			lastSpawnTimer.Reset();
 			PlaceNewEnemyFromList();
@@ -194,7 +194,7 @@ public class AssaultWaveGenerator : MonoBehaviour
 	{
 		// nextSpawnId is read before the increment, so it must stay below spawnList.Length here or
 		// the index throws.
-		LevelControl.enemiesWaitingForRespawn--;
+		NetLevelControl.enemiesWaitingForRespawn--;
 		string enemyPath = spawnList[nextSpawnId];
 		spawnPathCode = enemyPath;
 		nextSpawnId++;
@@ -241,7 +241,7 @@ public class AssaultWaveGenerator : MonoBehaviour
 
 	public virtual Transform GenerateNewEnemy(string type)
 	{
-		enemyPrefab = ObjectPools.GetEnemyByType(type);
+		enemyPrefab = NetObjectPools.GetEnemyByType(type);
 		if ((bool)enemyPrefab)
 		{
 			GameObject newEnemy = UnityEngine.Object.Instantiate(enemyPrefab, spawners[randomSpawner].position, spawners[randomSpawner].rotation);
@@ -316,7 +316,7 @@ public class AssaultWaveGenerator : MonoBehaviour
 
 	public static void UpdateEnemyCount()
 	{
-		InGameGUI.enemyLeftText.text = enemiesOnWave + string.Empty;
+		NetGameGui.enemyLeftText.text = enemiesOnWave + string.Empty;
 	}
 
 	public virtual void EndWave()
@@ -335,7 +335,7 @@ public class AssaultWaveGenerator : MonoBehaviour
 			// updated by SectorCleared.
 			OpenCellDoor();
 			ArenaStatus.arenaCurrentWave++;
-			InGameGUI.MakeWaveMessage(GetTranslate.ByCode("GOTOSECTOR") + " " + ArenaStatus.GetNextSector(ArenaStatus.lastSectorCleared, levelControl.currentSector), 0);
+			NetGameGui.MakeWaveMessage(GetTranslate.ByCode("GOTOSECTOR") + " " + ArenaStatus.GetNextSector(ArenaStatus.lastSectorCleared, levelControl.currentSector), 0);
 		}
 		Exp.SaveExp();
 	}
@@ -356,7 +356,7 @@ public class AssaultWaveGenerator : MonoBehaviour
 
 	public virtual void InitiateEndSequence()
 	{
-		StartCoroutine(LevelControl.gameGui.SetWinScreen());
+		StartCoroutine(NetLevelControl.gameGui.SetWinScreen());
 	}
 
 	public static void EnemyKilled()

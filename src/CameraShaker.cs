@@ -23,8 +23,8 @@ public class CameraShaker : MonoBehaviour {
 		defaultRotation = transform.localRotation;
 		lastShakeTimer = new Timer();
 		
-		// LevelControl.player must already be set when Start runs.
-		player = LevelControl.player;
+		// NetLevelControl.player must already be set when Start runs.
+		player = NetLevelControl.player;
 		lastPos = player.transform.position;
 		
 		Shake();

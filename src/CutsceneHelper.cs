@@ -18,13 +18,13 @@ public class CutsceneHelper
         }
     }
 
-    public static LevelControl FindLevelControl()
+    public static NetLevelControl FindLevelControl()
     {
-        LevelControl levelC;
+        NetLevelControl levelC;
 
         // GetComponent runs before the null check, so a missing _global object throws instead of
         // logging the error.
-        levelC = (LevelControl) GameObject.Find("_global").GetComponent<LevelControl>();
+        levelC = (NetLevelControl) GameObject.Find("_global").GetComponent<NetLevelControl>();
         if (levelC != null )
         {
             return levelC;

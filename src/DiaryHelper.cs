@@ -31,13 +31,13 @@ public class DiaryHelper : MonoBehaviour
         GameObject diary = (GameObject)Instantiate(diaryPrefab);
         StandardNoteElement stWindow = diary.GetComponent<StandardNoteElement>();
 
-        diary.transform.SetParent(LevelControl.gameGui.diaryContent);
+        diary.transform.SetParent(NetLevelControl.gameGui.diaryContent);
         stWindow.messageCode = language.text;
         stWindow.Init();
         SetDiaryPic(picCode);
 
-        LevelControl.gameGui.diaryPanel.gameObject.SetActive(true);
-        LevelControl.guiHolder.gameObject.SetActive(false);
+        NetLevelControl.gameGui.diaryPanel.gameObject.SetActive(true);
+        NetLevelControl.guiHolder.gameObject.SetActive(false);
     }
 
     /// <summary>
@@ -50,20 +50,20 @@ public class DiaryHelper : MonoBehaviour
             diaryTexture = (Resources.Load<Sprite>("Textures/Gui/PauseMenu/NoteBackground") as Sprite);
         else if (val == 1)
             diaryTexture = (Resources.Load<Sprite>("Textures/Gui/PauseMenu/NoteBackgroundLandabex") as Sprite);
-        LevelControl.gameGui.diaryPic.sprite = diaryTexture;
+        NetLevelControl.gameGui.diaryPic.sprite = diaryTexture;
     }
 
     public static void CleanOldDiary()
     {
         // Destroy is deferred to the end of the frame, so the old child still counts in childCount
         // until then.
-        if (LevelControl.gameGui.diaryContent.childCount > 0)
-            Destroy(LevelControl.gameGui.diaryContent.GetChild(0).gameObject);
+        if (NetLevelControl.gameGui.diaryContent.childCount > 0)
+            Destroy(NetLevelControl.gameGui.diaryContent.GetChild(0).gameObject);
     }
 
     public static void CloseDiary()
     {
-        LevelControl.guiHolder.gameObject.SetActive(true);
-        LevelControl.gameGui.diaryPanel.gameObject.SetActive(false);
+        NetLevelControl.guiHolder.gameObject.SetActive(true);
+        NetLevelControl.gameGui.diaryPanel.gameObject.SetActive(false);
     }
 }

@@ -90,8 +90,8 @@ public class Exp
         // the last level.
         float credit = Mathf.Round(cac.credits * cacheM * ArenaStatus.GetMultiplyers().x);
         cache += credit;
-        InGameGUI.ArenaMessage("+" + credit + "$");
-        InGameGUI.UpdateArenaStats();
+        NetGameGui.ArenaMessage("+" + credit + "$");
+        NetGameGui.UpdateArenaStats();
 
         if (lastLvl)
             return;
@@ -110,14 +110,14 @@ public class Exp
 
             SaveExp();
 
-            InGameGUI.MakeWaveMessage(GetTranslate.ByCode("LEVELUP"), 1);
+            NetGameGui.MakeWaveMessage(GetTranslate.ByCode("LEVELUP"), 1);
             // Only the pistol, auto and shotgun caps are pushed to the weapon; maxGN is not.
-            LevelControl.playerWeapon.maximumBullets.pistolBullets = maxPR;
-            LevelControl.playerWeapon.maximumBullets.autoBullets = maxBL;
-            LevelControl.playerWeapon.maximumBullets.shotgunBullets =  maxSS;
+            NetLevelControl.playerWeapon.maximumBullets.pistolBullets = maxPR;
+            NetLevelControl.playerWeapon.maximumBullets.autoBullets = maxBL;
+            NetLevelControl.playerWeapon.maximumBullets.shotgunBullets =  maxSS;
         }
 
-        InGameGUI.UpdateArenaStats();
+        NetGameGui.UpdateArenaStats();
     }
 
     public static void SaveExp()

@@ -4,9 +4,9 @@ using UnityEngine;
 [Serializable]
 public class MaxBullets
 {
-	public float autoBullets;
+	public int autoBullets;
 
-	public float pistolBullets;
+	public int pistolBullets;
 
-	public float shotgunBullets;
+	public int shotgunBullets;
 }

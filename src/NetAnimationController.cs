@@ -23,7 +23,7 @@ public class NetAnimationController : MonoBehaviour {
 	public Animation thisAnimation;
 	
 	[System.NonSerialized]
-	public System.Action currentAnimation;
+	public CompilerGenerated.bc currentAnimation;
 	[System.NonSerialized]
 	public CharacterController charCont;
 	[System.NonSerialized]

@@ -52,7 +52,7 @@ public class NetEnemySpawner : MonoBehaviour
 		}
 		// The same "type/kind" key is used for the pool lookup and the Resources path, so pool
 		// keys and prefab folders must stay in step.
-		GameObject enemyByType = ObjectPools.GetEnemyByType(generationType + "/" + firstGeneration);
+		GameObject enemyByType = NetObjectPools.GetEnemyByType(generationType + "/" + firstGeneration);
 		if (!enemyByType)
 		{
 			enemyByType = (GameObject)Resources.Load("Prefabs/Enemies/" + generationType + "/" + firstGeneration, typeof(GameObject));

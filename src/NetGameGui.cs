@@ -107,7 +107,7 @@ public class NetGameGui : MonoBehaviour
 	[System.NonSerialized]
 	public bool importantMessage;
 	[System.NonSerialized]
-	public NetJoystick joystick;
+	public UniversalJoystick joystick;
 	[System.NonSerialized]
 	public NetLevelControl levelControl;
 	[System.NonSerialized]
@@ -187,7 +187,7 @@ public class NetGameGui : MonoBehaviour
 	[System.NonSerialized]
 	public AudioSource audioSrc;
 	public AudioClip notificationSound;
-	public SplashScreen splash;
+	public NetSplashScreen splash;
 	public int nextLevel;
 	[System.NonSerialized]
 	public Transform messageHolder;
@@ -246,7 +246,7 @@ public class NetGameGui : MonoBehaviour
 			ArenaStore.Configure();
 		}
 		audioSrc = gameObject.GetComponent<AudioSource>();
-		joystick = gameObject.GetComponentInChildren<NetJoystick>();
+		joystick = gameObject.GetComponentInChildren<UniversalJoystick>();
 		logTimer = new Timer();
 		fadeTimer = new Timer();
 		logTimer.Reset();
@@ -330,7 +330,7 @@ public class NetGameGui : MonoBehaviour
 		Cursor.lockState = CursorLockMode.Locked;
 		NetPlayerDamageReciever playerDamageReciever = GlobalVar.playerDamage;
 		UpdateHealthText(playerDamageReciever.health);
-		splash = GameObject.Find("NetScreenCanvas").GetComponent<SplashScreen>();
+		splash = GameObject.Find("NetScreenCanvas").GetComponent<NetSplashScreen>();
 		if (SceneParams.arenaStatus == flag)
 		{
 			LoadArenaStats();

@@ -36,7 +36,7 @@ public class NetLevelControl : MonoBehaviour {
 	[System.NonSerialized]
 	public static NetWeaponController playerWeapon;
 	[System.NonSerialized]
-	public static PlayerDamageReciever playerDamage;
+	public static NetPlayerDamageReciever playerDamage;
 	[System.NonSerialized]
 	public static NetObjectPools objPools;
 	[System.NonSerialized]
@@ -48,7 +48,7 @@ public class NetLevelControl : MonoBehaviour {
 	[System.NonSerialized]
 	public MotorMotionInput motionInput;
 	[System.NonSerialized]
-	public NetJoystick joystick;
+	public UniversalJoystick joystick;
 	
 	[System.NonSerialized]
 	public static float uiData;
@@ -182,11 +182,11 @@ public class NetLevelControl : MonoBehaviour {
 		player = GlobalVar.playerGO;
 		playerStateMachine = GlobalVar.playerState;
 		playerWeapon = GlobalVar.playerWeapon;
-		playerDamage = player.GetComponent<PlayerDamageReciever>();
+		playerDamage = player.GetComponent<NetPlayerDamageReciever>();
 		playerWeapon.ForceStart ();
 		objPools = GetComponent<NetObjectPools>();
 		motionInput = GlobalVar.motionInput;
-		joystick = gameObject.GetComponentInChildren<NetJoystick>();
+		joystick = gameObject.GetComponentInChildren<UniversalJoystick>();
 		playerWeapon.maximumBullets.autoBullets = @params.maxBullets;
 		playerWeapon.maximumBullets.pistolBullets = @params.maxMm42;
 		playerWeapon.maximumBullets.shotgunBullets = @params.maxShells;
@@ -284,9 +284,9 @@ public class NetLevelControl : MonoBehaviour {
 		string shotgun = null;
 		
 		if ((UnityEngine.Object)playerWeapon.weapons[1]) {
-			pistol = ((ProtoWeapon)((GameObject)((Transform)playerWeapon.weapons[2]).gameObject).GetComponent<ProtoWeapon>()).id + string.Empty;
+			pistol = ((NetWeapon)((GameObject)((Transform)playerWeapon.weapons[2]).gameObject).GetComponent<NetWeapon>()).id + string.Empty;
 			if ((UnityEngine.Object)playerWeapon.weapons[3]) {
-				shotgun = ((ProtoWeapon)((GameObject)((Transform)playerWeapon.weapons[3]).gameObject).GetComponent<ProtoWeapon>()).id + string.Empty;
+				shotgun = ((NetWeapon)((GameObject)((Transform)playerWeapon.weapons[3]).gameObject).GetComponent<NetWeapon>()).id + string.Empty;
 			} else {
 				shotgun = "0";
 			}
@@ -430,8 +430,8 @@ public class NetLevelControl : MonoBehaviour {
 		for (int i = 0; i < (int)availSpawnersArray.Length; i++) {
 			spawnerSpawner = ((GameObject)((Transform)availSpawnersArray[i]).gameObject).GetComponent<NetEnemySpawner>() as NetEnemySpawner;
 			for (int l = 0; l < spawnerSpawner.generationLimit; l++) {
-				Transform gEnemy = ((EnemySpawner)((GameObject)((Transform)availSpawnersArray[i]).gameObject).GetComponent<EnemySpawner>() as EnemySpawner).GenerateNewEnemy();
-				((MainDamageReciever)((GameObject)((Transform)gEnemy).gameObject).GetComponent<MainDamageReciever>() as MainDamageReciever).levelControl = ((LevelControl)((GameObject)this.gameObject).GetComponent<LevelControl>() as LevelControl);
+				Transform gEnemy = ((NetEnemySpawner)((GameObject)((Transform)availSpawnersArray[i]).gameObject).GetComponent<NetEnemySpawner>() as NetEnemySpawner).GenerateNewEnemy();
+				((MainDamageReciever)((GameObject)((Transform)gEnemy).gameObject).GetComponent<MainDamageReciever>() as MainDamageReciever).levelControl = ((NetLevelControl)((GameObject)this.gameObject).GetComponent<NetLevelControl>() as NetLevelControl);
 				((UnityEngine.Object)((GameObject)((Transform)gEnemy).gameObject)).name = ((UnityEngine.Object)((GameObject)((Transform)gEnemy).gameObject)).name + " no " + i;
 				enemiesOnSector[enemyVarId] = gEnemy;
 				enemyVarId = ChangeToNextId(enemyVarId, maxEnemiesInSector);
@@ -440,10 +440,10 @@ public class NetLevelControl : MonoBehaviour {
 	}
 
 	public virtual Transform GenerateEnemyAtRuntime ( Transform mSpawner ) {
-		EnemySpawner spawnerSpawner = null;
-		spawnerSpawner = ((GameObject)((Transform)mSpawner).gameObject).GetComponent<EnemySpawner>() as EnemySpawner;
+		NetEnemySpawner spawnerSpawner = null;
+		spawnerSpawner = ((GameObject)((Transform)mSpawner).gameObject).GetComponent<NetEnemySpawner>() as NetEnemySpawner;
 		Transform gEnemy = spawnerSpawner.GenerateNewEnemy();
-		((MainDamageReciever)((GameObject)((Transform)gEnemy).gameObject).GetComponent<MainDamageReciever>() as MainDamageReciever).levelControl = ((LevelControl)((GameObject)this.gameObject).GetComponent<LevelControl>() as LevelControl);
+		((MainDamageReciever)((GameObject)((Transform)gEnemy).gameObject).GetComponent<MainDamageReciever>() as MainDamageReciever).levelControl = ((NetLevelControl)((GameObject)this.gameObject).GetComponent<NetLevelControl>() as NetLevelControl);
 		// The array grows by one, so the new enemy takes part in later respawn searches.
 		UnityScript.Lang.Array futureList = new UnityScript.Lang.Array();
 		for (int i = 0; i < enemiesOnSector.Length; i++) futureList.Add(enemiesOnSector[i]);
@@ -548,7 +548,7 @@ public class NetLevelControl : MonoBehaviour {
 	/// first, then living ones, then new ones are generated, until there is one enemy per spawner.
 	/// </summary>
 	public virtual void ManualPlaceEnemies ( Transform[] spawners ) {
-		EnemySpawner spawnerSpawner = ((GameObject)((Transform)spawners[0]).gameObject).GetComponent<EnemySpawner>() as EnemySpawner;
+		NetEnemySpawner spawnerSpawner = ((GameObject)((Transform)spawners[0]).gameObject).GetComponent<NetEnemySpawner>() as NetEnemySpawner;
 		int spawnerLimitCounter = spawners.Length;
 		UnityScript.Lang.Array readySpawners = new UnityScript.Lang.Array();
 		UnityScript.Lang.Array waitSpawners = new UnityScript.Lang.Array();

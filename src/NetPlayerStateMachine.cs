@@ -29,7 +29,7 @@ public class NetPlayerStateMachine : MonoBehaviour
 		fallTimer = new Timer();
 		this.@global = GlobalVar.netGlobal;
 		this.inGameGui = GlobalVar.gameGui;
-		damage = (PlayerDamageReciever)base.GetComponent(typeof(PlayerDamageReciever));
+		damage = (NetPlayerDamageReciever)base.GetComponent(typeof(NetPlayerDamageReciever));
 		charMot = (CharacterMotor)base.GetComponent("CharacterMotor");
 		aniCont = (NetAnimationController)base.GetComponent(typeof(NetAnimationController));
 		charCont = (CharacterController)base.GetComponent(typeof(CharacterController));
@@ -670,7 +670,7 @@ public class NetPlayerStateMachine : MonoBehaviour
 		NetPlayerStateMachine.stateMachine.joystick.TryToDisaim();
 		NetPlayerStateMachine.stateMachine.charMot.movement.velocity = Vector3.zero;
 		NetPlayerStateMachine.stateMachine.motion.motor.canControl = false;
-		((Component)LevelControl.guiHolder).gameObject.SetActive(false);
+		((Component)NetLevelControl.guiHolder).gameObject.SetActive(false);
 		NetPlayerStateMachine.cameraDestObj = destination;
 		NetPlayerStateMachine.cameraTimeToMove = timeToMove;
 		NetPlayerStateMachine.cameraTimeToHold = timeToHold;
@@ -725,7 +725,7 @@ public class NetPlayerStateMachine : MonoBehaviour
 			// Wait.
 			NetPlayerStateMachine.stateMachine.LockState();
 			NetPlayerStateMachine.stateMachine.motion.motor.canControl = true;
-			((Component)LevelControl.guiHolder).gameObject.SetActive(true);
+			((Component)NetLevelControl.guiHolder).gameObject.SetActive(true);
 			NetPlayerStateMachine.stateMachine.EnablePlayerAndCameraControl();
 			NetPlayerStateMachine.stateMachine.UnlockState();
 			NetPlayerStateMachine.currentAction = new CompilerGenerated.bc(NetPlayerStateMachine.Wait);
@@ -761,7 +761,7 @@ public class NetPlayerStateMachine : MonoBehaviour
 	public UniversalJoystick joystick;
 
 	[NonSerialized]
-	public PlayerDamageReciever damage;
+	public NetPlayerDamageReciever damage;
 
 	[NonSerialized]
 	public int lastWeaponSlot;

@@ -76,7 +76,7 @@ public class NetSplashScreen : MonoBehaviour
 	{
 		// Pausing stays blocked while any fade runs. It is allowed again only when the fade
 		// finishes.
-		LevelControl.allowPause = false;
+		NetLevelControl.allowPause = false;
 		fadeTime = 2;
 		black.gameObject.SetActive(true);
 		fadeTimer.Reset();
@@ -108,16 +108,16 @@ public class NetSplashScreen : MonoBehaviour
 		// The overlay is turned off only at the end of the fade, so it covers the scene until the
 		// fade is complete.
 		black.gameObject.SetActive(false);
-		LevelControl.allowPause = true;
+		NetLevelControl.allowPause = true;
 		currentAction = Wait;
 	}
 
 	public virtual void ShowRestartSplash()
 	{
 		fadeTime = 1;
-		LevelControl.gameGui.CloseMenu();
+		NetLevelControl.gameGui.CloseMenu();
 		black.gameObject.SetActive(true);
-		LevelControl.allowPause = false;
+		NetLevelControl.allowPause = false;
 		fadeTimer.Reset();
 		currentAction = FadeIn;
 		currentA = 0;
@@ -126,8 +126,8 @@ public class NetSplashScreen : MonoBehaviour
 	public virtual void ShowNextLevelSplash(int next)
 	{
 		fadeTime = 1;
-		LevelControl.allowPause = false;
-		LevelControl.gameGui.CloseMenu();
+		NetLevelControl.allowPause = false;
+		NetLevelControl.gameGui.CloseMenu();
 		black.gameObject.SetActive(true);
 		picture.sprite = levelSplashes[next];
 		fadeTimer.Reset();
@@ -157,7 +157,7 @@ public class NetSplashScreen : MonoBehaviour
             return;
 		}
 		// The fade-in ends with the overlay left on, so the screen stays covered.
-		LevelControl.allowPause = true;
+		NetLevelControl.allowPause = true;
 		currentAction = Wait;
 	}
 

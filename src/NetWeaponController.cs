@@ -353,7 +353,7 @@ public class NetWeaponController : MonoBehaviour
 	{
 		sound.PlayOneShot(medpackSound);
 		gotHealthPack = 1;
-		LevelControl.gameGui.SetHealthPack(true);
+		NetLevelControl.gameGui.SetHealthPack(true);
 		state.inGameGui.LogMessage(state.inGameGui.GetMenuTranslatedString("HEALTHPICK"), 2, false);
 	}
 
@@ -370,7 +370,7 @@ public class NetWeaponController : MonoBehaviour
 
 			state.StartHealing();
 			gotHealthPack = 0;
-			LevelControl.gameGui.SetHealthPack(false);
+			NetLevelControl.gameGui.SetHealthPack(false);
 		}
 	}
 

@@ -24,12 +24,12 @@ public class NoteHelper : System.Object
 
     public static void RemoveNote(string code)
     {
-        LevelControl.gameGui.RemoveObjectiveByCode(code);
+        NetLevelControl.gameGui.RemoveObjectiveByCode(code);
     }
 
     public static void RemoveAllNotes()
     {
-        LevelControl.gameGui.RemoveAllObjectives();
+        NetLevelControl.gameGui.RemoveAllObjectives();
     }
 
     /// <summary>
@@ -37,16 +37,16 @@ public class NoteHelper : System.Object
     /// </summary>
     public static void AddSMS (string code)
     {
-        LevelControl.gameGui.AddNewSMS(code, false);
+        NetLevelControl.gameGui.AddNewSMS(code, false);
     }
 
     public static void AddNoteSMS(string code)
     {
-        LevelControl.gameGui.AddNewSMS(code, true);
+        NetLevelControl.gameGui.AddNewSMS(code, true);
     }
 
     public static void AddMMS(string code, Sprite pic)
     {
-        LevelControl.gameGui.AddNewMMS(code, pic);
+        NetLevelControl.gameGui.AddNewMMS(code, pic);
     }
 }

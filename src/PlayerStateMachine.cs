@@ -22,13 +22,13 @@ public class PlayerStateMachine : MonoBehaviour
 	public GameObject global;
 
 	[System.NonSerialized]
-	public InGameGUI inGameGui;
+	public NetGameGui inGameGui;
 
 	[System.NonSerialized]
 	public UniversalJoystick joystick;
 
 	[System.NonSerialized]
-	public PlayerDamageReciever damage;
+	public NetPlayerDamageReciever damage;
 
 	[System.NonSerialized]
 	public int lastWeaponSlot;
@@ -130,8 +130,8 @@ public class PlayerStateMachine : MonoBehaviour
 		cameraTimer = new Timer();
 		fallTimer = new Timer();
 		global = GameObject.Find("_global");
-		inGameGui = global.GetComponent<InGameGUI>();
-		damage = GetComponent<PlayerDamageReciever>();
+		inGameGui = global.GetComponent<NetGameGui>();
+		damage = GetComponent<NetPlayerDamageReciever>();
 		charMot = (CharacterMotor)GetComponent("CharacterMotor");
 		weaponCont = (WeaponController)GetComponent("WeaponController");
 		motion = (MotorMotionInput)GetComponent("MotorMotionInput");
@@ -695,7 +695,7 @@ public class PlayerStateMachine : MonoBehaviour
 		stateMachine.joystick.TryToDisaim();
 		stateMachine.charMot.movement.velocity = UnityEngine.Vector3.zero;
 		stateMachine.motion.motor.canControl = false;
-		LevelControl.guiHolder.gameObject.SetActive(false);
+		NetLevelControl.guiHolder.gameObject.SetActive(false);
 		cameraDestObj = destination;
 		cameraTimeToMove = timeToMove;
 		cameraTimeToHold = timeToHold;
@@ -747,7 +747,7 @@ public class PlayerStateMachine : MonoBehaviour
 			// after the camera returns.
 			stateMachine.LockState();
 			stateMachine.motion.motor.canControl = true;
-			LevelControl.guiHolder.gameObject.SetActive(true);
+			NetLevelControl.guiHolder.gameObject.SetActive(true);
 			stateMachine.EnablePlayerAndCameraControl();
 			stateMachine.UnlockState();
 			currentAction = new System.Action(Wait);

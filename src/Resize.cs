@@ -17,7 +17,7 @@ public class Resize
     /// </summary>
     public static Rect WidthRelative(Transform item, bool resize)
     {
-        vrIsOn = InGameGUI.vr;
+        vrIsOn = NetGameGui.vr;
         GUITexture tex = item.GetComponent<GUITexture>();
 	    float x = (Screen.width / (editorResolutoin.x / tex.pixelInset.x));
 	    float y = (Screen.width / (editorResolutoin.x / tex.pixelInset.y));
@@ -44,7 +44,7 @@ public class Resize
     /// </summary>
     public static Rect ScreenRelative(Transform item, bool resize)
     {
-        vrIsOn = InGameGUI.vr;
+        vrIsOn = NetGameGui.vr;
         GUITexture tex = item.GetComponent<GUITexture>();
         float x = (Screen.width / (editorResolutoin.x / tex.pixelInset.x));
         float y = (Screen.height / (editorResolutoin.y / tex.pixelInset.y));
@@ -69,7 +69,7 @@ public class Resize
     /// </summary>
     public static void CenteredPosition(Transform item, Vector2 position)
     {
-        vrIsOn = InGameGUI.vr;
+        vrIsOn = NetGameGui.vr;
         GUITexture tex = item.GetComponent<GUITexture>();
         float x = (position.x  - tex.pixelInset.width/2);
         float y = (position.y - tex.pixelInset.height/2);
@@ -84,7 +84,7 @@ public class Resize
 
     public static void Text(Transform item)
     {
-        vrIsOn = InGameGUI.vr;
+        vrIsOn = NetGameGui.vr;
         GUIText tex = item.GetComponent<GUIText>();
         float x = (Screen.width / (editorResolutoin.x / tex.pixelOffset.x));
         float y = (Screen.height / (editorResolutoin.y / tex.pixelOffset.y));

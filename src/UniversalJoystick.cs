@@ -7,9 +7,9 @@ public partial class UniversalJoystick : MonoBehaviour
         [NonSerialized]
         public static MotorMotionInput motionInput;
         [NonSerialized]
-        public WeaponController weaponScript;
+        public NetWeaponController weaponScript;
         [NonSerialized]
-        public PlayerStateMachine state;
+        public NetPlayerStateMachine state;
         [NonSerialized]
         public GameObject player;
         [NonSerialized]
@@ -79,7 +79,7 @@ public partial class UniversalJoystick : MonoBehaviour
         public Vector2 aimingData;
         [NonSerialized]
         public bool switchingWeapon;
-        public InGameGUI mainGui;
+        public NetGameGui mainGui;
         public ControlKeys controlKeys;
         [NonSerialized]
         public static int moveTouchId = -1;
@@ -99,11 +99,11 @@ public partial class UniversalJoystick : MonoBehaviour
             // sensivity is the value used for drag-to-turn. It starts as the look sensitivity, and
             // TryToDisaim restores it to that value.
             sensivity = viewSensivity;
-            mainGui = transform.root.gameObject.GetComponent<InGameGUI>();
+            mainGui = transform.root.gameObject.GetComponent<NetGameGui>();
             player = GameObject.Find("Player");
             motionInput = ((MotorMotionInput)(player.GetComponent("MotorMotionInput")));
-            weaponScript = ((WeaponController)(player.GetComponent("WeaponController")));
-            state = ((PlayerStateMachine)(player.GetComponent("PlayerStateMachine")));
+            weaponScript = ((NetWeaponController)(player.GetComponent("NetWeaponController")));
+            state = ((NetPlayerStateMachine)(player.GetComponent("NetPlayerStateMachine")));
             joystickFrame = transform.Find("JoystickFrame");
             joystickButton = transform.Find("JoystickButton");
             joystickButtonGui = joystickButton.GetComponent<GUITexture>();

@@ -4,7 +4,7 @@ using UnityScript.Lang;
 using Boo.Lang.Runtime;
 
 /// <summary>
-/// Slot 0 holds the melee weapon and slot 1 the default weapon from WeaponLoader id 0. Pickups fill
+/// Slot 0 holds the melee weapon and slot 1 the default weapon from NetWeaponLoader id 0. Pickups fill
 /// slots 2 and up, so emptySlots counts only those.
 /// </summary>
 [System.Serializable]
@@ -68,7 +68,7 @@ public class WeaponController : MonoBehaviour {
 	[NonSerialized]
 	public GameObject aimButton;
 
-	public ProtoWeapon currentWeaponScript;
+	public NetWeapon currentWeaponScript;
 
 	public MaxBullets maximumBullets = new MaxBullets();
 
@@ -120,7 +120,7 @@ public class WeaponController : MonoBehaviour {
 	public Timer lastAttackTimer;
 
 	[NonSerialized]
-	public ObjectPools globalPool;
+	public NetObjectPools globalPool;
 
 	[NonSerialized]
 	public GameObject enemy;
@@ -159,7 +159,7 @@ public class WeaponController : MonoBehaviour {
 		state = (PlayerStateMachine) GetComponent("PlayerStateMachine");
 		motionInput = (MotorMotionInput) GetComponent("MotorMotionInput");
 		// Needs state, so it must come after the PlayerStateMachine lookup.
-		globalPool = state.@global.GetComponent<ObjectPools>();
+		globalPool = state.@global.GetComponent<NetObjectPools>();
 		// With the default totalSlots of 4 this gives emptySlots = 2. An array assigned in the
 		// Inspector keeps its serialized emptySlots.
 		if (weapons == null)
@@ -178,7 +178,7 @@ public class WeaponController : MonoBehaviour {
 		grenade = (GameObject) Resources.Load("Prefabs/Weapons/Grenade", typeof(GameObject));
 		// The default weapon is added last, so slot 1 is the current weapon after Start.
 		AddSpecial(melee, 0);
-		AddSpecial(WeaponLoader.GetWeaponById(0), 1);
+		AddSpecial(NetWeaponLoader.GetWeaponById(0), 1);
 		// Inverts the mask. 256 is 1 << 8, so ignoreLayer ends up hitting every layer except 8.
 		ignoreLayer = ~ignoreLayer;
 		reactionTimer = new Timer();
@@ -350,7 +350,7 @@ public class WeaponController : MonoBehaviour {
 	public virtual void AddHealthPack() {
 		sound.PlayOneShot(medpackSound);
 		gotHealthPack = 1;
-		LevelControl.gameGui.SetHealthPack(true);
+		NetLevelControl.gameGui.SetHealthPack(true);
 		state.inGameGui.LogMessage(state.inGameGui.GetMenuTranslatedString("HEALTHPICK"), 2, false);
 	}
 
@@ -367,7 +367,7 @@ public class WeaponController : MonoBehaviour {
 			}
 			state.StartHealing();
 			gotHealthPack = 0;
-			LevelControl.gameGui.SetHealthPack(false);
+			NetLevelControl.gameGui.SetHealthPack(false);
 		}
 	}
 
@@ -601,7 +601,7 @@ public class WeaponController : MonoBehaviour {
 			}
 			if (RuntimeServices.EqualityOperator(i == slot, true) && weapons[i] != null)
 			{
-				currentWeaponScript = weapons[i].GetComponent<ProtoWeapon>();
+				currentWeaponScript = weapons[i].GetComponent<NetWeapon>();
 				currentWeaponScript.Setup();
 				currentWeapon = i;
 			}
@@ -616,8 +616,8 @@ public class WeaponController : MonoBehaviour {
 	public virtual void ReplaceWeapon() {
 		// A fresh copy of the held weapon is dropped where the pickup was. The held one is
 		// destroyed and the pickup takes its slot, so emptySlots is unchanged.
-		Transform spawnModel = WeaponLoader.GetWeaponById(currentWeaponScript.id);
-		spawnModel.GetComponent<ProtoWeapon>().PrepareToLoad();
+		Transform spawnModel = NetWeaponLoader.GetWeaponById(currentWeaponScript.id);
+		spawnModel.GetComponent<NetWeapon>().PrepareToLoad();
 		spawnModel.position = hittedObject.position;
 		spawnModel.rotation = hittedObject.rotation;
 		UnityEngine.Object.Destroy(weapons[currentWeapon].gameObject);
@@ -625,7 +625,7 @@ public class WeaponController : MonoBehaviour {
 		weapons[currentWeapon] = weaponInHand;
 		weaponInHand.tag = "Null";
 		weaponInHand.parent = handTransform;
-		currentWeaponScript = weaponInHand.GetComponent<ProtoWeapon>();
+		currentWeaponScript = weaponInHand.GetComponent<NetWeapon>();
 		currentWeaponScript.Setup();
 		currentWeaponScript.UpdateTotalBullets();
 	}
