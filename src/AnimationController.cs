@@ -482,6 +482,11 @@ public class AnimationController : MonoBehaviour {
 		thisAnimation.CrossFade("RickUseHealthpackInj", 0.2f);
 	}
 	
+	public virtual void AnimateGettingHit () {
+		thisAnimation["RickGetHit"].normalizedTime = 0;
+		thisAnimation.CrossFade("RickGetHit", 0.1f);
+	}
+	
 	public virtual void StartFalling () {
 		thisAnimation.CrossFade("Falling", 0.1f);
 	}

@@ -56,7 +56,7 @@ public class CameraShaker : MonoBehaviour {
 		
 		randRotVal *= multiplier;
 		
-		Vector3 rotVector = new Vector3(defaultRotation.x + randRotVal, defaultRotation.y, defaultRotation.z);
+		Vector3 rotVector = defaultRotation.eulerAngles + new Vector3(randRotVal, 0, 0);
 		
 		qRot = Quaternion.Euler (rotVector.x, rotVector.y, rotVector.z);
 		

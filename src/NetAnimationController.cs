@@ -474,6 +474,11 @@ public class NetAnimationController : MonoBehaviour {
 		thisAnimation.CrossFade("RickUseHealthpackInj", 0.2f);
 	}
 	
+	public virtual void AnimateGettingHit () {
+		thisAnimation["RickGetHit"].normalizedTime = 0;
+		thisAnimation.CrossFade("RickGetHit", 0.1f);
+	}
+	
 	public virtual void StartFalling () {
 		thisAnimation.CrossFade("Falling", 0.1f);
 	}

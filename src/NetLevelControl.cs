@@ -87,6 +87,7 @@ public class NetLevelControl : MonoBehaviour {
 	[System.NonSerialized]
 	public static int startFromSector = 0;
 	public SceneParams @params;
+	public static SceneParams staticParams;
 	
 
 	public NetLevelControl () {
@@ -169,6 +170,7 @@ public class NetLevelControl : MonoBehaviour {
 
 	public virtual void LoadSceneParameters () {
 		@params = GameObject.Find("_SceneParameters").GetComponent<SceneParams>() as SceneParams;
+		staticParams = @params;
 		currentLevelCodename = @params.sceneName;
 		sectorModules = @params.sectorModules;
 		playerSpawners = @params.playerSpawners;
@@ -283,7 +285,7 @@ public class NetLevelControl : MonoBehaviour {
 		string pistol = null;
 		string shotgun = null;
 		
-		if ((UnityEngine.Object)playerWeapon.weapons[1]) {
+		if ((UnityEngine.Object)playerWeapon.weapons[2]) {
 			pistol = ((NetWeapon)((GameObject)((Transform)playerWeapon.weapons[2]).gameObject).GetComponent<NetWeapon>()).id + string.Empty;
 			if ((UnityEngine.Object)playerWeapon.weapons[3]) {
 				shotgun = ((NetWeapon)((GameObject)((Transform)playerWeapon.weapons[3]).gameObject).GetComponent<NetWeapon>()).id + string.Empty;
@@ -436,6 +438,19 @@ public class NetLevelControl : MonoBehaviour {
 				enemiesOnSector[enemyVarId] = gEnemy;
 				enemyVarId = ChangeToNextId(enemyVarId, maxEnemiesInSector);
 			}
+		}
+	}
+
+	/// <summary>
+	/// One enemy at each of the wave's spawners, scaled by the wave's multipliers.
+	/// </summary>
+	public virtual void GenerateEnemiesForArena ( Transform[] spawners, Vector2 multipliers ) {
+		enemiesOnSector = new Transform[spawners.Length];
+		for (int i = 0; i < spawners.Length; i++) {
+			Transform gEnemy = spawners[i].GetComponent<NetEnemySpawner>().GenerateNewEnemy();
+			gEnemy.GetComponent<MainDamageReciever>().levelControl = this;
+			gEnemy.SendMessage("ApplyMultiplyers", multipliers);
+			enemiesOnSector[i] = gEnemy;
 		}
 	}
 

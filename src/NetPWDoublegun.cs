@@ -111,9 +111,9 @@ public class NetPWDoublegun : NetWeapon
                         }
                     }
                 }
-                // Noise radius multiplier 15 versus 2 for single-shot weapons makes shotgun blasts
-                // audible much farther.
-                this.weaponController.LoudSphere(this.loudRadius, 15);
+                // Panic force 15 versus 2 for single-shot weapons makes shotgun blasts frighten
+                // enemies much more.
+                this.weaponController.LoudSphere(this.loudRadius, 15f);
                 this.lastShotTime = Time.time;
                 this.weaponController.sound.PlayOneShot(this.weaponSound);
                 this.bulletsInMag--;

@@ -104,8 +104,8 @@ public class NetPWShotgun : NetWeapon
                         }
                     }
                 }
-                // Multiplier 15 makes the shot far louder than the base weapon's 2.
-                this.weaponController.LoudSphere(this.loudRadius, 15);
+                // Panic force 15 makes the shot far more frightening than the base weapon's 2.
+                this.weaponController.LoudSphere(this.loudRadius, 15f);
                 this.lastShotTime = Time.time;
                 this.weaponController.sound.PlayOneShot(this.weaponSound);
                 this.bulletsInMag--;

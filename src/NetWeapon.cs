@@ -165,7 +165,7 @@ public class NetWeapon : MonoBehaviour
                         damageRec.GetDamage(param);
                     }
                 }
-                this.weaponController.LoudSphere(this.loudRadius, 2);
+                this.weaponController.LoudSphere(this.loudRadius, 2f);
                 this.lastShotTime = Time.time;
                 this.weaponController.sound.PlayOneShot(this.weaponSound);
                 this.bulletsInMag--;

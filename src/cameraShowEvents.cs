@@ -1,0 +1,7 @@
+using System;
+
+[Serializable]
+public enum cameraShowEvents
+{
+	StartAndEnd
+}

@@ -1,0 +1,11 @@
+using System;
+
+[Serializable]
+public enum gType
+{
+	Spec,
+	Thug,
+	Neutral,
+	Arena,
+	Ambush
+}

@@ -1,0 +1,10 @@
+using System;
+
+[Serializable]
+public enum resol
+{
+	original,
+	x2,
+	x3,
+	x4
+}

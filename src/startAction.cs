@@ -1,0 +1,9 @@
+using System;
+
+[Serializable]
+public enum startAction
+{
+	Idle,
+	Wait,
+	Run
+}

@@ -1,0 +1,8 @@
+// Stand-in for UnityEngine.CollisionFlags: where a CharacterController.Move touched something.
+using System;
+
+namespace UnityEngine
+{
+	[Flags]
+	public enum CollisionFlags { None = 0, Sides = 1, Above = 2, Below = 4 }
+}

@@ -1,0 +1,5 @@
+// Stand-in for UnityEngine.MeshRenderer.
+namespace UnityEngine
+{
+	public class MeshRenderer : Renderer { }
+}

@@ -1,0 +1,5 @@
+// Stand-in for UnityEngine.SkinnedMeshRenderer.
+namespace UnityEngine
+{
+	public class SkinnedMeshRenderer : Renderer { }
+}
