@@ -109,45 +109,33 @@ public static partial class LevelScene
 			Clip("Falling", 1f), Clip("FallEnd", 0.5f), Clip("FallingToDeath", 1.5f));
 	}
 
-	/// Sector modules 0-2, each with its "Spawners" and wave trigger. Sector 0 holds the first
-	/// wave, its doors and, behind cell door 1, the final wave.
+	/// Sector modules 0-2, each with its "Spawners", wave trigger, sector doors and a closed cell
+	/// door to the next sector. In sector 0 the final wave waits behind cell door 1.
 	static GameObject[] BuildSectors()
 	{
-		GameObject s0 = Sector("Sector0", Vector3.zero, firstGen.ArenaHitGuy);
-		Transform t = s0.transform;
-		SectorDoor entrance = Door("EntranceDoor", t, new Vector3(0, 0, 6), 0, typeof(SectorDoor)).GetComponent<SectorDoor>();
-		SectorDoor exit = Door("ExitDoor", t, new Vector3(0, 0, 23), 0, typeof(SectorDoor)).GetComponent<SectorDoor>();
-		exit.exitDoor = true;
-		CellDoor cell1 = Door("CellDoor1", t, new Vector3(-10, 0, 12), 1, typeof(CellDoor)).GetComponent<CellDoor>();
-		CellDoor cell2 = Door("CellDoor2", t, new Vector3(10, 0, 12), 2, typeof(CellDoor)).GetComponent<CellDoor>();
-		cell1.opened = cell2.opened = false;
-
-		AssaultWaveGenerator first = t.Find("WaveTrigger").GetComponent<AssaultWaveGenerator>();
-		first.transform.localPosition = new Vector3(0, 1, 8);
-		first.finalWave = false;
-		first.doors = new Transform[] { cell1.transform, cell2.transform };
-		first.sectorDoors = new Transform[] { entrance.transform, exit.transform };
-
-		AssaultWaveGenerator last = Trigger("FinalWaveTrigger", t, new Vector3(-14, 1, 12), first.spawners, first.sectorLabels);
+		GameObject s0 = Sector("Sector0", Vector3.zero, firstGen.ArenaHitGuy, 1, false);
+		AssaultWaveGenerator first = s0.transform.Find("WaveTrigger").GetComponent<AssaultWaveGenerator>();
+		AssaultWaveGenerator last = Trigger("FinalWaveTrigger", s0.transform, new Vector3(-14, 1, 12), first.spawners, first.sectorLabels);
 		last.sectorDoors = first.sectorDoors;
-
-		GameObject s1 = Sector("Sector1", new Vector3(0, 0, 40), firstGen.ArenaShieldGuy);
-		GameObject s2 = Sector("Sector2", new Vector3(40, 0, 40), firstGen.ArenaShieldGuy);
+		last.finalWave = true;
+		GameObject s1 = Sector("Sector1", new Vector3(0, 0, 40), firstGen.ArenaHitGuy, 2, false);
+		GameObject s2 = Sector("Sector2", new Vector3(40, 0, 40), firstGen.ArenaShieldGuy, 3, true);
 		s1.SetActive(false);
 		s2.SetActive(false);
 		return new GameObject[] { s0, s1, s2 };
 	}
 
-	/// A module with three spawners of the kind 15-20 m ahead of origin and a final-wave trigger.
-	static GameObject Sector(string name, Vector3 origin, firstGen kind)
+	/// A module: two spawners of the kind 18 m ahead, the wave trigger 8 m ahead behind the
+	/// entrance door, the exit door beyond the spawners and the cell door to sector next.
+	static GameObject Sector(string name, Vector3 origin, firstGen kind, int next, bool final)
 	{
 		GameObject sector = Make.Obj(name, null, origin);
-		Transform spawners = Make.Obj("Spawners", sector.transform).transform;
-		Vector3[] places = { new Vector3(-8, 0, 18), new Vector3(0, 0, 20), new Vector3(8, 0, 18) };
-		Transform[] list = new Transform[places.Length];
-		for (int i = 0; i < places.Length; i++)
+		Transform t = sector.transform;
+		Transform spawners = Make.Obj("Spawners", t).transform;
+		Transform[] list = new Transform[2];
+		for (int i = 0; i < list.Length; i++)
 		{
-			GameObject s = Make.Obj("Spawner" + (i + 1), spawners, places[i], typeof(MeshRenderer), typeof(NetEnemySpawner));
+			GameObject s = Make.Obj("Spawner" + (i + 1), spawners, new Vector3(i * 12 - 6, 0, 18), typeof(MeshRenderer), typeof(NetEnemySpawner));
 			s.transform.rotation = Quaternion.Euler(0, 180, 0);
 			NetEnemySpawner e = s.GetComponent<NetEnemySpawner>();
 			e.generationType = gType.Arena;
@@ -155,9 +143,17 @@ public static partial class LevelScene
 			e.generationLimit = 1;
 			list[i] = s.transform;
 		}
-		GameObject labels = Make.Obj("SectorLabels", sector.transform, new Vector3(0, 3, 12));
-		Make.Obj("Label" + name, labels.transform);
-		Trigger("WaveTrigger", sector.transform, new Vector3(0, 1, 10), list, labels);
+		GameObject labels = Make.Obj("SectorLabels", t, new Vector3(0, 3, 12));
+		Make.Obj("Label" + next, labels.transform, new Vector3(-10, 0, 0));
+		Transform entrance = Door("EntranceDoor", t, new Vector3(0, 0, 6), 0, typeof(SectorDoor)).transform;
+		Transform exit = Door("ExitDoor", t, new Vector3(0, 0, 23), 0, typeof(SectorDoor)).transform;
+		exit.GetComponent<SectorDoor>().exitDoor = true;
+		CellDoor cell = Door("CellDoor" + next, t, new Vector3(-10, 0, 12), next, typeof(CellDoor)).GetComponent<CellDoor>();
+		cell.opened = false;
+		AssaultWaveGenerator wave = Trigger("WaveTrigger", t, new Vector3(0, 1, 8), list, labels);
+		wave.finalWave = final;
+		wave.doors = new Transform[] { cell.transform };
+		wave.sectorDoors = new Transform[] { entrance, exit };
 		return sector;
 	}
 
@@ -170,7 +166,6 @@ public static partial class LevelScene
 		AssaultWaveGenerator wave = go.GetComponent<AssaultWaveGenerator>();
 		wave.spawners = spawners;
 		wave.spawnListName = "Wave1";
-		wave.finalWave = true;
 		wave.doors = new Transform[0];
 		wave.sectorDoors = new Transform[0];
 		wave.sectorLabels = labels;
@@ -225,7 +220,7 @@ public static partial class LevelScene
 		p.giveSecondaryWeapon = 0;
 		p.arena = true;
 		p.arenaName = "Arena1";
-		p.arenaOpenableSectors = new int[] { 3 };
+		p.arenaOpenableSectors = new int[] { 2, 3 };
 	}
 
 	static void BuildGlobal()
@@ -281,12 +276,13 @@ public static partial class LevelScene
 
 		GameObject lift = ActionObject("Elevator", new Vector3(-4, 0, 0), "ELEVATOR");
 		ARENAelevator elevator = Make.Get<ARENAelevator>(lift);
-		GameObject platform = Make.Obj("Platform", lift.transform, new Vector3(-1.5f, 0, 0), typeof(BoxCollider));
-		platform.GetComponent<BoxCollider>().size = new Vector3(2, 0.2f, 2);
+		// The button stands on the edge of the platform, so whoever presses it rides along.
+		GameObject platform = Make.Obj("Platform", lift.transform, new Vector3(-1, 0, 0), typeof(BoxCollider));
+		platform.GetComponent<BoxCollider>().size = new Vector3(3, 0.2f, 3);
 		platform.layer = GroundLayer;
 		elevator.elevator = platform.transform;
-		elevator.startPos = Make.Obj("StartPos", lift.transform, new Vector3(-1.5f, 0, 0)).transform;
-		elevator.endPos = Make.Obj("EndPos", lift.transform, new Vector3(-1.5f, 4, 0)).transform;
+		elevator.startPos = Make.Obj("StartPos", lift.transform, new Vector3(-1, 0, 0)).transform;
+		elevator.endPos = Make.Obj("EndPos", lift.transform, new Vector3(-1, 4, 0)).transform;
 		elevator.actionAnimation = Clip("RickPushButton", 1f);
 		elevator.thisCollider = lift.GetComponent<BoxCollider>();
 		elevator.actionMark = lift.transform.Find("ActionMark").gameObject;

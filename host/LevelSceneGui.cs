@@ -21,7 +21,7 @@ public static partial class LevelScene
 		Tex("ScreenHeal", onscreen, new Rect(0, 0, 1280, 800), new Color(0, 1, 0, 0));
 		Transform ringCanvas = Ui("DamageRingCanvas", onscreen).transform;
 		Ui("DamageRing", ringCanvas, typeof(Image)).GetComponent<Image>().color = new Color(1, 0, 0, 0);
-		Ui("CoverText", ringCanvas, typeof(Text)).SetActive(false);
+		Label("CoverText", ringCanvas, "FINDCOVER").gameObject.SetActive(false);
 		Tex("WeaponIcon", onscreen, new Rect(1080, 690, 160, 80), Color.white);
 		HudText("WeaponIconText", onscreen, new Vector2(1100, 680), "");
 		Tex("MenuIcon", onscreen, new Rect(20, 720, 60, 60), Color.white).texture = gui.menuNotesTexture;
@@ -29,8 +29,7 @@ public static partial class LevelScene
 		HudText("GrenadeIconText", onscreen, new Vector2(1150, 640), "");
 		Tex("HealthBar", onscreen, new Rect(20, 20, 200, 40), Color.white).texture = gui.healthSimpleTexture;
 		HudText("HealthText", onscreen, new Vector2(40, 50), "");
-		Make.Obj("MessageBar", onscreen, typeof(GUITexture)).SetActive(false);
-		Inset(onscreen.Find("MessageBar"), new Rect(340, 150, 600, 50), new Color(0, 0, 0, 0.5f));
+		Tex("MessageBar", onscreen, new Rect(340, 150, 600, 50), new Color(0, 0, 0, 0.5f)).gameObject.SetActive(false);
 		HudText("Message", onscreen, new Vector2(360, 185), "");
 		Tex("LogBar", onscreen, new Rect(340, 700, 600, 50), new Color(0, 0, 0, 0));
 		HudText("LogMessage", onscreen, new Vector2(360, 735), "").color = new Color(1, 1, 1, 0);
@@ -131,7 +130,7 @@ public static partial class LevelScene
 		main.SetActive(false);
 
 		GameObject death = Ui("DeathPanel", canvas, typeof(Image));
-		Label("Title", death.transform, "YOUDIED");
+		Label("Title", death.transform, "YOUAREDEAD");
 		MenuButton("RestartButton", death.transform, "RESTART", gui.RestartLevel);
 		MenuButton("QuitButton", death.transform, "QUITTOMENU", gui.Quit);
 		death.SetActive(false);
@@ -199,13 +198,8 @@ public static partial class LevelScene
 
 	static GUITexture Tex(string name, Transform parent, Rect inset, Color color)
 	{
-		return Inset(Make.Obj(name, parent, typeof(GUITexture)).transform, inset, color);
-	}
-
-	static GUITexture Inset(Transform t, Rect inset, Color color)
-	{
-		GUITexture tex = t.GetComponent<GUITexture>();
-		tex.texture = Resources.Load<Texture2D>("Textures/Gui/" + t.name);
+		GUITexture tex = Make.Obj(name, parent, typeof(GUITexture)).GetComponent<GUITexture>();
+		tex.texture = Resources.Load<Texture2D>("Textures/Gui/" + name);
 		tex.pixelInset = inset;
 		tex.color = color;
 		return tex;

@@ -41,7 +41,7 @@ public static partial class Prefabs
 
 	static GameObject HitGuy()
 	{
-		GameObject go = Bot("ArenaHitGuy", typeof(ArenaHitGuy), 100, 10, 4, 15, 1.5f, StabReactions.BackOnly);
+		GameObject go = Bot("ArenaHitGuy", typeof(ArenaHitGuy), 100, 10, 4, 10, 1.5f, StabReactions.BackOnly);
 		ArenaHitGuy bot = go.GetComponent<ArenaHitGuy>();
 		bot.attackAnimation = Clip("ArenaHitGuyAttack", 1);
 		bot.frontAni = Clip("StabFrontHitGuy", 1.6f);
@@ -63,7 +63,7 @@ public static partial class Prefabs
 	/// A shield guy: "Weapon" with "Muzzle" and "Flash", the "Shield" it shows again on revive.
 	static GameObject Shooter(string name, float health, float reward)
 	{
-		GameObject go = Bot(name, typeof(ArenaShieldGuy), health, reward, 3, 5, 3, StabReactions.BothSides);
+		GameObject go = Bot(name, typeof(ArenaShieldGuy), health, reward, 3, 3, 3, StabReactions.BothSides);
 		ArenaShieldGuy bot = go.GetComponent<ArenaShieldGuy>();
 		bot.aimAnimation = Clip(name + "Aim", 0.5f);
 		bot.shootAnimation = Clip(name + "Shoot", 0.3f);

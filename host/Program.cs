@@ -10,17 +10,22 @@ using UnityEngine.UI;
 public static class Program
 {
 	const float Settle = 0.1f;
-	const string Usage = "usage: key NAME [SECONDS] | down NAME | up NAME | mouse DX DY | click [BUTTON] | touch ID X Y | drag ID X Y | release ID | axis NAME VALUE | button PATH | slider PATH VALUE | toggle PATH on|off | wait SECONDS | screen | quit";
+	const string Usage = "usage: key NAME [SECONDS] | down NAME | up NAME | mouse DX DY | click [BUTTON] | touch ID X Y | drag ID X Y | release ID | axis NAME VALUE | button PATH | slider PATH VALUE | toggle PATH on|off | wait SECONDS | screen | where | quit";
 
-	static readonly StringBuilder pending = new StringBuilder();
+	// Log lines since the last output, each once with its count (an error repeats every frame).
+	static readonly List<string> pending = new List<string>();
+	static readonly Dictionary<string, int> counts = new Dictionary<string, int>();
 	static Dictionary<string, string> shown = new Dictionary<string, string>();
 
 	public static void Setup()
 	{
 		Engine.Reset();
+		// The settings files write decimals with a point, as the engine's players read them.
+		CultureInfo.DefaultThreadCurrentCulture = CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
 		Engine.LogLine -= OnLog;
 		Engine.LogLine += OnLog;
 		pending.Clear();
+		counts.Clear();
 		shown = new Dictionary<string, string>();
 		Engine.RegisterScene(0, MenuScene.Build);
 		Engine.RegisterScene(1, LevelScene.Build);
@@ -31,7 +36,14 @@ public static class Program
 
 	static void OnLog(string text)
 	{
-		pending.Append("log: ").Append(text).Append('\n');
+		// An exception's text: its message and the frame that threw.
+		string[] lines = text.Split('\n');
+		if (lines.Length > 1)
+			text = lines[0].TrimEnd() + " " + lines[1].Trim();
+		int n;
+		if (!counts.TryGetValue(text, out n))
+			pending.Add(text);
+		counts[text] = n + 1;
 	}
 
 	/// Applies one input line, runs the frames it implies and returns the log lines and the texts that changed.
@@ -104,7 +116,7 @@ public static class Program
 					return Flush(false) + rest + ": no button here\n";
 				if (!button.gameObject.activeInHierarchy || !button.enabled || !button.interactable)
 					return Flush(false) + rest + ": button not active or not interactable\n";
-				button.onClick.Invoke();
+				Run(button.onClick.Invoke);
 				break;
 			case "slider":
 				ok = w.Length > 2 && isNum[last];
@@ -112,7 +124,7 @@ public static class Program
 				Slider slider = Find<Slider>(head);
 				if (slider == null || !slider.gameObject.activeInHierarchy || !slider.interactable)
 					return Flush(false) + head + ": no active slider here\n";
-				slider.value = n[last];
+				Run(() => slider.value = n[last]);
 				break;
 			case "toggle":
 				ok = w.Length > 2 && (w[last] == "on" || w[last] == "off");
@@ -120,7 +132,7 @@ public static class Program
 				Toggle toggle = Find<Toggle>(head);
 				if (toggle == null || !toggle.gameObject.activeInHierarchy || !toggle.interactable)
 					return Flush(false) + head + ": no active toggle here\n";
-				toggle.isOn = w[last] == "on";
+				Run(() => toggle.isOn = w[last] == "on");
 				break;
 			case "wait":
 				ok = w.Length == 2 && isNum[1];
@@ -128,6 +140,8 @@ public static class Program
 				return Flush(false) + (ok ? "" : Usage + "\n");
 			case "screen":
 				return Flush(true);
+			case "where":
+				return Flush(false) + Where();
 			default:
 				ok = false;
 				break;
@@ -136,6 +150,19 @@ public static class Program
 			return Flush(false) + Usage + "\n";
 		Engine.RunSeconds(Settle);
 		return Flush(false);
+	}
+
+	/// A UI event's listeners, an exception logged as the engine logs a script's.
+	static void Run(Action listeners)
+	{
+		try
+		{
+			listeners();
+		}
+		catch (Exception e)
+		{
+			OnLog("Error: " + e);
+		}
 	}
 
 	/// The object path from the root, e.g. "_global/Gui/Onscreen/HealthText".
@@ -184,11 +211,30 @@ public static class Program
 		return now;
 	}
 
+	/// What the camera would show, told in words: the player, the camera and each enemy.
+	static string Where()
+	{
+		StringBuilder sb = new StringBuilder();
+		foreach (GameObject go in Engine.SceneObjects)
+		{
+			if (!go.activeInHierarchy)
+				continue;
+			MainDamageReciever enemy = go.GetComponent<MainDamageReciever>();
+			if (go.name == "Player" || go.name == "PlayerCamera" || enemy != null)
+				sb.Append(go.name).Append(" at ").Append(go.transform.position).Append(" facing ").Append(Mathf.Round(go.transform.eulerAngles.y))
+					.Append(enemy != null ? (enemy.dead ? " dead" : " health " + enemy.health) : "").Append('\n');
+		}
+		return sb.ToString();
+	}
+
 	/// The pending log lines, then the texts (all, or those changed since the last call).
 	static string Flush(bool all)
 	{
-		StringBuilder sb = new StringBuilder(pending.ToString());
+		StringBuilder sb = new StringBuilder();
+		foreach (string text in pending)
+			sb.Append("log: ").Append(text).Append(counts[text] > 1 ? " (x" + counts[text] + ")" : "").Append('\n');
 		pending.Clear();
+		counts.Clear();
 		Dictionary<string, string> now = Visible();
 		foreach (KeyValuePair<string, string> kv in now)
 		{
@@ -211,10 +257,14 @@ public static class Program
 		Engine.RunSeconds(1);
 		Console.Write(Flush(true));
 		string line;
-		while ((line = Console.ReadLine()) != null && line.Trim() != "quit")
+		while ((line = Console.ReadLine()) != null)
 		{
 			Console.WriteLine("> " + line);
+			if (line.Trim() == "quit")
+				break;
 			Console.Write(Apply(line));
 		}
+		// Like the engine on quit, the prefs are written out.
+		PlayerPrefs.Save();
 	}
 }

@@ -47,6 +47,12 @@ public class NetObjectPools : MonoBehaviour
 		// at least ten entries.
 		grenades = new GameObject[3] as GameObject[];
 		weaponIds = new int[10] as int[];
+		// The level's enemy kinds, one "type/name" line each, matched by index with their prefabs.
+		pathListFile = (TextAsset)Resources.Load("Settings/EnemyPathList", typeof(TextAsset));
+		enemyPathList = pathListFile.text.Split('\n');
+		enemies = new GameObject[enemyPathList.Length];
+		for (var i = 0; i < enemyPathList.Length; i++)
+			enemies[i] = (GameObject)Resources.Load("Prefabs/Enemies/" + enemyPathList[i], typeof(GameObject));
 	}
 
 	/// <summary>

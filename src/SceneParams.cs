@@ -45,6 +45,8 @@ public class SceneParams : MonoBehaviour
 	public virtual void Awake()
 	{
 		arenaStatus = arena;
+		// The store's sector pass buttons read these while NetGameGui wakes, before NetLevelControl loads them.
+		NetLevelControl.staticParams = this;
 		if (arenaStatus)
 		{
 			ArenaStatus.arenaMatrix = (TextAsset)Resources.Load("Settings/ArenaMatrix" + arenaName, typeof(TextAsset));

@@ -71,9 +71,9 @@ namespace UnityEngine
 			{
 				// An absolute path starts at a root object of the scene.
 				string[] p = n.Substring(1).Split(new[] { '/' }, 2);
-				GameObject r = Scene.objects.Find(g => !g.destroyed && g.trans.parent == null && g.name == p[0]);
+				GameObject r = Scene.objects.Find(g => !g.destroyed && g.transform.parent == null && g.name == p[0]);
 				if (r == null) return null;
-				return p.Length == 1 ? r.trans : r.trans.Find(p[1]);
+				return p.Length == 1 ? r.transform : r.transform.Find(p[1]);
 			}
 			foreach (string part in n.Split('/'))
 			{

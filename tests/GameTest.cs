@@ -1,0 +1,64 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Text;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+/// Starts the game as the README's start command does (prefs in memory) and plays typed input lines.
+public abstract class GameTest
+{
+	static List<string> current;
+	protected readonly List<string> log = new List<string>();
+
+	static GameTest()
+	{
+		Engine.LogLine += line => current?.Add(line);
+	}
+
+	protected GameTest()
+	{
+		current = log;
+		Program.Setup();
+		Engine.LoadLevel(0);
+		Engine.RunSeconds(0.5f);
+	}
+
+	/// From the menu into the arena level, past the splash.
+	protected void EnterLevel()
+	{
+		Play("button Menu Canvas/PlayButton", "wait 3");
+	}
+
+	/// Applies the lines as typed input; returns what the host printed.
+	protected string Play(params string[] lines)
+	{
+		StringBuilder sb = new StringBuilder();
+		foreach (string line in lines)
+			sb.Append(Program.Apply(line));
+		return sb.ToString();
+	}
+
+	/// The object at a path from its root, active or not.
+	protected static GameObject Obj(string path)
+	{
+		return Engine.SceneObjects.FirstOrDefault(g => Program.PathOf(g.transform) == path);
+	}
+
+	protected static T Comp<T>(string path) where T : Component
+	{
+		return Obj(path).GetComponent<T>();
+	}
+
+	protected static string Text(string path)
+	{
+		return Comp<UnityEngine.UI.Text>(path).text;
+	}
+
+	protected void NoErrors()
+	{
+		Assert.DoesNotContain(log, l => l.StartsWith("Error"));
+	}
+}
