@@ -36,8 +36,8 @@ public static partial class LevelScene
 		ground.GetComponent<BoxCollider>().size = new Vector3(80, 1, 80);
 		ground.layer = GroundLayer;
 
-		Transform holder = Make.Obj("CameraHolder", null, new Vector3(0.4f, 1.6f, 0)).transform;
-		GameObject cam = Make.Obj("PlayerCamera", holder, new Vector3(0, 0, -3), typeof(Camera), typeof(CameraShaker));
+		Transform holder = Make.Obj("CameraHolder", null, new Vector3(0.5f, 1.6f, 0)).transform;
+		GameObject cam = Make.Obj("PlayerCamera", holder, new Vector3(0, 0, -3), typeof(Camera), typeof(CameraShaker), typeof(Screener), typeof(Qtest));
 		Make.Obj("PlayerCameraRigth", cam.transform, typeof(Camera)).SetActive(false);
 
 		BuildPlayer();
@@ -46,6 +46,8 @@ public static partial class LevelScene
 		BuildGlobal();
 		BuildSplash();
 		BuildActions();
+		BuildItems();
+		BuildCutscene();
 	}
 
 	static void BuildPlayer()
@@ -63,7 +65,11 @@ public static partial class LevelScene
 		Transform hips = Make.Obj("Hips", Make.Obj("metarig", p.transform).transform, new Vector3(0, 1, 0)).transform;
 		Make.Obj("PistolHolder", Make.Obj("RightUpLeg", hips).transform);
 		Make.Obj("DefaultPistolHolder", Make.Obj("LeftUpLeg", hips).transform);
-		Transform spine2 = Make.Obj("Spine2", Make.Obj("Spine1", Make.Obj("Spine", hips).transform).transform, new Vector3(0, 0.4f, 0)).transform;
+		// Spine1's axes are turned -90 degrees about Z from the body's, as NetAnimationController expects.
+		Transform spine1 = Make.Obj("Spine1", Make.Obj("Spine", hips).transform).transform;
+		spine1.localRotation = Quaternion.Euler(0, 0, -90);
+		Transform spine2 = Make.Obj("Spine2", spine1, new Vector3(-0.4f, 0, 0)).transform;
+		spine2.localRotation = Quaternion.Euler(0, 0, 90);
 		Make.Obj("Head", Make.Obj("Neck", spine2, new Vector3(0, 0.3f, 0)).transform, new Vector3(0, 0.2f, 0));
 		Make.Obj("LeftShoulder", spine2);
 		Transform hand = Make.Obj("RightHand", Make.Obj("RightForeArm", Make.Obj("RightArm", Make.Obj("RightShoulder", spine2).transform).transform).transform).transform;
@@ -109,8 +115,9 @@ public static partial class LevelScene
 			Clip("Falling", 1f), Clip("FallEnd", 0.5f), Clip("FallingToDeath", 1.5f));
 	}
 
-	/// Sector modules 0-2, each with its "Spawners", wave trigger, sector doors and a closed cell
-	/// door to the next sector. In sector 0 the final wave waits behind cell door 1.
+	/// Sector modules 0-2 along +z, each with its "Spawners", wave trigger, sector doors and a
+	/// closed cell door to the next sector just past its trigger. In sector 0 the final wave waits
+	/// behind cell door 1.
 	static GameObject[] BuildSectors()
 	{
 		GameObject s0 = Sector("Sector0", Vector3.zero, firstGen.ArenaHitGuy, 1, false);
@@ -118,8 +125,8 @@ public static partial class LevelScene
 		AssaultWaveGenerator last = Trigger("FinalWaveTrigger", s0.transform, new Vector3(-14, 1, 12), first.spawners, first.sectorLabels);
 		last.sectorDoors = first.sectorDoors;
 		last.finalWave = true;
-		GameObject s1 = Sector("Sector1", new Vector3(0, 0, 40), firstGen.ArenaHitGuy, 2, false);
-		GameObject s2 = Sector("Sector2", new Vector3(40, 0, 40), firstGen.ArenaShieldGuy, 3, true);
+		GameObject s1 = Sector("Sector1", new Vector3(0, 0, 6), firstGen.ArenaHitGuy, 2, false);
+		GameObject s2 = Sector("Sector2", new Vector3(0, 0, 12), firstGen.ArenaShieldGuy, 3, true);
 		s1.SetActive(false);
 		s2.SetActive(false);
 		return new GameObject[] { s0, s1, s2 };
@@ -148,8 +155,11 @@ public static partial class LevelScene
 		Transform entrance = Door("EntranceDoor", t, new Vector3(0, 0, 6), 0, typeof(SectorDoor)).transform;
 		Transform exit = Door("ExitDoor", t, new Vector3(0, 0, 23), 0, typeof(SectorDoor)).transform;
 		exit.GetComponent<SectorDoor>().exitDoor = true;
-		CellDoor cell = Door("CellDoor" + next, t, new Vector3(-10, 0, 12), next, typeof(CellDoor)).GetComponent<CellDoor>();
+		CellDoor cell = Door("CellDoor" + next, t, new Vector3(0, 0, 12), next, typeof(CellDoor), typeof(BoxCollider)).GetComponent<CellDoor>();
 		cell.opened = false;
+		BoxCollider pass = cell.GetComponent<BoxCollider>();
+		pass.isTrigger = true;
+		pass.size = new Vector3(6, 2, 1);
 		AssaultWaveGenerator wave = Trigger("WaveTrigger", t, new Vector3(0, 1, 8), list, labels);
 		wave.finalWave = final;
 		wave.doors = new Transform[] { cell.transform };
@@ -173,10 +183,10 @@ public static partial class LevelScene
 	}
 
 	/// A door frame with its sliding leaf "Door"; it starts open.
-	static GameObject Door(string name, Transform parent, Vector3 pos, int destination, Type kind)
+	static GameObject Door(string name, Transform parent, Vector3 pos, int destination, params Type[] kind)
 	{
 		GameObject go = Make.Obj(name, parent, pos, kind);
-		CellDoor door = (CellDoor)go.GetComponent(kind);
+		CellDoor door = (CellDoor)go.GetComponent(kind[0]);
 		door.door = Make.Obj("Door", go.transform, new Vector3(0, 1.5f, 0)).transform;
 		door.destinationSector = destination;
 		door.opened = true;
@@ -233,8 +243,14 @@ public static partial class LevelScene
 		gui.healthSimpleTexture = Resources.Load<Texture2D>("Textures/Gui/HealthSimple");
 		gui.healthPackTexture = Resources.Load<Texture2D>("Textures/Gui/HealthPack");
 		gui.notificationSound = Sound("Gui/Notification");
+		// As the inspector saves it: an empty list until the first enemies are made.
+		global.GetComponent<NetLevelControl>().enemiesOnSector = new Transform[0];
 		NetObjectPools pools = global.GetComponent<NetObjectPools>();
-		pools.wallHoles = new GameObject[0];
+		// The bullet hole decals, parked out of sight until placed.
+		Transform holes = Make.Obj("BulletHoles", global.transform, new Vector3(0, -100, 0)).transform;
+		pools.wallHoles = new GameObject[3];
+		for (int i = 0; i < pools.wallHoles.Length; i++)
+			pools.wallHoles[i] = Make.Obj("Hole" + i, holes);
 		pools.scnParams = GameObject.Find("_SceneParameters").GetComponent<SceneParams>();
 
 		MusicPlayer music = Make.Obj("MusicPlayer", global.transform, typeof(AudioSource), typeof(MusicPlayer)).GetComponent<MusicPlayer>();
@@ -261,16 +277,16 @@ public static partial class LevelScene
 	/// and the elevator (items layer, tagged Action, with their Description code).
 	static void BuildActions()
 	{
-		ActionObject("StoreTerminal", new Vector3(0, 0, 2.2f), "STORE");
+		Make.Get<ArenaStoreTerminal>(ActionObject("StoreTerminal", new Vector3(0, 0, 2.2f), "STORE"));
 
 		GameObject pass = ActionObject("SectorPassDoor", new Vector3(4, 0, 0), "SECTORPASS");
 		ARENASectorPassOpener opener = Make.Get<ARENASectorPassOpener>(pass);
-		opener.door = Door("CellDoor", pass.transform, new Vector3(1, 0, 0), 3, typeof(CellDoor)).GetComponent<CellDoor>();
+		opener.door = Door("CellDoor", pass.transform, new Vector3(1, 0, 0), 2, typeof(CellDoor)).GetComponent<CellDoor>();
 		opener.door.opened = false;
 		opener.actionAnimation = Clip("RickOpenDoor", 1f);
 		opener.thisCollider = pass.GetComponent<BoxCollider>();
 		opener.actionMark = pass.transform.Find("ActionMark").gameObject;
-		opener.sectorId = 3;
+		opener.sectorId = 2;
 		opener.diaryPic = diaryPicType.normal;
 		opener.diaryCode = "ArenaSectorPassNeeded";
 
@@ -288,6 +304,51 @@ public static partial class LevelScene
 		elevator.actionMark = lift.transform.Find("ActionMark").gameObject;
 		elevator.moveTime = 2;
 		elevator.waitTime = 2;
+	}
+
+	/// The arena's fly-over: inactive until a level script turns it on; its camera plays the clip.
+	static void BuildCutscene()
+	{
+		CutsceneManager c = Make.Obj("Cutscene", null, typeof(CutsceneManager)).GetComponent<CutsceneManager>();
+		GameObject cam = Make.Obj("CutsceneCamera", c.transform, new Vector3(0, 8, -10), typeof(Camera));
+		c.cutsceneAnimation = Clips(cam, Clip("ArenaFlyOver", 6f));
+		c.clipName = "ArenaFlyOver";
+		cam.SetActive(false);
+		c.gameObject.SetActive(false);
+	}
+
+	/// Things lying behind the player's start: a shotgun and a double gun (weapon pickup and
+	/// replace), a SMG magazine (ammo), a grenade and a health pack; to the right, stairs up to a
+	/// 10 m ledge to fall from.
+	static void BuildItems()
+	{
+		Item(Weapon("Shotgun"), "Weapon", new Vector3(0, 0, -3));
+		Item(Weapon("Doublegun"), "Weapon", new Vector3(0, 0, -6));
+		Item(Weapon("Smg"), "Ammo", new Vector3(-3, 0, -3));
+		Item(Make.Obj("GrenadeItem", null, typeof(BoxCollider)), "Grenade", new Vector3(3, 0, -3));
+		Item(Make.Obj("HealthPackItem", null, typeof(BoxCollider)), "HealthPack", new Vector3(3, 0, -6));
+		for (int i = 1; i <= 40; i++)
+		{
+			float top = i * 0.25f, length = i < 40 ? 0.25f : 2;
+			GameObject step = Make.Obj("Ledge" + i, null, new Vector3(5.875f + i * 0.25f + length / 2, top / 2, 0), typeof(BoxCollider));
+			step.GetComponent<BoxCollider>().size = new Vector3(length, top, 4);
+			step.layer = GroundLayer;
+		}
+	}
+
+	static GameObject Weapon(string name)
+	{
+		GameObject go = (GameObject)UnityEngine.Object.Instantiate(Resources.Load("Prefabs/Net/Weapons/" + name));
+		go.name = name;
+		return go;
+	}
+
+	static void Item(GameObject go, string tag, Vector3 pos)
+	{
+		go.tag = tag;
+		go.layer = ItemsLayer;
+		go.GetComponent<BoxCollider>().isTrigger = true;
+		go.transform.position = pos;
 	}
 
 	static GameObject ActionObject(string name, Vector3 pos, string code)

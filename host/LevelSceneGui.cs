@@ -87,6 +87,7 @@ public static partial class LevelScene
 		GameObject main = Ui("MainPanel", canvas);
 		Transform m = main.transform;
 		Label("Title", m, "PAUSE");
+		Label("LevelDescription", m, "LEVELDESCR");
 		MenuButton("ResumeButton", m, "RESUME", gui.CloseMenu);
 		MenuButton("SMSButton", m, "MESSAGES", gui.ShowSMSPanel);
 		MenuButton("SettingsButton", m, "SETTINGS", gui.ShowSettingsPanel);

@@ -26,6 +26,8 @@ public static partial class Prefabs
 		body.layer = HitLayer;
 		body.GetComponent<CapsuleCollider>().center = new Vector3(0, 1, 0);
 		body.GetComponent<CapsuleCollider>().radius = 0.35f;
+		// The skinned mesh whose bounds the respawn's camera check tests.
+		Make.Obj("Mesh", go.transform, new Vector3(0, 1, 0), typeof(SkinnedMeshRenderer)).transform.localScale = new Vector3(0.8f, 2, 0.8f);
 
 		ArenaBot bot = (ArenaBot)go.GetComponent(kind);
 		bot.damage = damage;
@@ -60,10 +62,10 @@ public static partial class Prefabs
 		return Shooter("ArenaSupportBot", 200, 0);
 	}
 
-	/// A shield guy: "Weapon" with "Muzzle" and "Flash", the "Shield" it shows again on revive.
+	/// A shield guy: "Weapon" with "Muzzle" and "Flash", the "Shield" it drops on death and shows again on revive.
 	static GameObject Shooter(string name, float health, float reward)
 	{
-		GameObject go = Bot(name, typeof(ArenaShieldGuy), health, reward, 3, 3, 3, StabReactions.BothSides);
+		GameObject go = Bot(name, typeof(ArenaShieldGuy), health, reward, 3, 1, 3, StabReactions.BothSides);
 		ArenaShieldGuy bot = go.GetComponent<ArenaShieldGuy>();
 		bot.aimAnimation = Clip(name + "Aim", 0.5f);
 		bot.shootAnimation = Clip(name + "Shoot", 0.3f);
@@ -75,6 +77,8 @@ public static partial class Prefabs
 		Make.Obj("Muzzle", bot.weapon, typeof(MeshRenderer)).GetComponent<MeshRenderer>().enabled = false;
 		Make.Obj("Flash", bot.weapon, typeof(Light)).GetComponent<Light>().enabled = false;
 		bot.shieldRef = Make.Obj("Shield", go.transform, new Vector3(0, 1, 0.5f));
+		// The loose shield that falls off on death, a prefab of its own.
+		bot.newShieldPref = Make.Obj("FallenShield", null, typeof(BoxCollider), typeof(Rigidbody));
 		return go;
 	}
 

@@ -254,6 +254,14 @@ public class ArenaShieldGuy : ArenaBot
 		muzzleRenderer.enabled = false;
 	}  
 
+	//  The shield falls off on death: a loose copy drops where it was held
+	public override void Die()
+	{
+		base.Die();
+		Instantiate(newShieldPref, shieldRef.transform.position, shieldRef.transform.rotation);
+		shieldRef.SetActive(false);
+	}
+
 	//  Revive Main Enemy Guy
 	public override void MainRevive()
 	{		

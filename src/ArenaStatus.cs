@@ -23,6 +23,7 @@ public class ArenaStatus
 	{
 		lastSectorCleared = 0;
 		arenaCurrentWave = 1;
+		waveInProgress = false;
 		// Each line is a row indexed by last cleared sector; its ':'-separated fields are indexed
 		// by current sector.
 		sectorMatrixString = arenaMatrix.text.Split('\n');

@@ -108,9 +108,6 @@ public class ArenaStore
         }
 
         arenaTerminal.SetActive(false);
-        // chosenSupport is one based, so 0 means no support and 1 maps to support table line 0.
-        if (chosenSupport > 0)
-            GetSupport(chosenSupport - 1);
     }
 
     /// <summary>
@@ -350,7 +347,7 @@ public class ArenaStore
 
     /// <summary>
     /// The support unit spawns one unit to the left of the terminal, so OpenStore(Transform) must
-    /// have been called first.
+    /// have been called first; like GetSupport's, it fights on the player's side.
     /// </summary>
     public static void BuySupport(int id)
     {
@@ -360,7 +357,8 @@ public class ArenaStore
         UpdateStats();
 
         GameObject loadedGun = (GameObject)Resources.Load(currentSupport[3], typeof(GameObject));
-        GameObject currentGun = (GameObject)UnityEngine.Object.Instantiate(loadedGun, terminalTransform.position + -terminalTransform.right, terminalTransform.rotation);
+        supportGO = (GameObject)UnityEngine.Object.Instantiate(loadedGun, terminalTransform.position + -terminalTransform.right, terminalTransform.rotation);
+        supportGO.SendMessage("TurnArenaMode");
 
         foreach (Transform element in arenaTerminal.GetComponentsInChildren<Transform>(true))
         {
@@ -369,8 +367,8 @@ public class ArenaStore
     }
 
     /// <summary>
-    /// Spawns at the player position without charging; Configure uses it to restore a support
-    /// chosen earlier.
+    /// Spawns at the player position without charging; SceneParams.Start uses it to bring the
+    /// support chosen in the menu.
     /// </summary>
     public static void GetSupport(int id)
     {

@@ -4,7 +4,8 @@ using UnityEngine.UI;
 
 /// <summary>
 /// A weapon slot button of the store terminal; slotNumber 1 or 2 is the store's selectedSlot it
-/// stands for. Its child "Text" shows the weapon's name.
+/// stands for. Its child "Text" shows the weapon's name. Id 0 is the PX4, the default weapon the
+/// player always holds, so slot 2 starts on it with nothing bought.
 /// </summary>
 [Serializable]
 public class ArenaWeaponSlot : MonoBehaviour

@@ -3,7 +3,7 @@ using UnityEngine;
 
 /// <summary>
 /// A door leaf that slides by openOffset from where the scene places it (its closed place). The
-/// arena's cell doors lead to destinationSector.
+/// arena's cell doors lead to destinationSector; with a trigger collider, passing one enters it.
 /// </summary>
 [Serializable]
 public class CellDoor : MonoBehaviour
@@ -30,6 +30,20 @@ public class CellDoor : MonoBehaviour
 	{
 		Vector3 target = opened ? closedPosition + openOffset : closedPosition;
 		door.localPosition = Vector3.MoveTowards(door.localPosition, target, openOffset.magnitude / moveTime * Time.deltaTime);
+	}
+
+	/// <summary>
+	/// The player (layer 8) passing an open cell door enters its sector: NetLevelControl shows that
+	/// module and takes its spawners, and the wave fought there clears that sector.
+	/// </summary>
+	public virtual void OnTriggerEnter(Collider col)
+	{
+		if (opened && col.gameObject.layer == 8)
+		{
+			GlobalVar.levelControl.currentSector = destinationSector;
+			GlobalVar.levelControl.RevealCurrentSector();
+			GlobalVar.levelControl.AssignCurrentSectorVariables();
+		}
 	}
 
 	public virtual void OpenDoor()

@@ -27,7 +27,8 @@ public class MotorMotionInput : MonoBehaviour
 	public bool fpsMode;
 	public bool zoomed;
 	[Header("Camera")]
-	public Vector3 pivotOffset = new Vector3(0.4f, 1.6f, 0f);
+	// The pivot stays outside the player's capsule, so the weapon rays cast from it miss the player.
+	public Vector3 pivotOffset = new Vector3(0.5f, 1.6f, 0f);
 	public float farDistance = 3f;
 	public float nearDistance = 1.6f;
 	public float zoomDistance = 0.8f;

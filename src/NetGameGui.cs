@@ -971,6 +971,10 @@ public class NetGameGui : MonoBehaviour
 	
 	public virtual void RemoveAllObjectives()
 	{
+		foreach (Transform item in messagesScroll)
+		{
+			UnityEngine.Object.Destroy(item.gameObject);
+		}
 	}
 	
 	/// <summary>

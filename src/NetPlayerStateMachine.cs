@@ -119,7 +119,7 @@ public class NetPlayerStateMachine : MonoBehaviour
 			bool flag2 = this.fallTimer.Seconds() <= 0.5f;
 			if (!flag2)
 			{
-				bool flag3 = !(charCont.velocity.y >= -0.2f);
+				bool flag3 = charCont.velocity.y >= -0.2f;
 				if (!flag3)
 				{
 					this.FallState();

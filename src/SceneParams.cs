@@ -53,4 +53,13 @@ public class SceneParams : MonoBehaviour
 			ArenaStatus.SplitArenaMatrix();
 		}
 	}
+
+	/// <summary>
+	/// After every Awake, so the player is known: chosenSupport is one based, 0 means no support.
+	/// </summary>
+	public virtual void Start()
+	{
+		if (arenaStatus && ArenaStore.chosenSupport > 0)
+			ArenaStore.GetSupport(ArenaStore.chosenSupport - 1);
+	}
 }

@@ -304,7 +304,7 @@ public partial class UniversalJoystick : MonoBehaviour
             {
                 state.SetSpeed(1.5f);
             }
-            if (Input.GetKeyUp(KeyCode.LeftShift))
+            if (Input.GetKeyUp(KeyCode.LeftShift) && !state.aimed)
             {
                 state.FreeRun();
             }

@@ -69,7 +69,7 @@ namespace UnityEngine
 
 		public static string DataPath
 		{
-			get { return dataPath ?? AppContext.BaseDirectory; }
+			get { return dataPath ?? Path.Combine(AppContext.BaseDirectory, "Assets"); }
 			set { dataPath = value; }
 		}
 

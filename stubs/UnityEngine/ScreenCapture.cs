@@ -21,6 +21,7 @@ namespace UnityEngine
 			Put(ihdr, 4, (uint)h);
 			ihdr[8] = 8;
 			ihdr[9] = 2;
+			Directory.CreateDirectory(Path.GetDirectoryName(Path.GetFullPath(filename)));
 			using (FileStream f = File.Create(filename))
 			{
 				f.Write(new byte[] { 137, 80, 78, 71, 13, 10, 26, 10 }, 0, 8);
