@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 using System.Text;
 using UnityEngine;
 using Xunit;
@@ -22,8 +23,23 @@ public abstract class GameTest
 	{
 		current = log;
 		Program.Setup();
+		FreshLaunch();
 		Engine.LoadLevel(0);
 		Engine.RunSeconds(0.5f);
+	}
+
+	/// The game's statics as a new launch of the program has them, read before any test runs.
+	static readonly List<KeyValuePair<FieldInfo, object>> firstValues = typeof(NetGameGui).Assembly.GetTypes()
+		.Where(t => !t.ContainsGenericParameters)
+		.SelectMany(t => t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
+		.Where(f => !f.IsLiteral && !f.IsInitOnly)
+		.Select(f => new KeyValuePair<FieldInfo, object>(f, f.GetValue(null))).ToList();
+
+	/// Each test starts as a new launch of the program: the game's statics at their first values.
+	static void FreshLaunch()
+	{
+		foreach (KeyValuePair<FieldInfo, object> kv in firstValues)
+			kv.Key.SetValue(null, kv.Value);
 	}
 
 	/// From the menu into the arena level, past the splash.
