@@ -55,7 +55,8 @@ public class MainDamageReciever : MonoBehaviour
 		if (SceneParams.arenaStatus && tag != NetLevelControl.player.tag)
 		{
 			Exp.GainExp(exp, cred);
-			AssaultWaveGenerator.EnemyKilled();
+			if (ArenaStatus.waveInProgress)
+				AssaultWaveGenerator.EnemyKilled();
 		}
 		// Enemies of a dontSetToRespawn spawner stay dead.
 		if (!wasBornInEditor)

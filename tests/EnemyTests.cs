@@ -69,6 +69,8 @@ public class EnemyTests : GameTest, IDisposable
 		Assert.Contains(": +10$", ShootDead(enemy));
 		Assert.True(enemy.readyToRespawn);
 		Assert.Equal(1, NetLevelControl.enemiesWaitingForRespawn);
+		// No wave runs, so the wave's enemy count stays.
+		Assert.Equal("0", Text("_global/Menu Canvas/ArenaStats/Enemies"));
 		Assert.False(enemy.transform.Find("Body").GetComponent<Collider>().enabled);
 		Play("wait 11");
 		Assert.True(enemy.dead);
