@@ -6,26 +6,9 @@ using UnityEngine;
 using Xunit;
 
 /// Jobs 9-12: the arena store, waves, doors and lift, difficulty and experience.
-public class ArenaTests : GameTest, IDisposable
+public class ArenaTests : GameTest
 {
 	const string T = "_global/Menu Canvas/ArenaTerminal(Clone)";
-
-	/// The game's statics outlive a scene load, as in the engine; each test starts from a fresh
-	/// menu with nothing chosen or bought.
-	public ArenaTests()
-	{
-		Dispose();
-		Restart();
-	}
-
-	public void Dispose()
-	{
-		ArenaStore.chosenSupport = 0;
-		ArenaStore.slot1WeaponId = 1;
-		ArenaStore.slot2WeaponId = 0;
-		ArenaStore.supportGO = null;
-		Exp.cache = 0;
-	}
 
 	void Restart()
 	{

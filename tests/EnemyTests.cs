@@ -3,14 +3,8 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-public class EnemyTests : GameTest, IDisposable
+public class EnemyTests : GameTest
 {
-	/// The kills' cash is a static that outlives the level: the next test starts a new session.
-	public void Dispose()
-	{
-		Exp.cache = 0;
-	}
-
 	static NetLevelControl Level => Comp<NetLevelControl>("_global");
 
 	static MainDamageReciever Bot(int i) => Level.enemiesOnSector[i].GetComponent<MainDamageReciever>();

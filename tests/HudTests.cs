@@ -10,14 +10,6 @@ public class HudTests : GameTest
 	const string Store = "_global/Menu Canvas/ArenaTerminal(Clone)";
 	const string Sms = M + "/MenuDescription/SMS/ObjectivesPanel/ScrollContent";
 
-	public HudTests()
-	{
-		// A fresh launch: the statics a previous run left behind start over.
-		GetTranslate.translate = null;
-		NetLevelControl.loadAtStart = true;
-		NetLevelControl.startFromSector = 0;
-	}
-
 	static string PlayerLine(string where)
 	{
 		return Array.Find(where.Split('\n'), l => l.StartsWith("Player at"));
