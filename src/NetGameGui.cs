@@ -1293,6 +1293,7 @@ public class NetGameGui : MonoBehaviour
 	public virtual void SetNewFPS(int val)
 	{
 		Application.targetFrameRate = val;
+		PlayerPrefs.SetInt("LimFPS", val);
 	}
 	
 	public virtual void SetHealthPack(bool val)

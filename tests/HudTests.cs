@@ -117,6 +117,7 @@ public class HudTests : GameTest
 		Assert.Equal(2f, PlayerPrefs.GetFloat("AimSens"));
 		Assert.Equal(2, QualitySettings.GetQualityLevel());
 		Assert.Equal(60, Application.targetFrameRate);
+		Assert.Equal(60, PlayerPrefs.GetInt("LimFPS"));
 		Assert.Equal(0, PlayerPrefs.GetInt("triggermode"));
 		Assert.Equal(1, PlayerPrefs.GetInt("fpsmode"));
 		// Button 10 of the pad closes it as Escape does.
