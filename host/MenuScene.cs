@@ -10,7 +10,6 @@ public static class MenuScene
 		Transform canvas = Prefabs.Ui("Menu Canvas", null).transform;
 		Prefabs.Label("Title", canvas, "ARENA");
 
-		Text chosen = Prefabs.Label("ChosenSupport", canvas, "Support: none");
 		Transform supports = Prefabs.Ui("Supports", canvas).transform;
 		string[] lines = Prefabs.Lines("Settings/ArenaSupport");
 		for (int i = 0; i < lines.Length; i++)
@@ -22,7 +21,6 @@ public static class MenuScene
 			menu.lvlText = Prefabs.Label("Lvl", b.transform, "LVL");
 			menu.lvlPic = Prefabs.Ui("LvlPic", b.transform, typeof(Image)).GetComponent<Image>();
 			Prefabs.Label("Name", b.transform, supportName);
-			b.GetComponent<Button>().onClick.AddListener(() => chosen.text = "Support: " + supportName);
 		}
 
 		AimSlider(canvas, "X", "Aim button offset X");

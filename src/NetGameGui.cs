@@ -971,10 +971,7 @@ public class NetGameGui : MonoBehaviour
 	
 	public virtual void RemoveAllObjectives()
 	{
-		foreach (Transform item in messagesScroll)
-		{
-			UnityEngine.Object.Destroy(item.gameObject);
-		}
+		RemoveAllMessages();
 	}
 	
 	/// <summary>

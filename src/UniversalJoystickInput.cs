@@ -118,6 +118,9 @@ public partial class UniversalJoystick
                 }
             }
         }
+        // A new look touch starts from where the camera looks now.
+        if (!touchTheScreen && aimTouchId != -1)
+            SetAimingData();
         touchTheScreen = aimTouchId != -1;
         // The weapon's aim routine runs every aimed frame, whichever input aims.
         if (inAiming && state.aimed)
