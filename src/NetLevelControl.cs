@@ -170,7 +170,6 @@ public class NetLevelControl : MonoBehaviour {
 
 	public virtual void LoadSceneParameters () {
 		@params = GameObject.Find("_SceneParameters").GetComponent<SceneParams>() as SceneParams;
-		staticParams = @params;
 		currentLevelCodename = @params.sceneName;
 		sectorModules = @params.sectorModules;
 		playerSpawners = @params.playerSpawners;

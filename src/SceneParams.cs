@@ -45,7 +45,8 @@ public class SceneParams : MonoBehaviour
 	public virtual void Awake()
 	{
 		arenaStatus = arena;
-		// The store's sector pass buttons read these while NetGameGui wakes, before NetLevelControl loads them.
+		// The arena files read the scene params here; the store's sector pass buttons already do while
+		// NetGameGui wakes, before NetLevelControl loads its own reference.
 		NetLevelControl.staticParams = this;
 		if (arenaStatus)
 		{
