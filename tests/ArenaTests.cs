@@ -10,13 +10,6 @@ public class ArenaTests : GameTest
 {
 	const string T = "_global/Menu Canvas/ArenaTerminal(Clone)";
 
-	void Restart()
-	{
-		Program.Setup();
-		Engine.LoadLevel(0);
-		Engine.RunSeconds(0.5f);
-	}
-
 	/// Walks up to the store terminal and uses it.
 	string OpenTerminal()
 	{
@@ -156,7 +149,7 @@ public class ArenaTests : GameTest
 		{
 			File.WriteAllText(prefs, "Difficulty\t0\nExpExpW4\t99.5\n");
 			Engine.PrefsFile = prefs;
-			Restart();
+			Launch();
 			Play("button Menu Canvas/Supports/SupportButton0");
 			EnterLevel();
 			string screen = Play("key w 1.8", "wait 2.5") + FightUntil("Level up!");
@@ -165,8 +158,7 @@ public class ArenaTests : GameTest
 			Assert.Contains("ExpLvlW4\t1", File.ReadAllText(prefs));
 
 			// A new start of the game reads the saved level.
-			Exp.currentLvl = 0;
-			Restart();
+			Launch();
 			Assert.Equal(1, Exp.currentLvl);
 			Assert.Contains(T + "/MoneyNCache/Lvl: LVL:1", OpenTerminal());
 		}

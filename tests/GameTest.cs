@@ -22,6 +22,12 @@ public abstract class GameTest
 	protected GameTest()
 	{
 		current = log;
+		Launch();
+	}
+
+	/// Starts the program anew, on the menu; the prefs file, when one is set, stays.
+	protected static void Launch()
+	{
 		Program.Setup();
 		FreshLaunch();
 		Engine.LoadLevel(0);
