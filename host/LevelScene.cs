@@ -160,6 +160,7 @@ public static partial class LevelScene
 		BoxCollider pass = cell.GetComponent<BoxCollider>();
 		pass.isTrigger = true;
 		pass.size = new Vector3(6, 2, 1);
+		cell.gameObject.layer = ItemsLayer;
 		AssaultWaveGenerator wave = Trigger("WaveTrigger", t, new Vector3(0, 1, 8), list, labels);
 		wave.finalWave = final;
 		wave.doors = new Transform[] { cell.transform };
@@ -170,6 +171,8 @@ public static partial class LevelScene
 	static AssaultWaveGenerator Trigger(string name, Transform parent, Vector3 pos, Transform[] spawners, GameObject labels)
 	{
 		GameObject go = Make.Obj(name, parent, pos, typeof(BoxCollider), typeof(AssaultWaveGenerator));
+		// Trigger volumes lie on the items layer, which the weapons' rays leave out.
+		go.layer = ItemsLayer;
 		BoxCollider box = go.GetComponent<BoxCollider>();
 		box.isTrigger = true;
 		box.size = new Vector3(6, 2, 1);

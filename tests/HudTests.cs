@@ -174,7 +174,10 @@ public class HudTests : GameTest
 		Assert.Same(pic, Comp<Image>(Sms + "/SimpleMMS(Clone)/Pic").sprite);
 		Assert.Contains(Sms + "/SimpleMMS(Clone)/Text: (hidden)", Play("button " + M + "/MenuDescription/SMS/ClearButton"));
 		Assert.Same(gui.menuNotesTexture, icon.texture);
-		NoteHelper.AddSMS("ARENASMS1");
+		// A code the table lacks gives an empty SMS, with its notice.
+		NoteHelper.AddSMS("NOSUCHCODE");
+		Assert.Equal("", Text(Sms + "/SimpleSMS(Clone)/Text"));
+		Assert.Same(gui.menuSmsTexture, icon.texture);
 		NoteHelper.RemoveAllNotes();
 		Play("wait 0.1");
 		Assert.Equal(0, Obj(Sms).transform.childCount);

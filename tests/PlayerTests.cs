@@ -95,6 +95,26 @@ public class PlayerTests : GameTest
 	}
 
 	[Fact]
+	public void ShotsPassThePlayersOwnCapsuleAndTheWaveTrigger()
+	{
+		EnterLevel();
+		// At 340 degrees the ray from the pivot passes by the player's capsule, then crosses the
+		// wave trigger at z 8 towards an enemy 14 m out.
+		Play("key q", "mouse -10 0");
+		NetLevelControl level = GlobalVar.levelControl;
+		level.enemiesOnSector[1].gameObject.SetActive(false);
+		MainDamageReciever enemy = level.enemiesOnSector[0].GetComponent<MainDamageReciever>();
+		Vector3 pivot = MotorMotionInput.cameraHolder.position;
+		enemy.transform.position = new Vector3(pivot.x, 0, pivot.z) + Quaternion.Euler(0, 340, 0) * Vector3.forward * 14;
+		Play("down mouse 1");
+		for (int i = 0; i < 8 && enemy.health == 100; i++)
+			Play("click", "wait 0.3");
+		Assert.True(enemy.health < 100);
+		Assert.True(enemy.transform.position.z > 8.5f);
+		NoErrors();
+	}
+
+	[Fact]
 	public void ShotgunPelletsKillAHitGuyInOneShot()
 	{
 		EnterLevel();
@@ -204,6 +224,11 @@ public class PlayerTests : GameTest
 		float a = hp.color.a;
 		Play("wait 0.2");
 		Assert.NotEqual(a, hp.color.a);
+		// One heartbeat a clip's length (a second).
+		var played = State.aniCont.soundManager.audioSrc.playedClips;
+		int beats = played.Count(c => c.name == "OneHeartBeat");
+		Play("wait 3");
+		Assert.InRange(played.Count(c => c.name == "OneHeartBeat") - beats, 2, 4);
 		// Regeneration climbs to 20, then the heal key injects the pack.
 		Play("wait 9");
 		Assert.Equal("hp: 20", Hud("HealthText"));

@@ -1,4 +1,5 @@
-// Stand-in for UnityEngine.Resources: text files from Engine.ResourcesFolder, prefabs the host registers, art placeholders.
+// Stand-in for UnityEngine.Resources: text files from Engine.ResourcesFolder, prefabs the host registers, art placeholders
+// (a sound is a silent clip of one second).
 using System;
 using System.IO;
 
@@ -27,7 +28,7 @@ namespace UnityEngine
 			}
 			string name = Path.GetFileName(path);
 			if (type == typeof(Sprite)) return new Sprite { name = name };
-			if (type == typeof(AudioClip) || (type == null || type == typeof(Object)) && path.StartsWith("Sounds/")) return new AudioClip { name = name };
+			if (type == typeof(AudioClip) || (type == null || type == typeof(Object)) && path.StartsWith("Sounds/")) return new AudioClip { name = name, length = 1f };
 			if (type == typeof(Texture2D) || type == typeof(Texture) || (type == null || type == typeof(Object)) && path.StartsWith("Textures/")) return new Texture2D { name = name };
 			return null;
 		}

@@ -18,6 +18,8 @@ namespace UnityEngine
 
 		internal override Bounds WorldBounds() => CapsuleCollider.CapsuleBounds(this, center, radius, height, 1);
 		internal override Vector3 ClosestPoint(Vector3 p) => CapsuleCollider.CapsuleClosest(this, center, radius, height, 1, p);
+		internal override bool Cast(Vector3 o, Vector3 d, float r, out float t, out Vector3 n) =>
+			CapsuleCollider.CapsuleCast(this, center, radius, height, 1, o, d, r, out t, out n);
 
 		public CollisionFlags Move(Vector3 motion)
 		{
