@@ -370,6 +370,7 @@ public abstract class ArenaBot : ProtoEnemy
 	public virtual void ApplyMultiplyers(Vector2 multipliers)
 	{
 		mainDamageRec.health = mainDamageRec.fullHealth * multipliers.x;
+		mainDamageRec.waveEnemy = true;
 		damage = baseDamage * multipliers.y;
 	}
 

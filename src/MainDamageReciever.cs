@@ -20,6 +20,9 @@ public class MainDamageReciever : MonoBehaviour
 	public bool wasBornInEditor;
 	[NonSerialized]
 	public NetLevelControl levelControl;
+	// Set when a wave generates or revives the enemy (ApplyMultiplyers): only those count for it.
+	[NonSerialized]
+	public bool waveEnemy;
 
 	[Header("Arena Reward")]
 	public float exp = 10;
@@ -55,7 +58,7 @@ public class MainDamageReciever : MonoBehaviour
 		if (SceneParams.arenaStatus && tag != NetLevelControl.player.tag)
 		{
 			Exp.GainExp(exp, cred);
-			if (ArenaStatus.waveInProgress)
+			if (ArenaStatus.waveInProgress && waveEnemy)
 				AssaultWaveGenerator.EnemyKilled();
 		}
 		// Enemies of a dontSetToRespawn spawner stay dead.

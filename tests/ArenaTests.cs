@@ -101,6 +101,9 @@ public class ArenaTests : GameTest
 		Assert.Contains("_global/Menu Canvas/MessagePanel/WaveMessage: The wave starts!", screen);
 		Assert.Contains("_global/Menu Canvas/ArenaStats/Enemies: 3", screen);
 		Assert.True(ArenaStatus.waveInProgress);
+		// A roaming enemy killed before the wave's own come leaves the wave's count.
+		GlobalVar.levelControl.enemiesOnSector.Select(e => e.GetComponent<MainDamageReciever>()).First(e => !e.dead).Kill();
+		Assert.Equal("3", Comp<UnityEngine.UI.Text>("_global/Menu Canvas/ArenaStats/Enemies").text);
 		Assert.Equal("ArenaAction", Comp<AudioSource>("_global/MusicPlayer").clip.name);
 		Play("key w 0.5", "wait 2.5");
 		Assert.False(Comp<SectorDoor>("Sector0/EntranceDoor").opened);

@@ -24,13 +24,18 @@ public class HudTests : GameTest
 		Assert.Contains(M + "/Title: Pause", screen);
 		Assert.Contains(M + "/ResumeButton/Text: Weiter", screen);
 		Assert.Contains(M + "/LevelDescription: Arena. Ueberlebe drei Wellen in drei Sektoren.", screen);
-		// The menus keep a code the language lacks; GetTranslate falls back to English.
-		Assert.Contains(M + "/SettingsButton/Text: SETTINGS", screen);
+		Assert.Contains(M + "/SettingsButton/Text: Einstellungen", screen);
 		screen = Play("key escape", "key o");
-		Assert.Contains(Store + "/WeaponTab/Text: Weapons", screen);
-		Assert.Contains(Store + "/WeaponStore/Weapon4/Name: Double-barrel gun", screen);
+		Assert.Contains(Store + "/WeaponTab/Text: Waffen", screen);
+		Assert.Contains(Store + "/WeaponStore/Weapon4/Name: Doppelflinte", screen);
 		Assert.Equal("Die Welle beginnt!", GetTranslate.ByCode("WAVESTARTS"));
 		Assert.Equal("NOSUCHCODE", GetTranslate.ByCode("NOSUCHCODE"));
+		// German holds every code of English; a language without a table falls back to English.
+		TextManager german = new TextManager("German");
+		Assert.All(new TextManager("English").table.Keys, code => Assert.NotNull(german.GetText(code)));
+		PlayerPrefs.SetString("Language", "French");
+		GetTranslate.SetUP();
+		Assert.Equal("The wave starts!", GetTranslate.ByCode("WAVESTARTS"));
 		NoErrors();
 	}
 
