@@ -4,7 +4,7 @@ using UnityEngine.UI;
 
 public static partial class Prefabs
 {
-	/// Ammo buttons of the store: label code, BuyAmmo type, price, count.
+	/// Ammo offers of the store: label code, BuyAmmo type, price, count.
 	static readonly object[][] ammoOffers =
 	{
 		new object[] { "PISTOLBULLETS", 0, 20f, 12 },
@@ -41,13 +41,8 @@ public static partial class Prefabs
 			slot.GetComponent<ArenaWeaponSlot>().slotNumber = s;
 			Label("Text", slot.transform, "");
 		}
-		string[] weaponLines = Lines("Settings/ArenaWeapon");
-		for (int i = 0; i < weaponLines.Length; i++)
-		{
-			string[] f = weaponLines[i].Split(':');
-			int id = i;
-			Offer(weapons, "Weapon" + i, f[0], "LVL" + f[1], "$" + f[2]).onClick.AddListener(() => ArenaStore.BuyWeapon(id));
-		}
+		for (int i = 0; i < Lines("Settings/ArenaWeapon").Length; i++)
+			Offer(weapons, "Weapon" + i, ArenaStoreButton.Goods.Weapon, i, "", "");
 
 		Transform ammo = Ui("AmmoStore", t).transform;
 		Transform stats = Ui("CurrentStats", ammo).transform;
@@ -55,20 +50,15 @@ public static partial class Prefabs
 			Label("BulletText", Ui("Count", Ui(kind, stats).transform).transform, "0");
 		foreach (object[] o in ammoOffers)
 		{
-			int type = (int)o[1];
-			float cost = (float)o[2];
-			int count = (int)o[3];
-			Offer(ammo, "Ammo" + type, (string)o[0], "x" + count, "$" + cost).onClick.AddListener(() => ArenaStore.BuyAmmo(type, cost, count));
+			ArenaStoreButton offer = Offer(ammo, "Ammo" + o[1], ArenaStoreButton.Goods.Ammo, 0, (string)o[0], "x" + o[3]);
+			offer.ammoType = (int)o[1];
+			offer.price = (float)o[2];
+			offer.count = (int)o[3];
 		}
 
 		Transform support = Ui("SupportStore", t).transform;
-		string[] supportLines = Lines("Settings/ArenaSupport");
-		for (int i = 0; i < supportLines.Length; i++)
-		{
-			string[] f = supportLines[i].Split(':');
-			int id = i;
-			Offer(support, "Support" + i, f[0], "LVL" + f[1], "$" + f[2]).onClick.AddListener(() => ArenaStore.BuySupport(id));
-		}
+		for (int i = 0; i < Lines("Settings/ArenaSupport").Length; i++)
+			Offer(support, "Support" + i, ArenaStoreButton.Goods.Support, i, "", "");
 		for (int i = 0; i < Lines("Settings/ArenaOpenSector").Length; i++)
 		{
 			GameObject pass = Ui("SectorPass" + i, support, typeof(Image), typeof(Button), typeof(ArenaOpenSectorButton));
@@ -85,14 +75,19 @@ public static partial class Prefabs
 		return term;
 	}
 
-	/// A store button with its name, level and price labels.
-	static Button Offer(Transform store, string name, string code, string lvl, string price)
+	/// A store offer with its name, level and price labels, which its ArenaStoreButton fills from its
+	/// line; an ammo offer's name and count are its own.
+	static ArenaStoreButton Offer(Transform store, string name, ArenaStoreButton.Goods goods, int id, string code, string lvl)
 	{
-		GameObject b = Ui(name, store, typeof(Image), typeof(Button));
-		Label("Name", b.transform, code);
-		Label("Lvl", b.transform, lvl);
-		Label("Price", b.transform, price);
-		return b.GetComponent<Button>();
+		GameObject b = Ui(name, store, typeof(Image), typeof(Button), typeof(ArenaStoreButton));
+		ArenaStoreButton offer = b.GetComponent<ArenaStoreButton>();
+		offer.goods = goods;
+		offer.id = id;
+		offer.nameText = Label("Name", b.transform, code);
+		offer.lvlText = Label("Lvl", b.transform, lvl);
+		offer.priceText = Label("Price", b.transform, "");
+		offer.lvlPic = Ui("LvlPic", b.transform, typeof(Image)).GetComponent<Image>();
+		return offer;
 	}
 
 	/// A tab button that shows one of the three stores and hides the others.

@@ -65,6 +65,24 @@ public class ArenaTests : GameTest
 	}
 
 	[Fact]
+	public void StoreOffersLockByLevelAndByMoneyUntilAKillPaysForThem()
+	{
+		OpenTerminal();
+		Assert.Contains("Weapon3: button not active or not interactable", Play("button " + T + "/WeaponStore/Weapon3"));
+		Play("button " + T + "/WeaponStore/Slot2", "button " + T + "/WeaponStore/Weapon2");
+		Play("button " + T + "/AmmoTab", "button " + T + "/AmmoStore/Ammo4");
+		Assert.Contains("Ammo3: button not active or not interactable", Play("button " + T + "/AmmoStore/Ammo3"));
+		Assert.Equal("$30", Text(T + "/MoneyNCache/D"));
+		// A kill pays $10: the grenade's $40 is there.
+		Play("key p");
+		FightUntil("Cache: $40");
+		Play("key f", "wait 0.02", "button " + T + "/AmmoTab");
+		Assert.Contains(T + "/AmmoStore/CurrentStats/GREN/Count/BulletText: 1/2", Play("button " + T + "/AmmoStore/Ammo3"));
+		Assert.Equal("$0", Text(T + "/MoneyNCache/D"));
+		NoErrors();
+	}
+
+	[Fact]
 	public void StoreSellsASectorPassAndASupportUnitWhileTheLevelLocksTheRest()
 	{
 		OpenTerminal();
