@@ -41,7 +41,8 @@ public static partial class Prefabs
 			slot.GetComponent<ArenaWeaponSlot>().slotNumber = s;
 			Label("Text", slot.transform, "");
 		}
-		for (int i = 0; i < Lines("Settings/ArenaWeapon").Length; i++)
+		int weaponCount = Lines("Settings/ArenaWeapon").Length;
+		for (int i = 0; i < weaponCount; i++)
 			Offer(weapons, "Weapon" + i, ArenaStoreButton.Goods.Weapon, i, "", "");
 
 		Transform ammo = Ui("AmmoStore", t).transform;
@@ -57,9 +58,11 @@ public static partial class Prefabs
 		}
 
 		Transform support = Ui("SupportStore", t).transform;
-		for (int i = 0; i < Lines("Settings/ArenaSupport").Length; i++)
+		int supportCount = Lines("Settings/ArenaSupport").Length;
+		for (int i = 0; i < supportCount; i++)
 			Offer(support, "Support" + i, ArenaStoreButton.Goods.Support, i, "", "");
-		for (int i = 0; i < Lines("Settings/ArenaOpenSector").Length; i++)
+		int passCount = Lines("Settings/ArenaOpenSector").Length;
+		for (int i = 0; i < passCount; i++)
 		{
 			GameObject pass = Ui("SectorPass" + i, support, typeof(Image), typeof(Button), typeof(ArenaOpenSectorButton));
 			ArenaOpenSectorButton b = pass.GetComponent<ArenaOpenSectorButton>();
