@@ -79,6 +79,8 @@ public static partial class LevelScene
 
 		NetWeaponController w = p.GetComponent<NetWeaponController>();
 		w.melee = knife;
+		// The slots are left empty in the inspector; the engine deserializes that as an empty array.
+		w.weapons = new Transform[0];
 		w.backHolders = new Transform[] { Make.Obj("BackHolder1", spine2).transform, Make.Obj("BackHolder2", spine2).transform };
 		w.maximumBullets = new MaxBullets();
 		w.ammoPickSound = Sound("Player/AmmoPick");

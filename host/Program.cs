@@ -20,8 +20,6 @@ public static class Program
 	public static void Setup()
 	{
 		Engine.Reset();
-		// The settings files write decimals with a point, as the engine's players read them.
-		CultureInfo.DefaultThreadCurrentCulture = CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
 		Engine.LogLine -= OnLog;
 		Engine.LogLine += OnLog;
 		pending.Clear();

@@ -44,8 +44,8 @@ public class ARENASectorPassOpener : MonoBehaviour
             DiaryHelper.OpenStandardDiary(diaryCode, (int)diaryPic);
         }
 
-        // End runs at once for every outcome, restoring the collider and mark.
-        End();
+        // End runs when the action's clip has played, for every outcome, restoring the collider and mark.
+        Invoke("End", actionAnimation.length);
     }
 
     public virtual void End()

@@ -214,7 +214,7 @@ public class AnimationController : MonoBehaviour {
 		
 		// Yaw change since last frame, scaled by speed. Turning 2 degrees at speed 5 gives 2/20*5
 		// = 0.5, clamped to -1..1.
-		tilt = transform.eulerAngles.y - lastEulerAnglesY;
+		tilt = Mathf.DeltaAngle(lastEulerAnglesY, transform.eulerAngles.y);
 		
 		tilt = Mathf.Clamp(tilt/(20)*horizontalVelocity.magnitude, -1, 1);
 		

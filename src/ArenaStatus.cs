@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using UnityEngine;
 
 [Serializable]
@@ -57,6 +58,6 @@ public class ArenaStatus
 		// multipliers.
 		string waveString = diffMatrixString[arenaCurrentWave];
 		string[] waveDiffs = waveString.Split(':');
-		return new Vector2(float.Parse(waveDiffs[1]), float.Parse(waveDiffs[2]));
+		return new Vector2(float.Parse(waveDiffs[1], CultureInfo.InvariantCulture), float.Parse(waveDiffs[2], CultureInfo.InvariantCulture));
 	}
 }

@@ -231,9 +231,10 @@ public class AssaultWaveGenerator : MonoBehaviour
 		else
 		{
 			Transform _newEnemy = GenerateNewEnemy(enemyPath);
+			// An entry that names no enemy (an empty line) spawns nothing and leaves the slot as it is.
+			if (!_newEnemy) return;
 			_newEnemy.gameObject.SendMessage("ApplyMultiplyers", ArenaStatus.GetMultiplyers());
-			// The replaced slot is destroyed before the array is updated; a null from
-			// GenerateNewEnemy makes the call above throw first.
+			// The replaced slot is destroyed before the array is updated.
 			UnityEngine.Object.Destroy(levelControl.enemiesOnSector[enemyNumberForReviveIfMatch].gameObject);
 			levelControl.enemiesOnSector[enemyNumberForReviveIfMatch] = _newEnemy;
 		}

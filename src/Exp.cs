@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using UnityEngine;
 
 [Serializable]
@@ -65,9 +66,9 @@ public class Exp
         maxBL = int.Parse(line[2]);
         maxSS = int.Parse(line[3]);
         maxGN = int.Parse(line[4]);
-        cacheM = float.Parse(line[5]);
-        expToUpgrade = float.Parse(line[6]);
-        float minMon = float.Parse(line[8]);
+        cacheM = float.Parse(line[5], CultureInfo.InvariantCulture);
+        expToUpgrade = float.Parse(line[6], CultureInfo.InvariantCulture);
+        float minMon = float.Parse(line[8], CultureInfo.InvariantCulture);
         // Cash is raised to the level's minimum but never lowered.
         if (cache < minMon)
         {

@@ -202,9 +202,8 @@ public class NetAnimationController : MonoBehaviour {
 		}
 		
 		// Yaw change since last frame scaled by speed; turning 10 degrees in a frame at 2 units/s
-		// gives 10/20*2 = 1, the clamp limit. A wrap across 0/360 gives a large jump that the
-		// clamp caps at full tilt.
-		tilt = transform.eulerAngles.y - lastEulerAnglesY;
+		// gives 10/20*2 = 1, the clamp limit. A turn across 0/360 counts as the short way round.
+		tilt = Mathf.DeltaAngle(lastEulerAnglesY, transform.eulerAngles.y);
 		tilt = Mathf.Clamp((tilt / 20) * horizontalVelocity.magnitude, -1, 1);
 		// Negative weights are passed to the opposite side; only the positive one has visible
 		// effect.

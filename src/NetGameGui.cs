@@ -578,7 +578,8 @@ public class NetGameGui : MonoBehaviour
 	/// <summary>
 	/// Three cases. If the log bar is idle, it slides in from scratch. If a non-important message
 	/// is showing, it is replaced at once by jumping straight to ShowingMessage, with the bar
-	/// already out. If an important message is showing, the new message is dropped.
+	/// already out; a bar still sliding in shows it next, and a bar sliding away comes out again
+	/// first. If an important message is showing, the new message is dropped.
 	/// </summary>
 	public virtual void LogMessage(string message, float time, bool importance)
 	{
@@ -594,9 +595,14 @@ public class NetGameGui : MonoBehaviour
 			importantMessage = importance;
 			logMessageGui.text = message;
 			logTextTime = time;
-			logSpeed = 0.2f;
-			logTimer.Reset();
-			logAction = new System.Action(this.ShowingMessage);
+			if (logAction == (System.Action)this.HidingLog)
+				ShowLog();
+			else if (logAction != (System.Action)this.ShowingLog)
+			{
+				logSpeed = 0.2f;
+				logTimer.Reset();
+				logAction = new System.Action(this.ShowingMessage);
+			}
 		}
 	}
 	

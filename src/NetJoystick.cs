@@ -203,11 +203,11 @@ public partial class NetJoystick : MonoBehaviour
 
     public virtual void CalculateJoystickData()
     {
-        // The zeroed data is overwritten below in the same call, so a dead player still gets
-        // movement from the button offset.
+        // A dead player gets no movement from the button offset.
         if (state.damage.dead == true)
         {
            NetJoystick.joystickData = new Vector2(0, 0);
+           return;
         }
         // Calculate joystick movement
         float cx = (buttonCenter.x - frameCenter.x) / joystickHalfsize;

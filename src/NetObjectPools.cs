@@ -125,11 +125,11 @@ public class NetObjectPools : MonoBehaviour
 		}
 		if (id == 4)
 		{
-			DropWeaponId(spas12s, pos, id);
+			DropWeaponId(doubleGuns, pos, id);
 		}
 		if (id == 5)
 		{
-			DropWeaponId(doubleGuns, pos, id);
+			DropWeaponId(spas12s, pos, id);
 		}
 		if (id == 9)
 		{
@@ -186,7 +186,9 @@ public class NetObjectPools : MonoBehaviour
 		else
 		{
 			weaponIds[id] = ChangeToNextId(weaponIds[id], arr.Length);
-			DropWeaponId(arr, oldpos, id);
+			// With every copy held there is nothing to drop.
+			if (Array.Exists(arr, w => w.transform.parent == (Transform)null))
+				DropWeaponId(arr, oldpos, id);
 		}
 	}
 

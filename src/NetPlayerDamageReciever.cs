@@ -1,5 +1,6 @@
 using UnityEngine;
 using System.Runtime.CompilerServices;
+using System.Globalization;
 
 /// <summary>
 /// Tracks player health: difficulty-scaled damage, critical mode with heartbeat, regeneration,
@@ -72,10 +73,10 @@ public class NetPlayerDamageReciever : MonoBehaviour {
 		if (!PlayerPrefs.HasKey("Difficulty")) num = 1; else num = PlayerPrefs.GetInt("Difficulty");
 
 		string[] singleSet = diffset[num].Split(":"[0]);
-	 	damageMultiplyer = float.Parse(singleSet[1]);
-		restoreHealthUpon = float.Parse(singleSet[2]);
-		critModeUpon = float.Parse(singleSet[3]);
-		healthRestoreSpeed = float.Parse(singleSet[4]);
+	 	damageMultiplyer = float.Parse(singleSet[1], CultureInfo.InvariantCulture);
+		restoreHealthUpon = float.Parse(singleSet[2], CultureInfo.InvariantCulture);
+		critModeUpon = float.Parse(singleSet[3], CultureInfo.InvariantCulture);
+		healthRestoreSpeed = float.Parse(singleSet[4], CultureInfo.InvariantCulture);
 		
 		GlobalVar.playerDamage = ((NetPlayerDamageReciever)(gameObject.GetComponent<NetPlayerDamageReciever>()));
 	}

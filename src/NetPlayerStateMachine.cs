@@ -164,6 +164,8 @@ public class NetPlayerStateMachine : MonoBehaviour
 		bool flag3 = Physics.Raycast(base.transform.position + new Vector3(0f, 1f, 0f), -Vector3.up, out this.fallHit, 1.5f, 512) || !(charCont.velocity.y <= -0.1f);
 		if (flag3)
 		{
+			// Landed: the landing wait counts from here.
+			this.fallTimer.Reset();
 			bool flag4 = this.fallDamage < 100.0;
 			if (flag4)
 			{
@@ -198,8 +200,8 @@ public class NetPlayerStateMachine : MonoBehaviour
 
 	public void UnlockingFall()
 	{
-		// fallTimer is not reset here, so the "FallEnd" wait counts from the start of the fall and
-		// can end early after a long fall.
+		// After a real fall the "FallEnd" wait counts from the landing; after the grace period it
+		// counts from the start of the drop.
 		bool flag = this.fallTimer.Seconds() > this.aniCont.thisAnimation["FallEnd"].length;
 		if (flag)
 		{

@@ -235,6 +235,8 @@ public class PlayerStateMachine : MonoBehaviour
 			{
 				return;
 			}
+		// Landed: the landing wait counts from here.
+		fallTimer.Reset();
 		// Damage of exactly 100 or more kills on landing instead of applying damage, so a drop of
 		// about 16.7 units is lethal.
 		if (!(fallDamage >= 100))
@@ -265,8 +267,8 @@ public class PlayerStateMachine : MonoBehaviour
 
 	public virtual void UnlockingFall()
 	{
-		// fallTimer is not reset on landing, so this compares total time since the fall began with
-		// the FallEnd clip length.
+		// After a real fall fallTimer counts from the landing, so the FallEnd clip plays out before
+		// control returns.
 		if (!(fallTimer.Seconds() <= aniCont.thisAnimation["FallEnd"].length))
 		{
 			UnlockState();

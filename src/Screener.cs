@@ -20,7 +20,7 @@ public class Screener : MonoBehaviour {
 	public virtual void Update() {
 		if (Input.GetKeyDown(hotkey))
 		{
-			string file = "screenshot_" + System.DateTime.Now.ToString("yyyy_MM_dd_hh_mm_ss") + ".png";
+			string file = "screenshot_" + System.DateTime.Now.ToString("yyyy_MM_dd_HH_mm_ss") + ".png";
 			print("file saved at " + path + file);
 			// The supersize factor is the enum value plus one.
 			ScreenCapture.CaptureScreenshot(path + file, (int) resolution + 1);

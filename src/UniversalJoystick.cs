@@ -251,6 +251,7 @@ public partial class UniversalJoystick : MonoBehaviour
             if (state.damage.dead == by)
             {
                 joystickData = new Vector2(0f, 0f);
+                return;
             }
             // Knob offset from the frame centre, in units of the frame's half width. The result is
             // then clamped to -1..1 on each axis.

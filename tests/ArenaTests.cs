@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using UnityEngine;
@@ -119,6 +120,9 @@ public class ArenaTests : GameTest
 		Assert.Contains("_global/Menu Canvas/MessagePanel/WaveMessage: The wave starts!", screen);
 		Assert.Contains("_global/Menu Canvas/ArenaStats/Enemies: 3", screen);
 		Assert.True(ArenaStatus.waveInProgress);
+		// A wave list ending in an empty line: that entry spawns nothing and the wave still ends.
+		AssaultWaveGenerator wave = Comp<AssaultWaveGenerator>("Sector0/WaveTrigger");
+		wave.spawnList = wave.spawnList.Concat(new[] { "" }).ToArray();
 		// A roaming enemy killed before the wave's own come leaves the wave's count.
 		GlobalVar.levelControl.enemiesOnSector.Select(e => e.GetComponent<MainDamageReciever>()).First(e => !e.dead).Kill();
 		Assert.Equal("3", Comp<UnityEngine.UI.Text>("_global/Menu Canvas/ArenaStats/Enemies").text);
@@ -194,15 +198,28 @@ public class ArenaTests : GameTest
 	public void DifficultyScalesPlayerDamageRegenerationAndWaveMultipliers()
 	{
 		PlayerPrefs.SetInt("Difficulty", 2);
-		EnterLevel();
-		NetPlayerDamageReciever player = Comp<NetPlayerDamageReciever>("Player");
-		Assert.Equal(1.5f, player.damageMultiplyer);
-		Assert.Equal(15f, player.restoreHealthUpon);
-		Assert.Equal(new Vector2(1.5f, 1.3f), ArenaStatus.GetMultiplyers());
-		// Wave 1's multipliers scale its enemies' health.
-		string where = Play("key w 1.8", "wait 3", "where");
-		Assert.Contains("ArenaHitGuy(Clone) at", where);
-		Assert.Contains("health 150", where);
+		// On a machine whose numbers take a decimal comma the files' points still read as points.
+		CultureInfo culture = CultureInfo.CurrentCulture;
+		CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+		try
+		{
+			EnterLevel();
+			NetPlayerDamageReciever player = Comp<NetPlayerDamageReciever>("Player");
+			Assert.Equal(1.5f, player.damageMultiplyer);
+			Assert.Equal(15f, player.restoreHealthUpon);
+			Assert.Equal(new Vector2(1.5f, 1.3f), ArenaStatus.GetMultiplyers());
+			// Wave 1's multipliers scale its enemies' health.
+			string where = Play("key w 1.8", "wait 3", "where");
+			Assert.Contains("ArenaHitGuy(Clone) at", where);
+			Assert.Contains("health 150", where);
+			Exp.currentLvl = 1;
+			Exp.UpdateExpData();
+			Assert.Equal(1.1f, Exp.cacheM);
+		}
+		finally
+		{
+			CultureInfo.CurrentCulture = culture;
+		}
 		NoErrors();
 	}
 
@@ -215,6 +232,11 @@ public class ArenaTests : GameTest
 		Play("mouse 45 0", "key w 0.75", "key f", "wait 0.5");
 		Assert.True(Obj("_global/Menu Canvas/DiaryPanel").activeSelf);
 		Assert.False(Comp<CellDoor>("SectorPassDoor/CellDoor").opened);
+		// The door takes no second use until its one-second clip has played.
+		Assert.False(Comp<BoxCollider>("SectorPassDoor").enabled);
+		Assert.False(Comp<NetPlayerStateMachine>("Player").charMot.canControl);
+		Play("wait 0.6");
+		Assert.True(Comp<BoxCollider>("SectorPassDoor").enabled);
 
 		PlayerPrefs.SetInt("sectorArena12", 1);
 		Play("button _global/Menu Canvas/DiaryPanel/Scroll View/Viewport/Content/StandartNote(Clone)/CloseButton", "wait 1.5", "key f", "wait 1.5");

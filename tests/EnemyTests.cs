@@ -190,6 +190,19 @@ public class EnemyTests : GameTest
 		pools.mp5s[1].transform.parent = NetLevelControl.player.transform;
 		pools.DropWeapon(id - 1, new Vector3(2, 0, 2));
 		Assert.Equal(new Vector3(2, 0.1f, 2), pools.mp5s[0].transform.position);
+		// With both copies held nothing is dropped.
+		pools.mp5s[0].transform.parent = NetLevelControl.player.transform;
+		pools.DropWeapon(id - 1, new Vector3(3, 0, 3));
+		Assert.Equal(new Vector3(2, 0.1f, 2), pools.mp5s[0].transform.position);
+		// The double gun and the shotgun drop from their own pools.
+		pools.doubleGuns = pools.PrepareWeaponPool(new GameObject[1], "Doublegun");
+		pools.spas12s = pools.PrepareWeaponPool(new GameObject[1], "Shotgun");
+		id = pools.GetWeaponId("DoubleGun");
+		Assert.Same(pools.doubleGuns[0].transform, pools.ReturnWeapon(id));
+		pools.DropWeapon(id - 1, new Vector3(4, 0, 4));
+		Assert.Equal(new Vector3(4, 0.1f, 4), pools.doubleGuns[0].transform.position);
+		pools.DropWeapon(pools.GetWeaponId("Spas 12") - 1, new Vector3(5, 0, 5));
+		Assert.Equal(new Vector3(5, 0.1f, 5), pools.spas12s[0].transform.position);
 		Assert.Equal(0, pools.GetWeaponId("Bazooka"));
 		Assert.Contains("there is no such weapon as Bazooka", log);
 

@@ -67,6 +67,10 @@ public class PlayerTests : GameTest
 		Assert.InRange(Camera.localPosition.z, -1.7f, -1.5f);
 		Play("down s", "wait 0.3", "key l", "wait 0.5", "up s");
 		Assert.NotEqual(0f, Camera.localEulerAngles.x);
+		// A camera tilted down 10 degrees shakes around its tilt.
+		Comp<CameraShaker>("CameraHolder/PlayerCamera").defaultRotation = Quaternion.Euler(10, 0, 0);
+		Play("down s", "wait 0.3", "key l", "wait 1", "up s");
+		Assert.InRange(Camera.localEulerAngles.x, 9f, 11f);
 		NoErrors();
 	}
 
@@ -243,9 +247,15 @@ public class PlayerTests : GameTest
 		EnterLevel();
 		Play("key d 3.4");
 		Assert.InRange(Player.position.y, 9.9f, 10.1f);
-		Play("key d 0.3", "wait 2");
+		Play("key d 0.3");
+		while (State.damage.health == 100)
+			Play("wait 0.05");
 		Assert.True(Player.position.y < 2.1f);
 		Assert.InRange(State.damage.health, 50f, 80f);
+		// Control comes back once the half-second landing clip has played.
+		Play("wait 0.3");
+		Assert.False(State.charMot.canControl);
+		Play("wait 0.3");
 		Assert.True(State.charMot.canControl);
 		NoErrors();
 	}
