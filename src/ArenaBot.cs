@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using UnityEngine;
 using UnityEngine.AI;
-using CompilerGenerated;
 
 /// <summary>
 /// The arena bot: a state machine run each frame through currentAction. It finds the player,
@@ -29,7 +28,7 @@ public abstract class ArenaBot : ProtoEnemy
 	public StabReactions stabReaction = StabReactions.BothSides;
 
 	[NonSerialized]
-	public bc currentAction;
+	public System.Action currentAction;
 	[NonSerialized]
 	public Transform targetObject;
 	[NonSerialized]

@@ -1,6 +1,5 @@
 using System.Collections;
 using UnityEngine;
-using CompilerGenerated;
 
 [System.Serializable]
 public class ArenaHitGuy : ArenaBot

@@ -1,5 +1,4 @@
 using UnityEngine;
-using CompilerGenerated;
 
 [System.Serializable]
 public class ArenaShieldGuy : ArenaBot

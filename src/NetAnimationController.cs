@@ -23,7 +23,7 @@ public class NetAnimationController : MonoBehaviour {
 	public Animation thisAnimation;
 	
 	[System.NonSerialized]
-	public CompilerGenerated.bc currentAnimation;
+	public System.Action currentAnimation;
 	[System.NonSerialized]
 	public CharacterController charCont;
 	[System.NonSerialized]

@@ -8,7 +8,7 @@ public class NetPlayerStateMachine : MonoBehaviour
 	{
 		maxRunSpeed = 5f;
 		// The fall check starts active so falling is watched from the first frame.
-		currentAction2 = new CompilerGenerated.bc(this.CheckForFalling);
+		currentAction2 = this.CheckForFalling;
 		fallTimer = new Timer();
 		triggerIsOn = true;
 	}
@@ -97,7 +97,7 @@ public class NetPlayerStateMachine : MonoBehaviour
 			if (!flag2)
 			{
 				this.fallTimer.Reset();
-				this.currentAction2 = new CompilerGenerated.bc(this.CheckForPreFallTime);
+				this.currentAction2 = this.CheckForPreFallTime;
 			}
 		}
 	}
@@ -140,7 +140,7 @@ public class NetPlayerStateMachine : MonoBehaviour
 		this.charMot.canControl = false;
 		this.LockState();
 		this.aniCont.StartFalling();
-		this.currentAction2 = new CompilerGenerated.bc(this.CheckRealFallTime);
+		this.currentAction2 = this.CheckRealFallTime;
 	}
 
 	/// <summary>
@@ -195,7 +195,7 @@ public class NetPlayerStateMachine : MonoBehaviour
 		}
 		this.charMot.canControl = false;
 		this.aniCont.StopFalling();
-		this.currentAction2 = new CompilerGenerated.bc(this.UnlockingFall);
+		this.currentAction2 = this.UnlockingFall;
 	}
 
 	public void UnlockingFall()
@@ -207,7 +207,7 @@ public class NetPlayerStateMachine : MonoBehaviour
 		{
 			this.UnlockState();
 			this.charMot.canControl = true;
-			this.currentAction2 = new CompilerGenerated.bc(this.CheckForFalling);
+			this.currentAction2 = this.CheckForFalling;
 		}
 	}
 
@@ -215,7 +215,7 @@ public class NetPlayerStateMachine : MonoBehaviour
 	{
 		this.aimed = false;
 		this.SetSpeed(this.maxRunSpeed);
-		this.aniCont.currentAnimation = new CompilerGenerated.bc(this.aniCont.Free);
+		this.aniCont.currentAnimation = this.aniCont.Free;
 	}
 
 	public void AimButtonAction()
@@ -314,7 +314,7 @@ public class NetPlayerStateMachine : MonoBehaviour
 			bool flag2 = !this.cameraIsLocked;
 			if (flag2)
 			{
-				this.aniCont.currentAnimation = new CompilerGenerated.bc(this.aniCont.SideWalks);
+				this.aniCont.currentAnimation = this.aniCont.SideWalks;
 				this.SetSpeed(1.5f);
 			}
 			this.aimed = true;
@@ -325,7 +325,7 @@ public class NetPlayerStateMachine : MonoBehaviour
 
 	public void CloseCameraMode()
 	{
-		this.aniCont.currentAnimation = new CompilerGenerated.bc(this.aniCont.NonTriggerWalks);
+		this.aniCont.currentAnimation = this.aniCont.NonTriggerWalks;
 		this.cameraIsLocked = true;
 		this.motion.GetNearNoZoom();
 		this.inGameGui.ShowCross();
@@ -678,7 +678,7 @@ public class NetPlayerStateMachine : MonoBehaviour
 		NetPlayerStateMachine.cameraTimeToHold = timeToHold;
 		NetPlayerStateMachine.cameraTimer.Reset();
 		MotorMotionInput.cameraObject.parent = null;
-		NetPlayerStateMachine.currentAction = new CompilerGenerated.bc(NetPlayerStateMachine.MovingCamera);
+		NetPlayerStateMachine.currentAction = NetPlayerStateMachine.MovingCamera;
 	}
 
 	public static void MovingCamera()
@@ -695,7 +695,7 @@ public class NetPlayerStateMachine : MonoBehaviour
 		else
 		{
 			NetPlayerStateMachine.cameraTimer.Reset();
-			NetPlayerStateMachine.currentAction = new CompilerGenerated.bc(NetPlayerStateMachine.CameraWait);
+			NetPlayerStateMachine.currentAction = NetPlayerStateMachine.CameraWait;
 		}
 	}
 
@@ -708,7 +708,7 @@ public class NetPlayerStateMachine : MonoBehaviour
 			// The camera is reparented before the return trip so the holder's position is used as
 			// the moving endpoint.
 			MotorMotionInput.cameraObject.parent = MotorMotionInput.cameraHolder;
-			NetPlayerStateMachine.currentAction = new CompilerGenerated.bc(NetPlayerStateMachine.CameraBack);
+			NetPlayerStateMachine.currentAction = NetPlayerStateMachine.CameraBack;
 		}
 	}
 
@@ -730,7 +730,7 @@ public class NetPlayerStateMachine : MonoBehaviour
 			((Component)NetLevelControl.guiHolder).gameObject.SetActive(true);
 			NetPlayerStateMachine.stateMachine.EnablePlayerAndCameraControl();
 			NetPlayerStateMachine.stateMachine.UnlockState();
-			NetPlayerStateMachine.currentAction = new CompilerGenerated.bc(NetPlayerStateMachine.Wait);
+			NetPlayerStateMachine.currentAction = NetPlayerStateMachine.Wait;
 		}
 	}
 
@@ -797,7 +797,7 @@ public class NetPlayerStateMachine : MonoBehaviour
 
 	public AnimationCurve cameraMoveCurve;
 
-	public CompilerGenerated.bc currentAction2;
+	public System.Action currentAction2;
 
 	public RaycastHit fallHit;
 
@@ -841,5 +841,5 @@ public class NetPlayerStateMachine : MonoBehaviour
 	public static float cameraTimeToHold;
 
 	[NonSerialized]
-	public static CompilerGenerated.bc currentAction = new CompilerGenerated.bc(NetPlayerStateMachine.Wait);
+	public static System.Action currentAction = NetPlayerStateMachine.Wait;
 }
