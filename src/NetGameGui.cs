@@ -227,7 +227,6 @@ public class NetGameGui : MonoBehaviour
 	public static int desiredFPS = 1;
 	public virtual void Awake()
 	{
-		bool flag = true;
 		GlobalVar.netGlobal = gameObject;
 		GlobalVar.gameGui = gameObject.GetComponent<NetGameGui>();
 		levelControl = gameObject.GetComponent<NetLevelControl>();
@@ -239,7 +238,7 @@ public class NetGameGui : MonoBehaviour
 		SetQualitySettings();
 		// Arena UI must be set up in Awake, before Start calls LoadArenaStats, because the static
 		// Text fields are filled here.
-		if (SceneParams.arenaStatus == flag)
+		if (SceneParams.arenaStatus)
 		{
 			SetUpArenaLog();
 			SetUpArenaStats();
@@ -322,7 +321,6 @@ public class NetGameGui : MonoBehaviour
 	
 	public virtual void Start()
 	{
-		bool flag = true;
 		SetMenuVariables();
 		TranslateAllMenus();
 		SetPause(false);
@@ -331,7 +329,7 @@ public class NetGameGui : MonoBehaviour
 		NetPlayerDamageReciever playerDamageReciever = GlobalVar.playerDamage;
 		UpdateHealthText(playerDamageReciever.health);
 		splash = GameObject.Find("NetScreenCanvas").GetComponent<NetSplashScreen>();
-		if (SceneParams.arenaStatus == flag)
+		if (SceneParams.arenaStatus)
 		{
 			LoadArenaStats();
 		}
@@ -713,8 +711,7 @@ public class NetGameGui : MonoBehaviour
 	/// </summary>
 	public virtual void RestartLevel()
 	{
-		bool flag = true;
-		if (SceneParams.arenaStatus == flag)
+		if (SceneParams.arenaStatus)
 		{
 			Exp.SaveExp();
 		}
@@ -865,8 +862,7 @@ public class NetGameGui : MonoBehaviour
 	
 	public virtual void Quit()
 	{
-		bool flag = true;
-		if (SceneParams.arenaStatus == flag)
+		if (SceneParams.arenaStatus)
 		{
 			Exp.SaveExp();
 		}
@@ -880,8 +876,7 @@ public class NetGameGui : MonoBehaviour
 	/// </summary>
 	public virtual void SetPause(bool val)
 	{
-		bool flag = true;
-		if (val == flag)
+		if (val)
 		{
 			Time.timeScale = 0.01f;
 			Time.fixedDeltaTime = 0.001f;
@@ -963,7 +958,7 @@ public class NetGameGui : MonoBehaviour
 		for (int i = 0; i < messagesScroll.childCount; i++)
 		{
 			SmsItem itemSms = messagesScroll.GetChild(i).gameObject.GetComponent<SmsItem>();
-			if (!((UnityEngine.Object)itemSms))
+			if (!itemSms)
 			{
 				return;
 			}
@@ -987,8 +982,7 @@ public class NetGameGui : MonoBehaviour
 	/// </summary>
 	public virtual void AddNewSMS(string code, bool note)
 	{
-		string sMSPrefab = "Prefabs/Gui/GameMenu/SimpleSMS";
-		GameObject newSms = (GameObject)(UnityEngine.Object)UnityEngine.Object.Instantiate(Resources.Load(sMSPrefab));
+		GameObject newSms = (GameObject)UnityEngine.Object.Instantiate(Resources.Load("Prefabs/Gui/GameMenu/SimpleSMS"));
 		SmsItem smsItem = newSms.GetComponent<SmsItem>();
 		smsItem.FindComponents();
 		if (note)
@@ -1011,8 +1005,7 @@ public class NetGameGui : MonoBehaviour
 	
 	public virtual void AddNewMMS(string code, Sprite pic)
 	{
-		string mMSPrefab = "Prefabs/Gui/GameMenu/SimpleMMS";
-		GameObject newSms = (GameObject)(UnityEngine.Object)UnityEngine.Object.Instantiate(Resources.Load(mMSPrefab));
+		GameObject newSms = (GameObject)UnityEngine.Object.Instantiate(Resources.Load("Prefabs/Gui/GameMenu/SimpleMMS"));
 		MmsItem smsItem = newSms.GetComponent<MmsItem>();
 		smsItem.FindComponents();
 		smsItem.objectiveCode = code;
@@ -1235,7 +1228,7 @@ public class NetGameGui : MonoBehaviour
 		if (!(blinkTextTimer.Seconds() <= 0.2f))
 		{
 			blinkTextTimer.Reset();
-			if ((healthTextGui.color.a) == 1)
+			if (healthTextGui.color.a == 1)
 			{
 				int newA = 0;
 				Color alpha = healthTextGui.color;
@@ -1287,7 +1280,7 @@ public class NetGameGui : MonoBehaviour
 	
 	public virtual void HideBossHealthBar()
 	{
-		if ((bool)((UnityEngine.Object)bossPanel))
+		if (bossPanel)
 		{
 			bossPanel.gameObject.SetActive(false);
 		}
@@ -1301,8 +1294,7 @@ public class NetGameGui : MonoBehaviour
 	
 	public virtual void SetHealthPack(bool val)
 	{
-		bool flag = true;
-		if (val == flag)
+		if (val)
 		{
 			healthBackGui.texture = healthPackTexture;
 		}
@@ -1409,8 +1401,7 @@ public class NetGameGui : MonoBehaviour
 	/// </summary>
 	public virtual void TurnVR()
 	{
-		bool vrSecond = !vr;
-		if (vrSecond == true)
+		if (!vr)
 		{
 			PlayerPrefs.SetInt("vr", 1);
 		}
@@ -1427,8 +1418,7 @@ public class NetGameGui : MonoBehaviour
 	/// </summary>
 	public virtual void TurnTriggerMode(bool val)
 	{
-		bool flag = true;
-		if (val == flag)
+		if (val)
 		{
 			PlayerPrefs.SetInt("triggermode", 1);
 			if (!NetLevelControl.playerStateMachine.motion.fpsMode)
@@ -1447,8 +1437,7 @@ public class NetGameGui : MonoBehaviour
 	
 	public virtual void TurnFPSMode(bool val)
 	{
-		bool flag = true;
-		if (val == flag)
+		if (val)
 		{
 			PlayerPrefs.SetInt("fpsmode", 1);
 			NetLevelControl.playerStateMachine.FPSMode();
