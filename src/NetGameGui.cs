@@ -738,9 +738,8 @@ public class NetGameGui : MonoBehaviour
 	
 	public virtual void ShowScreenBlood()
 	{
-		float newA = 0.5f;
 		Color screenBloodAlpha = screenBloodGui.color;
-		screenBloodAlpha.a = newA;
+		screenBloodAlpha.a = 0.5f;
 		screenBloodGui.color = screenBloodAlpha;
 		screenBloodIsUpdating = true;
 	}
@@ -757,18 +756,16 @@ public class NetGameGui : MonoBehaviour
 		if (!(screenBloodGui.color.a >= 0.1f))
 		{
 			screenBloodIsUpdating = false;
-			int newA = 0;
 			Color screenBloodAlpha1 = screenBloodGui.color;
-			screenBloodAlpha1.a = newA;
+			screenBloodAlpha1.a = 0;
 			screenBloodGui.color = screenBloodAlpha1;
 		}
 	}
 	
 	public virtual void ShowScreenHeal()
 	{
-		float newA = 0.5f;
 		Color screenHealAlpha = screenHealGui.color;
-		screenHealAlpha.a = newA;
+		screenHealAlpha.a = 0.5f;
 		screenHealGui.color = screenHealAlpha;
 		screenHealIsUpdating = true;
 	}
@@ -784,9 +781,8 @@ public class NetGameGui : MonoBehaviour
 		if (!(screenHealGui.color.a >= 0.01f))
 		{
 			screenHealIsUpdating = false;
-			int newA = 0;
 			Color screenBloodAlpha1 = screenHealGui.color;
-			screenBloodAlpha1.a = newA;
+			screenBloodAlpha1.a = 0;
 			screenHealGui.color = screenBloodAlpha1;
 		}
 	}
@@ -794,9 +790,8 @@ public class NetGameGui : MonoBehaviour
 	public virtual void ShowDamageRing(Vector3 sourcePos)
 	{
 		damageSourcePosition = sourcePos;
-		int a = 1;
 		Color damageRingAlpha = damageRing.color;
-		damageRingAlpha.a = a;
+		damageRingAlpha.a = 1;
 		damageRing.color = damageRingAlpha;
 		updateDamageRing = true;
 		damageRingTimer.Reset();
@@ -833,19 +828,17 @@ public class NetGameGui : MonoBehaviour
 			angleR = Vector3.Angle(right2, subPos);
 			if (!(angleR >= 90))
 			{
-				float angleFNeg = -angleF;
 				Quaternion ringTransform = damageRing.rectTransform.rotation;
 				Vector3 ringEuler = ringTransform.eulerAngles;
-				ringEuler.z = angleFNeg;
+				ringEuler.z = -angleF;
 				ringTransform.eulerAngles = ringEuler;
 				damageRing.rectTransform.rotation = ringTransform;
 			}
 			else
 			{
-				float angleFPos = angleF;
 				Quaternion ringTransformPos = damageRing.rectTransform.rotation;
 				Vector3 ringEulerPos = ringTransformPos.eulerAngles;
-				ringEulerPos.z = angleFPos;
+				ringEulerPos.z = angleF;
 				ringTransformPos.eulerAngles = ringEulerPos;
 				damageRing.rectTransform.rotation = ringTransformPos;
 			}
@@ -853,9 +846,8 @@ public class NetGameGui : MonoBehaviour
 		else
 		{
 			updateDamageRing = false;
-			int a = 0;
 			Color damageRingAlpha1 = damageRing.color;
-			damageRingAlpha1.a = a;
+			damageRingAlpha1.a = 0;
 			damageRing.color = damageRingAlpha1;
 		}
 	}
@@ -1211,9 +1203,8 @@ public class NetGameGui : MonoBehaviour
 	/// </summary>
 	public virtual void BlinkFindCoverText()
 	{
-		int a = 1;
 		Color alpha = healthTextGui.color;
-		alpha.a = a;
+		alpha.a = 1;
 		healthTextGui.color = alpha;
 		blinkTextTimer.Reset();
 		updateTextBlink = true;
@@ -1230,16 +1221,14 @@ public class NetGameGui : MonoBehaviour
 			blinkTextTimer.Reset();
 			if (healthTextGui.color.a == 1)
 			{
-				int newA = 0;
 				Color alpha = healthTextGui.color;
-				alpha.a = newA;
+				alpha.a = 0;
 				healthTextGui.color = alpha;
 			}
 			else
 			{
-				int b = 1;
 				Color alphaB = healthTextGui.color;
-				alphaB.a = b;
+				alphaB.a = 1;
 				healthTextGui.color = alphaB;
 			}
 		}
@@ -1248,9 +1237,8 @@ public class NetGameGui : MonoBehaviour
 	public virtual void StopBlinkingText()
 	{
 		updateTextBlink = false;
-		int a = 1;
 		Color alpha = healthTextGui.color;
-		alpha.a = a;
+		alpha.a = 1;
 		healthTextGui.color = alpha;
 	}
 	
