@@ -449,7 +449,7 @@ public class NetGameGui : MonoBehaviour
 	/// </summary>
 	public virtual void BlinkMenuButton()
 	{
-		if (!(menuButtonBlinkTimer.Seconds() <= 0.5f))
+		if (menuButtonBlinkTimer.Seconds() > 0.5f)
 		{
 			menuButtonBlinkTimer.Reset();
 			menuButtonGui.enabled = !menuButtonGui.enabled;
@@ -619,7 +619,7 @@ public class NetGameGui : MonoBehaviour
 	/// </summary>
 	public virtual void ShowingLog()
 	{
-		if (!(logTimer.Seconds() >= logSpeed))
+		if (logTimer.Seconds() < logSpeed)
 		{
 			Rect logBarPos = logBarGui.pixelInset;
 			float newY = Mathf.Lerp(logHiddenPosY, logShowingPosY, logTimer.Seconds() / logSpeed);
@@ -644,7 +644,7 @@ public class NetGameGui : MonoBehaviour
 	/// </summary>
 	public virtual void ShowingMessage()
 	{
-		if (!(logTimer.Seconds() >= logSpeed))
+		if (logTimer.Seconds() < logSpeed)
 		{
 			Vector2 logMessagePos = logMessageGui.pixelOffset;
 			float newY = Mathf.Lerp(logMessageHiddenY, logMessageShowingY, logTimer.Seconds() / logSpeed);
@@ -654,7 +654,7 @@ public class NetGameGui : MonoBehaviour
 			logMessageAlpha.a = logTimer.Seconds() / logSpeed;
 			logMessageGui.color = logMessageAlpha;
 		}
-		else if (!(logTimer.Seconds() <= logSpeed + logTextTime))
+		else if (logTimer.Seconds() > logSpeed + logTextTime)
 		{
 			logTimer.Reset();
 			logSpeed = 0.1f;
@@ -673,7 +673,7 @@ public class NetGameGui : MonoBehaviour
 		Color logMessageAlpha = logMessageGui.color;
 		logMessageAlpha.a = newA;
 		logMessageGui.color = logMessageAlpha;
-		if (!(newA >= 0))
+		if (newA < 0)
 		{
 			logTimer.Reset();
 			logSpeed = 0.3f;
@@ -689,7 +689,7 @@ public class NetGameGui : MonoBehaviour
 	/// </summary>
 	public virtual void HidingLog()
 	{
-		if (!(logTimer.Seconds() >= logSpeed))
+		if (logTimer.Seconds() < logSpeed)
 		{
 			Rect logBarPos = logBarGui.pixelInset;
 			float newY = Mathf.Lerp(logShowingPosY, logHiddenPosY, logTimer.Seconds() / logSpeed);
@@ -753,7 +753,7 @@ public class NetGameGui : MonoBehaviour
 		Color screenBloodAlpha = screenBloodGui.color;
 		screenBloodAlpha.a -= 0.5f * Time.deltaTime;
 		screenBloodGui.color = screenBloodAlpha;
-		if (!(screenBloodGui.color.a >= 0.1f))
+		if (screenBloodGui.color.a < 0.1f)
 		{
 			screenBloodIsUpdating = false;
 			Color screenBloodAlpha1 = screenBloodGui.color;
@@ -778,7 +778,7 @@ public class NetGameGui : MonoBehaviour
 		Color screenHealAlpha = screenHealGui.color;
 		screenHealAlpha.a -= 0.5f * Time.deltaTime;
 		screenHealGui.color = screenHealAlpha;
-		if (!(screenHealGui.color.a >= 0.01f))
+		if (screenHealGui.color.a < 0.01f)
 		{
 			screenHealIsUpdating = false;
 			Color screenBloodAlpha1 = screenHealGui.color;
@@ -809,7 +809,7 @@ public class NetGameGui : MonoBehaviour
 		Vector3 right2;
 		float angleF;
 		float angleR;
-		if (!(damageRingTimer.Seconds() >= damageRingShowTime))
+		if (damageRingTimer.Seconds() < damageRingShowTime)
 		{
 			float newA = Mathf.Lerp(1, 0, damageRingTimer.Seconds() / damageRingShowTime);
 			Color damageRingAlpha = damageRing.color;
@@ -826,7 +826,7 @@ public class NetGameGui : MonoBehaviour
 			// the left gives a positive one. For example, a source 45° to the right gives z = -45.
 			angleF = Vector3.Angle(forw, subPos);
 			angleR = Vector3.Angle(right2, subPos);
-			if (!(angleR >= 90))
+			if (angleR < 90)
 			{
 				Quaternion ringTransform = damageRing.rectTransform.rotation;
 				Vector3 ringEuler = ringTransform.eulerAngles;
@@ -1185,7 +1185,7 @@ public class NetGameGui : MonoBehaviour
 	/// </summary>
 	public virtual void FadingScreen()
 	{
-		if (!(fadeTimer.Seconds() >= fadeTime))
+		if (fadeTimer.Seconds() < fadeTime)
 		{
 			float newA = Mathf.Lerp(from, to, fadeTimer.Seconds() / fadeTime);
 			Color blackScreenAlpha = blackScreenGui.color;
@@ -1216,7 +1216,7 @@ public class NetGameGui : MonoBehaviour
 	/// </summary>
 	public virtual void BlinkingText()
 	{
-		if (!(blinkTextTimer.Seconds() <= 0.2f))
+		if (blinkTextTimer.Seconds() > 0.2f)
 		{
 			blinkTextTimer.Reset();
 			if (healthTextGui.color.a == 1)
