@@ -51,7 +51,7 @@ public class SoundManager : MonoBehaviour
 		if (stepTimer == null)
 			stepTimer = new Timer();
 		else
-			if (!(stepTimer.Seconds() <= stepDelay))
+			if (stepTimer.Seconds() > stepDelay)
 			{
 				stepTimer.Reset();
 				PlayRandomStep();
@@ -78,7 +78,7 @@ public class SoundManager : MonoBehaviour
 	{
 		int value = UnityEngine.Random.Range(0, playerHurtSounds.Length);
 		// Hurt sounds are limited to one per second, and skipped when the array is empty.
-		if (!(playerHurtSounds.Length <= 0) && !(lastHitSound.Seconds() <= 1))
+		if (playerHurtSounds.Length > 0 && lastHitSound.Seconds() > 1)
 		{
 			audioSrc.PlayOneShot(playerHurtSounds[value]);
 			lastHitSound.Reset();
@@ -88,7 +88,7 @@ public class SoundManager : MonoBehaviour
 	public virtual void PlayerDeathSound()
 	{
 		int value = UnityEngine.Random.Range(0, playerDeathSounds.Length);
-		if (!(playerDeathSounds.Length <= 0))
+		if (playerDeathSounds.Length > 0)
 		{
 			// Stop clears any one-shots already playing so the death sound is heard alone.
 			audioSrc.Stop();
