@@ -24,7 +24,7 @@ public class CutsceneHelper
 
         // GetComponent runs before the null check, so a missing _global object throws instead of
         // logging the error.
-        levelC = (NetLevelControl) GameObject.Find("_global").GetComponent<NetLevelControl>();
+        levelC = GameObject.Find("_global").GetComponent<NetLevelControl>();
         if (levelC != null )
         {
             return levelC;

@@ -28,7 +28,7 @@ public class DiaryHelper : MonoBehaviour
         CleanOldDiary();
 
         GameObject diaryPrefab = (GameObject)Resources.Load("Prefabs/Gui/Diary/StandartNote", typeof(GameObject));
-        GameObject diary = (GameObject)Instantiate(diaryPrefab);
+        GameObject diary = Instantiate(diaryPrefab);
         StandardNoteElement stWindow = diary.GetComponent<StandardNoteElement>();
 
         diary.transform.SetParent(NetLevelControl.gameGui.diaryContent);
@@ -47,9 +47,9 @@ public class DiaryHelper : MonoBehaviour
     {
         Sprite diaryTexture = null;
         if (val == 0)
-            diaryTexture = (Resources.Load<Sprite>("Textures/Gui/PauseMenu/NoteBackground") as Sprite);
+            diaryTexture = Resources.Load<Sprite>("Textures/Gui/PauseMenu/NoteBackground");
         else if (val == 1)
-            diaryTexture = (Resources.Load<Sprite>("Textures/Gui/PauseMenu/NoteBackgroundLandabex") as Sprite);
+            diaryTexture = Resources.Load<Sprite>("Textures/Gui/PauseMenu/NoteBackgroundLandabex");
         NetLevelControl.gameGui.diaryPic.sprite = diaryTexture;
     }
 
