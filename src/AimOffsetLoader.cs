@@ -1,7 +1,6 @@
 using System;
 using UnityEngine;
 using UnityEngine.UI;
-using Boo.Lang.Runtime;
 
 [System.Serializable]
 public class AimOffsetLoader : MonoBehaviour {
@@ -14,9 +13,9 @@ public class AimOffsetLoader : MonoBehaviour {
 	/// </summary>
 	public virtual void Start() {
 		thisSlider = GetComponent<Slider>();
-		if (RuntimeServices.EqualityOperator(PlayerPrefs.HasKey("aimOffset" + axis), false))
+		if (!PlayerPrefs.HasKey("aimOffset" + axis))
 		{
-			thisSlider.value = (float)0;
+			thisSlider.value = 0;
 		}
 		else
 		{
