@@ -781,9 +781,9 @@ public class NetGameGui : MonoBehaviour
 		if (screenHealGui.color.a < 0.01f)
 		{
 			screenHealIsUpdating = false;
-			Color screenBloodAlpha1 = screenHealGui.color;
-			screenBloodAlpha1.a = 0;
-			screenHealGui.color = screenBloodAlpha1;
+			Color screenHealAlpha1 = screenHealGui.color;
+			screenHealAlpha1.a = 0;
+			screenHealGui.color = screenHealAlpha1;
 		}
 	}
 	
@@ -806,7 +806,7 @@ public class NetGameGui : MonoBehaviour
 	{
 		Vector3 subPos;
 		Vector3 forw;
-		Vector3 right2;
+		Vector3 right;
 		float angleF;
 		float angleR;
 		if (damageRingTimer.Seconds() < damageRingShowTime)
@@ -820,12 +820,12 @@ public class NetGameGui : MonoBehaviour
 			subPos = damageSourcePosition - playerCameraTransform.position;
 			subPos = new Vector3(subPos.x, 0, subPos.z);
 			forw = new Vector3(playerCameraTransform.forward.x, 0, playerCameraTransform.forward.z);
-			right2 = new Vector3(playerCameraTransform.right.x, 0, playerCameraTransform.right.z);
+			right = new Vector3(playerCameraTransform.right.x, 0, playerCameraTransform.right.z);
 			// Vector3.Angle is unsigned, 0 to 180. The angle to the camera's right side picks the
 			// sign. A source to the right (angle under 90) gives a negative z rotation, and one to
 			// the left gives a positive one. For example, a source 45° to the right gives z = -45.
 			angleF = Vector3.Angle(forw, subPos);
-			angleR = Vector3.Angle(right2, subPos);
+			angleR = Vector3.Angle(right, subPos);
 			if (angleR < 90)
 			{
 				Quaternion ringTransform = damageRing.rectTransform.rotation;
@@ -997,16 +997,16 @@ public class NetGameGui : MonoBehaviour
 	
 	public virtual void AddNewMMS(string code, Sprite pic)
 	{
-		GameObject newSms = (GameObject)UnityEngine.Object.Instantiate(Resources.Load("Prefabs/Gui/GameMenu/SimpleMMS"));
-		MmsItem smsItem = newSms.GetComponent<MmsItem>();
-		smsItem.FindComponents();
-		smsItem.objectiveCode = code;
-		smsItem.objectiveText.text = GetTranslatedStringByLevel(code);
-		smsItem.objectiveText.text = smsItem.objectiveText.text.Replace("***", "\n");
-		smsItem.mmsPic.sprite = pic;
-		newSms.transform.SetParent(messagesScroll);
-		newSms.transform.SetAsFirstSibling();
-		newSms.GetComponent<RectTransform>().localScale = new Vector3(1, 1, 1);
+		GameObject newMms = (GameObject)UnityEngine.Object.Instantiate(Resources.Load("Prefabs/Gui/GameMenu/SimpleMMS"));
+		MmsItem mmsItem = newMms.GetComponent<MmsItem>();
+		mmsItem.FindComponents();
+		mmsItem.objectiveCode = code;
+		mmsItem.objectiveText.text = GetTranslatedStringByLevel(code);
+		mmsItem.objectiveText.text = mmsItem.objectiveText.text.Replace("***", "\n");
+		mmsItem.mmsPic.sprite = pic;
+		newMms.transform.SetParent(messagesScroll);
+		newMms.transform.SetAsFirstSibling();
+		newMms.GetComponent<RectTransform>().localScale = new Vector3(1, 1, 1);
 		audioSrc.PlayOneShot(notificationSound, 0.2f);
 		LogMessage(GetMenuTranslatedString("ADDNEWSMS"), 6, true);
 		menuButtonGui.texture = menuSmsTexture;
@@ -1117,11 +1117,9 @@ public class NetGameGui : MonoBehaviour
 	/// </summary>
 	public virtual void TranslateAllMenus()
 	{
-		Text textComponent = null;
 		Text[] componentsInChildren = gameObject.GetComponentsInChildren<Text>(true);
-		foreach (Text component in componentsInChildren)
+		foreach (Text textComponent in componentsInChildren)
 		{
-			textComponent = component;
 			string textOnComponent = textComponent.text;
 			string foundString = GetMenuTranslatedString(textOnComponent);
 			if (textOnComponent.Contains("LEVELDESCR"))
