@@ -16,12 +16,12 @@ public class DiaryHelper : MonoBehaviour
         string currentLanguage = PlayerPrefs.GetString("Language");
         
 
-        TextAsset language = (TextAsset)Resources.Load("Diary/" + code + currentLanguage, typeof(TextAsset));
+        TextAsset noteFile = (TextAsset)Resources.Load("Diary/" + code + currentLanguage, typeof(TextAsset));
 
-        if (language == null)
+        if (noteFile == null)
         {
             currentLanguage = "English";
-            language = (TextAsset)Resources.Load("Diary/" + code + currentLanguage, typeof(TextAsset));
+            noteFile = (TextAsset)Resources.Load("Diary/" + code + currentLanguage, typeof(TextAsset));
         }
 
         //Clean Old Note
@@ -32,7 +32,7 @@ public class DiaryHelper : MonoBehaviour
         StandardNoteElement stWindow = diary.GetComponent<StandardNoteElement>();
 
         diary.transform.SetParent(NetLevelControl.gameGui.diaryContent);
-        stWindow.messageCode = language.text;
+        stWindow.messageCode = noteFile.text;
         stWindow.Init();
         SetDiaryPic(picCode);
 
