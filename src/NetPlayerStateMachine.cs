@@ -90,11 +90,9 @@ public class NetPlayerStateMachine : MonoBehaviour
 	/// </summary>
 	public void CheckForFalling()
 	{
-		bool flag = Physics.Raycast(base.transform.position + new Vector3(0f, 1f, 0f), -Vector3.up, out this.fallHit, 2f, 512);
-		if (!flag)
+		if (!Physics.Raycast(base.transform.position + new Vector3(0f, 1f, 0f), -Vector3.up, out this.fallHit, 2f, 512))
 		{
-			bool flag2 = this.charCont.velocity.y >= -0.2f;
-			if (!flag2)
+			if (this.charCont.velocity.y < -0.2f)
 			{
 				this.fallTimer.Reset();
 				this.currentAction2 = this.CheckForPreFallTime;
@@ -109,18 +107,15 @@ public class NetPlayerStateMachine : MonoBehaviour
 	/// </summary>
 	public void CheckForPreFallTime()
 	{
-		bool flag = Physics.Raycast(base.transform.position + new Vector3(0f, 1f, 0f), -Vector3.up, out this.fallHit, 1.5f, 512) || !(charCont.velocity.y <= -0.1f);
-		if (flag)
+		if (Physics.Raycast(base.transform.position + new Vector3(0f, 1f, 0f), -Vector3.up, out this.fallHit, 1.5f, 512) || charCont.velocity.y > -0.1f)
 		{
 			this.EndFallState(0f);
 		}
 		else
 		{
-			bool flag2 = this.fallTimer.Seconds() <= 0.5f;
-			if (!flag2)
+			if (this.fallTimer.Seconds() > 0.5f)
 			{
-				bool flag3 = charCont.velocity.y >= -0.2f;
-				if (!flag3)
+				if (charCont.velocity.y < -0.2f)
 				{
 					this.FallState();
 				}
@@ -149,25 +144,21 @@ public class NetPlayerStateMachine : MonoBehaviour
 	/// </summary>
 	public void CheckRealFallTime()
 	{
-		bool flag = this.fallPosition.y - base.transform.position.y > 3f;
-		if (flag)
+		if (this.fallPosition.y - base.transform.position.y > 3f)
 		{
 			this.fallDamage = (this.fallPosition.y - base.transform.position.y) * 6f;
 		}
-		bool flag2 = this.fallDamage > 100.0;
-		if (flag2)
+		if (this.fallDamage > 100f)
 		{
 			this.aniCont.StartFallingToDeath();
 		}
 		// Same landing test as the grace period. Damage of exactly 100 goes to the kill branch,
 		// not to EndFallState.
-		bool flag3 = Physics.Raycast(base.transform.position + new Vector3(0f, 1f, 0f), -Vector3.up, out this.fallHit, 1.5f, 512) || !(charCont.velocity.y <= -0.1f);
-		if (flag3)
+		if (Physics.Raycast(base.transform.position + new Vector3(0f, 1f, 0f), -Vector3.up, out this.fallHit, 1.5f, 512) || charCont.velocity.y > -0.1f)
 		{
 			// Landed: the landing wait counts from here.
 			this.fallTimer.Reset();
-			bool flag4 = this.fallDamage < 100.0;
-			if (flag4)
+			if (this.fallDamage < 100f)
 			{
 				this.EndFallState(this.fallDamage);
 			}
@@ -187,8 +178,7 @@ public class NetPlayerStateMachine : MonoBehaviour
 	/// </summary>
 	public void EndFallState(float idamage)
 	{
-		bool flag = idamage > 0.0;
-		if (flag)
+		if (idamage > 0f)
 		{
 			DamageParams damage = new DamageParams(base.transform, base.transform.position + new Vector3(0f, 1f, 0f), 200, idamage);
 			this.damage.GetDamage(damage);
@@ -202,8 +192,7 @@ public class NetPlayerStateMachine : MonoBehaviour
 	{
 		// After a real fall the "FallEnd" wait counts from the landing; after the grace period it
 		// counts from the start of the drop.
-		bool flag = this.fallTimer.Seconds() > this.aniCont.thisAnimation["FallEnd"].length;
-		if (flag)
+		if (this.fallTimer.Seconds() > this.aniCont.thisAnimation["FallEnd"].length)
 		{
 			this.UnlockState();
 			this.charMot.canControl = true;
@@ -221,8 +210,7 @@ public class NetPlayerStateMachine : MonoBehaviour
 	public void AimButtonAction()
 	{
 		// Only stabs when an enemy is found; otherwise the button does nothing.
-		bool flag = !this.lockedState && this.charMot.canControl && this.weaponCont.FoundEnemyToStab();
-		if (flag)
+		if (!this.lockedState && this.charMot.canControl && this.weaponCont.FoundEnemyToStab())
 		{
 			this.weaponCont.StabEnemy();
 		}
@@ -234,8 +222,7 @@ public class NetPlayerStateMachine : MonoBehaviour
 	/// </summary>
 	public void FrontMeleeAttack()
 	{
-		bool flag = !this.lockedState && this.charMot.canControl;
-		if (flag)
+		if (!this.lockedState && this.charMot.canControl)
 		{
 			this.LockState();
 			this.charMot.movement.velocity = Vector3.zero;
@@ -249,8 +236,7 @@ public class NetPlayerStateMachine : MonoBehaviour
 
 	public void BackMeleeAttack()
 	{
-		bool flag = !this.lockedState && this.charMot.canControl;
-		if (flag)
+		if (!this.lockedState && this.charMot.canControl)
 		{
 			this.LockState();
 			this.charMot.movement.velocity = Vector3.zero;
@@ -284,8 +270,7 @@ public class NetPlayerStateMachine : MonoBehaviour
 	/// </summary>
 	public void RotatingOvetTime()
 	{
-		bool flag = this.rotationTimer.Seconds() < this.rotationTime;
-		if (flag)
+		if (this.rotationTimer.Seconds() < this.rotationTime)
 		{
 			Quaternion quaternion = default(Quaternion);
 			quaternion = Quaternion.Slerp(base.transform.rotation, this.rotationTarget, this.rotationTimer.Seconds() / this.rotationTime);
@@ -308,11 +293,9 @@ public class NetPlayerStateMachine : MonoBehaviour
 	/// </summary>
 	public void AimCamera()
 	{
-		bool flag = !this.lockedState && this.charMot.canControl;
-		if (flag)
+		if (!this.lockedState && this.charMot.canControl)
 		{
-			bool flag2 = !this.cameraIsLocked;
-			if (flag2)
+			if (!this.cameraIsLocked)
 			{
 				this.aniCont.currentAnimation = this.aniCont.SideWalks;
 				this.SetSpeed(1.5f);
@@ -359,8 +342,7 @@ public class NetPlayerStateMachine : MonoBehaviour
 	/// </summary>
 	public void TPSMode()
 	{
-		bool flag = !this.cameraIsLocked;
-		if (flag)
+		if (!this.cameraIsLocked)
 		{
 			this.FarCameraMode();
 		}
@@ -379,11 +361,9 @@ public class NetPlayerStateMachine : MonoBehaviour
 	/// </summary>
 	public void CameraDisaim()
 	{
-		bool flag = !this.aimed;
-		if (!flag)
+		if (this.aimed)
 		{
-			bool flag2 = !this.cameraIsLocked;
-			if (flag2)
+			if (!this.cameraIsLocked)
 			{
 				this.inGameGui.HideCross();
 				this.FreeRun();
@@ -402,8 +382,7 @@ public class NetPlayerStateMachine : MonoBehaviour
 	/// </summary>
 	public void GrenadeDisaim()
 	{
-		bool flag = !this.aimed;
-		if (flag)
+		if (!this.aimed)
 		{
 			this.LockState();
 			this.charMot.canControl = false;
@@ -435,8 +414,7 @@ public class NetPlayerStateMachine : MonoBehaviour
 
 	public void ReloadState()
 	{
-		bool flag = !this.lockedState && this.charMot.canControl;
-		if (flag)
+		if (!this.lockedState && this.charMot.canControl)
 		{
 			this.LockState();
 			((Component)this.weaponCont.weapons[this.weaponCont.currentWeapon]).SendMessage("Reload", SendMessageOptions.DontRequireReceiver);
@@ -456,8 +434,7 @@ public class NetPlayerStateMachine : MonoBehaviour
 	/// </summary>
 	public void ExternalAction(AnimationClip ani, float time, GameObject caller, bool hideWeapon)
 	{
-		bool flag = !this.lockedState;
-		if (flag)
+		if (!this.lockedState)
 		{
 			this.LockState();
 			this.charMot.canControl = false;
@@ -483,8 +460,7 @@ public class NetPlayerStateMachine : MonoBehaviour
 
 	public void ExternalAction(AnimationClip ani, float time, float fadeTime, GameObject caller, bool hideWeapon)
 	{
-		bool flag = !this.lockedState;
-		if (flag)
+		if (!this.lockedState)
 		{
 			this.LockState();
 			this.charMot.canControl = false;
@@ -530,15 +506,13 @@ public class NetPlayerStateMachine : MonoBehaviour
 
 	public void ExternalPositionChange()
 	{
-		bool flag = this.updateExternalPosition;
-		if (flag)
+		if (this.updateExternalPosition)
 		{
 			// Moves 5 × deltaTime of the remaining distance each frame, an ease toward the target
 			// that keeps going until StopExternalPositionChange.
 			base.transform.position = Vector3.Lerp(base.transform.position, this.externalTransform.position, Time.deltaTime * 5f);
 		}
-		bool flag2 = this.updateExternalRotation;
-		if (flag2)
+		if (this.updateExternalRotation)
 		{
 			Quaternion quaternion = default(Quaternion);
 			quaternion = Quaternion.Slerp(base.transform.rotation, this.externalTransform.rotation, Time.deltaTime * 5f);
@@ -560,8 +534,7 @@ public class NetPlayerStateMachine : MonoBehaviour
 
 	public void FireState()
 	{
-		bool flag = !this.lockedState && this.charMot.canControl;
-		if (flag)
+		if (!this.lockedState && this.charMot.canControl)
 		{
 			this.weaponCont.Fire();
 		}
@@ -569,8 +542,7 @@ public class NetPlayerStateMachine : MonoBehaviour
 
 	public void WeaponSwitchState()
 	{
-		bool flag = !this.lockedState && !this.aimed && this.charMot.canControl;
-		if (flag)
+		if (!this.lockedState && !this.aimed && this.charMot.canControl)
 		{
 			this.weaponCont.SwitchWeapon();
 		}
@@ -683,8 +655,7 @@ public class NetPlayerStateMachine : MonoBehaviour
 
 	public static void MovingCamera()
 	{
-		bool flag = NetPlayerStateMachine.cameraTimer.Seconds() < NetPlayerStateMachine.cameraTimeToMove;
-		if (flag)
+		if (NetPlayerStateMachine.cameraTimer.Seconds() < NetPlayerStateMachine.cameraTimeToMove)
 		{
 			// cameraMoveCurve maps elapsed 0..1 to the blend, so the curve shapes the easing; it
 			// must be set in the inspector.
@@ -701,8 +672,7 @@ public class NetPlayerStateMachine : MonoBehaviour
 
 	public static void CameraWait()
 	{
-		bool flag = !(NetPlayerStateMachine.cameraTimer.Seconds() > NetPlayerStateMachine.cameraTimeToHold);
-		if (!flag)
+		if (NetPlayerStateMachine.cameraTimer.Seconds() > NetPlayerStateMachine.cameraTimeToHold)
 		{
 			NetPlayerStateMachine.cameraTimer.Reset();
 			// The camera is reparented before the return trip so the holder's position is used as
@@ -714,8 +684,7 @@ public class NetPlayerStateMachine : MonoBehaviour
 
 	public static void CameraBack()
 	{
-		bool flag = NetPlayerStateMachine.cameraTimer.Seconds() < NetPlayerStateMachine.cameraTimeToMove;
-		if (flag)
+		if (NetPlayerStateMachine.cameraTimer.Seconds() < NetPlayerStateMachine.cameraTimeToMove)
 		{
 			float num = NetPlayerStateMachine.stateMachine.cameraMoveCurve.Evaluate(NetPlayerStateMachine.cameraTimer.Seconds() / NetPlayerStateMachine.cameraTimeToMove);
 			MotorMotionInput.cameraObject.position = Vector3.Lerp(NetPlayerStateMachine.cameraDestObj.position, MotorMotionInput.cameraHolder.position, num);
