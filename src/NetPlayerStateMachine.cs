@@ -35,7 +35,7 @@ public class NetPlayerStateMachine : MonoBehaviour
 		charCont = (CharacterController)base.GetComponent(typeof(CharacterController));
 		// Needs the netGlobal object to have a child at "Gui/Joystick" carrying a
 		// UniversalJoystick, otherwise Awake throws here.
-		joystick = (UniversalJoystick)((GameObject)this.@global.transform.Find("Gui/Joystick").gameObject).GetComponent(typeof(UniversalJoystick));
+		joystick = (UniversalJoystick)this.@global.transform.Find("Gui/Joystick").gameObject.GetComponent(typeof(UniversalJoystick));
 		this.FreeRun();
 	}
 
@@ -227,8 +227,8 @@ public class NetPlayerStateMachine : MonoBehaviour
 			this.LockState();
 			this.charMot.movement.velocity = Vector3.zero;
 			this.charMot.canControl = false;
-			((Component)this.weaponCont.weapons[this.weaponCont.currentWeapon]).gameObject.SetActive(false);
-			((Component)this.weaponCont.weapons[0]).gameObject.SetActive(true);
+			this.weaponCont.weapons[this.weaponCont.currentWeapon].gameObject.SetActive(false);
+			this.weaponCont.weapons[0].gameObject.SetActive(true);
 			this.aniCont.AnimateFrontMeleeAttack();
 			this.Invoke("EndMeleeAttacks", this.aniCont.thisAnimation["FrontStab"].length);
 		}
@@ -241,8 +241,8 @@ public class NetPlayerStateMachine : MonoBehaviour
 			this.LockState();
 			this.charMot.movement.velocity = Vector3.zero;
 			this.charMot.canControl = false;
-			((Component)this.weaponCont.weapons[this.weaponCont.currentWeapon]).gameObject.SetActive(false);
-			((Component)this.weaponCont.weapons[0]).gameObject.SetActive(true);
+			this.weaponCont.weapons[this.weaponCont.currentWeapon].gameObject.SetActive(false);
+			this.weaponCont.weapons[0].gameObject.SetActive(true);
 			this.aniCont.AnimateBackMeleeAttack();
 			this.Invoke("EndMeleeAttacks", this.aniCont.thisAnimation["BackStab"].length);
 		}
@@ -250,8 +250,8 @@ public class NetPlayerStateMachine : MonoBehaviour
 
 	public void EndMeleeAttacks()
 	{
-		((Component)this.weaponCont.weapons[this.weaponCont.currentWeapon]).gameObject.SetActive(true);
-		((Component)this.weaponCont.weapons[0]).gameObject.SetActive(false);
+		this.weaponCont.weapons[this.weaponCont.currentWeapon].gameObject.SetActive(true);
+		this.weaponCont.weapons[0].gameObject.SetActive(false);
 		this.charMot.canControl = true;
 		this.UnlockState();
 	}
@@ -409,7 +409,7 @@ public class NetPlayerStateMachine : MonoBehaviour
 
 	public void TryToReload()
 	{
-		((Component)this.weaponCont.weapons[this.weaponCont.currentWeapon]).SendMessage("CheckBullets", SendMessageOptions.DontRequireReceiver);
+		this.weaponCont.weapons[this.weaponCont.currentWeapon].SendMessage("CheckBullets", SendMessageOptions.DontRequireReceiver);
 	}
 
 	public void ReloadState()
@@ -417,7 +417,7 @@ public class NetPlayerStateMachine : MonoBehaviour
 		if (!this.lockedState && this.charMot.canControl)
 		{
 			this.LockState();
-			((Component)this.weaponCont.weapons[this.weaponCont.currentWeapon]).SendMessage("Reload", SendMessageOptions.DontRequireReceiver);
+			this.weaponCont.weapons[this.weaponCont.currentWeapon].SendMessage("Reload", SendMessageOptions.DontRequireReceiver);
 			this.aniCont.AnimateReloading();
 		}
 	}
@@ -438,7 +438,7 @@ public class NetPlayerStateMachine : MonoBehaviour
 		{
 			this.LockState();
 			this.charMot.canControl = false;
-			((Component)this.weaponCont.weapons[this.weaponCont.currentWeapon]).gameObject.SetActive(!hideWeapon);
+			this.weaponCont.weapons[this.weaponCont.currentWeapon].gameObject.SetActive(!hideWeapon);
 			this.aniCont.AnimateAction(ani);
 			this.externalCaller = caller;
 			this.Invoke("SendToEndAction", time);
@@ -452,7 +452,7 @@ public class NetPlayerStateMachine : MonoBehaviour
 	{
 		this.LockState();
 		this.charMot.canControl = false;
-		((Component)this.weaponCont.weapons[this.weaponCont.currentWeapon]).gameObject.SetActive(!hideWeapon);
+		this.weaponCont.weapons[this.weaponCont.currentWeapon].gameObject.SetActive(!hideWeapon);
 		this.aniCont.AnimateAction(ani);
 		this.externalCaller = caller;
 		this.Invoke("SendToEndAction", time);
@@ -464,7 +464,7 @@ public class NetPlayerStateMachine : MonoBehaviour
 		{
 			this.LockState();
 			this.charMot.canControl = false;
-			((Component)this.weaponCont.weapons[this.weaponCont.currentWeapon]).gameObject.SetActive(!hideWeapon);
+			this.weaponCont.weapons[this.weaponCont.currentWeapon].gameObject.SetActive(!hideWeapon);
 			this.aniCont.AnimateAction(ani, fadeTime);
 			this.externalCaller = caller;
 			this.Invoke("SendToEndAction", time);
@@ -475,7 +475,7 @@ public class NetPlayerStateMachine : MonoBehaviour
 	{
 		this.LockState();
 		this.charMot.canControl = false;
-		((Component)this.weaponCont.weapons[this.weaponCont.currentWeapon]).gameObject.SetActive(!hideWeapon);
+		this.weaponCont.weapons[this.weaponCont.currentWeapon].gameObject.SetActive(!hideWeapon);
 		this.aniCont.AnimateAction(ani, fadeTime);
 		this.externalCaller = caller;
 		this.Invoke("SendToEndAction", time);
@@ -492,7 +492,7 @@ public class NetPlayerStateMachine : MonoBehaviour
 	/// </summary>
 	public void EndExternalAction(bool hideWeapon)
 	{
-		((Component)this.weaponCont.weapons[this.weaponCont.currentWeapon]).gameObject.SetActive(hideWeapon);
+		this.weaponCont.weapons[this.weaponCont.currentWeapon].gameObject.SetActive(hideWeapon);
 		this.charMot.canControl = true;
 		this.UnlockState();
 	}
@@ -583,7 +583,7 @@ public class NetPlayerStateMachine : MonoBehaviour
 	/// </summary>
 	public void StartPickObject(AnimationClip aniclip)
 	{
-		((Component)this.weaponCont.weapons[this.weaponCont.currentWeapon]).gameObject.SetActive(false);
+		this.weaponCont.weapons[this.weaponCont.currentWeapon].gameObject.SetActive(false);
 		this.LockState();
 		this.charMot.canControl = false;
 		this.aniCont.SetPickUpAnimation(aniclip);
@@ -609,7 +609,7 @@ public class NetPlayerStateMachine : MonoBehaviour
 
 	public void ReleaseObject()
 	{
-		((Component)this.weaponCont.weapons[this.weaponCont.currentWeapon]).gameObject.SetActive(true);
+		this.weaponCont.weapons[this.weaponCont.currentWeapon].gameObject.SetActive(true);
 		this.aniCont.BlendOutHoldAnimation();
 		this.charMot.canControl = true;
 		this.UnlockState();
@@ -618,7 +618,7 @@ public class NetPlayerStateMachine : MonoBehaviour
 
 	public void StartHealing()
 	{
-		((Component)this.weaponCont.weapons[this.weaponCont.currentWeapon]).gameObject.SetActive(false);
+		this.weaponCont.weapons[this.weaponCont.currentWeapon].gameObject.SetActive(false);
 		this.LockState();
 		this.aniCont.HealAnimation();
 		this.Invoke("EndHealing", this.aniCont.thisAnimation["RickUseHealthpackInj"].length);
@@ -626,7 +626,7 @@ public class NetPlayerStateMachine : MonoBehaviour
 
 	public void EndHealing()
 	{
-		((Component)this.weaponCont.weapons[this.weaponCont.currentWeapon]).gameObject.SetActive(true);
+		this.weaponCont.weapons[this.weaponCont.currentWeapon].gameObject.SetActive(true);
 		this.UnlockState();
 	}
 
@@ -644,7 +644,7 @@ public class NetPlayerStateMachine : MonoBehaviour
 		NetPlayerStateMachine.stateMachine.joystick.TryToDisaim();
 		NetPlayerStateMachine.stateMachine.charMot.movement.velocity = Vector3.zero;
 		NetPlayerStateMachine.stateMachine.motion.motor.canControl = false;
-		((Component)NetLevelControl.guiHolder).gameObject.SetActive(false);
+		NetLevelControl.guiHolder.gameObject.SetActive(false);
 		NetPlayerStateMachine.cameraDestObj = destination;
 		NetPlayerStateMachine.cameraTimeToMove = timeToMove;
 		NetPlayerStateMachine.cameraTimeToHold = timeToHold;
@@ -696,7 +696,7 @@ public class NetPlayerStateMachine : MonoBehaviour
 			// Wait.
 			NetPlayerStateMachine.stateMachine.LockState();
 			NetPlayerStateMachine.stateMachine.motion.motor.canControl = true;
-			((Component)NetLevelControl.guiHolder).gameObject.SetActive(true);
+			NetLevelControl.guiHolder.gameObject.SetActive(true);
 			NetPlayerStateMachine.stateMachine.EnablePlayerAndCameraControl();
 			NetPlayerStateMachine.stateMachine.UnlockState();
 			NetPlayerStateMachine.currentAction = NetPlayerStateMachine.Wait;
