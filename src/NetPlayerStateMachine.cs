@@ -180,8 +180,8 @@ public class NetPlayerStateMachine : MonoBehaviour
 	{
 		if (idamage > 0f)
 		{
-			DamageParams damage = new DamageParams(base.transform, base.transform.position + new Vector3(0f, 1f, 0f), 200, idamage);
-			this.damage.GetDamage(damage);
+			DamageParams damageParams = new DamageParams(base.transform, base.transform.position + new Vector3(0f, 1f, 0f), 200, idamage);
+			this.damage.GetDamage(damageParams);
 		}
 		this.charMot.canControl = false;
 		this.aniCont.StopFalling();
@@ -272,13 +272,12 @@ public class NetPlayerStateMachine : MonoBehaviour
 	{
 		if (this.rotationTimer.Seconds() < this.rotationTime)
 		{
-			Quaternion quaternion = default(Quaternion);
-			quaternion = Quaternion.Slerp(base.transform.rotation, this.rotationTarget, this.rotationTimer.Seconds() / this.rotationTime);
-			float y = quaternion.eulerAngles.y;
+			Quaternion slerped = Quaternion.Slerp(base.transform.rotation, this.rotationTarget, this.rotationTimer.Seconds() / this.rotationTime);
+			float y = slerped.eulerAngles.y;
 			Quaternion rotation = base.transform.rotation;
-			Vector3 vector = rotation.eulerAngles;
-			vector.y = y;
-			rotation.eulerAngles = vector;
+			Vector3 eulerAngles = rotation.eulerAngles;
+			eulerAngles.y = y;
+			rotation.eulerAngles = eulerAngles;
 			base.transform.rotation = rotation;
 		}
 		else
@@ -514,13 +513,12 @@ public class NetPlayerStateMachine : MonoBehaviour
 		}
 		if (this.updateExternalRotation)
 		{
-			Quaternion quaternion = default(Quaternion);
-			quaternion = Quaternion.Slerp(base.transform.rotation, this.externalTransform.rotation, Time.deltaTime * 5f);
-			float y = quaternion.eulerAngles.y;
+			Quaternion slerped = Quaternion.Slerp(base.transform.rotation, this.externalTransform.rotation, Time.deltaTime * 5f);
+			float y = slerped.eulerAngles.y;
 			Quaternion rotation = base.transform.rotation;
-			Vector3 vector = rotation.eulerAngles;
-			vector.y = y;
-			rotation.eulerAngles = vector;
+			Vector3 eulerAngles = rotation.eulerAngles;
+			eulerAngles.y = y;
+			rotation.eulerAngles = eulerAngles;
 			base.transform.rotation = rotation;
 		}
 	}
@@ -659,9 +657,9 @@ public class NetPlayerStateMachine : MonoBehaviour
 		{
 			// cameraMoveCurve maps elapsed 0..1 to the blend, so the curve shapes the easing; it
 			// must be set in the inspector.
-			float num = NetPlayerStateMachine.stateMachine.cameraMoveCurve.Evaluate(NetPlayerStateMachine.cameraTimer.Seconds() / NetPlayerStateMachine.cameraTimeToMove);
-			MotorMotionInput.cameraObject.position = Vector3.Lerp(MotorMotionInput.cameraHolder.position, NetPlayerStateMachine.cameraDestObj.position, num);
-			MotorMotionInput.cameraObject.rotation = Quaternion.Lerp(MotorMotionInput.cameraHolder.rotation, NetPlayerStateMachine.cameraDestObj.rotation, num);
+			float blend = NetPlayerStateMachine.stateMachine.cameraMoveCurve.Evaluate(NetPlayerStateMachine.cameraTimer.Seconds() / NetPlayerStateMachine.cameraTimeToMove);
+			MotorMotionInput.cameraObject.position = Vector3.Lerp(MotorMotionInput.cameraHolder.position, NetPlayerStateMachine.cameraDestObj.position, blend);
+			MotorMotionInput.cameraObject.rotation = Quaternion.Lerp(MotorMotionInput.cameraHolder.rotation, NetPlayerStateMachine.cameraDestObj.rotation, blend);
 		}
 		else
 		{
@@ -686,9 +684,9 @@ public class NetPlayerStateMachine : MonoBehaviour
 	{
 		if (NetPlayerStateMachine.cameraTimer.Seconds() < NetPlayerStateMachine.cameraTimeToMove)
 		{
-			float num = NetPlayerStateMachine.stateMachine.cameraMoveCurve.Evaluate(NetPlayerStateMachine.cameraTimer.Seconds() / NetPlayerStateMachine.cameraTimeToMove);
-			MotorMotionInput.cameraObject.position = Vector3.Lerp(NetPlayerStateMachine.cameraDestObj.position, MotorMotionInput.cameraHolder.position, num);
-			MotorMotionInput.cameraObject.rotation = Quaternion.Lerp(NetPlayerStateMachine.cameraDestObj.rotation, MotorMotionInput.cameraHolder.rotation, num);
+			float blend = NetPlayerStateMachine.stateMachine.cameraMoveCurve.Evaluate(NetPlayerStateMachine.cameraTimer.Seconds() / NetPlayerStateMachine.cameraTimeToMove);
+			MotorMotionInput.cameraObject.position = Vector3.Lerp(NetPlayerStateMachine.cameraDestObj.position, MotorMotionInput.cameraHolder.position, blend);
+			MotorMotionInput.cameraObject.rotation = Quaternion.Lerp(NetPlayerStateMachine.cameraDestObj.rotation, MotorMotionInput.cameraHolder.rotation, blend);
 		}
 		else
 		{
