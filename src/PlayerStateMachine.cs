@@ -186,7 +186,7 @@ public class PlayerStateMachine : MonoBehaviour
 		// The ray starts 1 unit above the feet and reaches 2 units, so it sees ground up to 1 unit
 		// below the feet on layer mask 512.
 		if (!UnityEngine.Physics.Raycast(transform.position + new UnityEngine.Vector3(0, 1, 0), -Vector3.up, out fallHit, 2f, 512))
-			if (!(charCont.velocity.y >= -0.2f))
+			if (charCont.velocity.y < -0.2f)
 			{
 				fallTimer.Reset();
 				currentAction2 = new System.Action(CheckForPreFallTime);
@@ -197,15 +197,15 @@ public class PlayerStateMachine : MonoBehaviour
 	{
 		// The confirm ray is shorter, 1.5 units, so the player must be half a unit clear; landing
 		// or slowing to -0.1 cancels with zero damage.
-		if (UnityEngine.Physics.Raycast(transform.position + new UnityEngine.Vector3(0, 1, 0), -Vector3.up, out fallHit, 1.5f, 512) || !(charCont.velocity.y <= -0.1f))
+		if (UnityEngine.Physics.Raycast(transform.position + new UnityEngine.Vector3(0, 1, 0), -Vector3.up, out fallHit, 1.5f, 512) || charCont.velocity.y > -0.1f)
 		{
 			EndFallState(0);
 			return;
 		}
 		// Only after 0.5 seconds of steady falling is it treated as a real fall, which locks
 		// control.
-		if (!(fallTimer.Seconds() <= 0.5f))
-			if (!(charCont.velocity.y >= -0.2f))
+		if (fallTimer.Seconds() > 0.5f)
+			if (charCont.velocity.y < -0.2f)
 				FallState();
 	}
 
@@ -224,11 +224,11 @@ public class PlayerStateMachine : MonoBehaviour
 	{
 		// The first 3 units of drop are free; above that damage is six per unit of total drop, so
 		// a 10 unit fall gives 60.
-		if (!(fallPosition.y - transform.position.y <= 3))
+		if (fallPosition.y - transform.position.y > 3)
 			fallDamage = (fallPosition.y - transform.position.y) * 6;
 		// At over 100 the death-fall animation starts while still airborne; the ground check below
 		// decides the outcome.
-		if (!(fallDamage <= 100))
+		if (fallDamage > 100)
 			aniCont.StartFallingToDeath();
 		if (!UnityEngine.Physics.Raycast(transform.position + new UnityEngine.Vector3(0, 1, 0), -Vector3.up, out fallHit, 1.5f, 512))
 			if (charCont.velocity.y <= -0.1f)
@@ -239,7 +239,7 @@ public class PlayerStateMachine : MonoBehaviour
 		fallTimer.Reset();
 		// Damage of exactly 100 or more kills on landing instead of applying damage, so a drop of
 		// about 16.7 units is lethal.
-		if (!(fallDamage >= 100))
+		if (fallDamage < 100)
 			EndFallState(fallDamage);
 		else
 		{
@@ -253,7 +253,7 @@ public class PlayerStateMachine : MonoBehaviour
 
 	public virtual void EndFallState(float idamage)
 	{
-		if (!(idamage <= 0))
+		if (idamage > 0)
 		{
 			DamageParams damageParams = new DamageParams(transform, transform.position + new UnityEngine.Vector3(0, 1, 0), 200, idamage);
 			damage.GetDamage(damageParams);
@@ -269,7 +269,7 @@ public class PlayerStateMachine : MonoBehaviour
 	{
 		// After a real fall fallTimer counts from the landing, so the FallEnd clip plays out before
 		// control returns.
-		if (!(fallTimer.Seconds() <= aniCont.thisAnimation["FallEnd"].length))
+		if (fallTimer.Seconds() > aniCont.thisAnimation["FallEnd"].length)
 		{
 			UnlockState();
 			charMot.canControl = true;
@@ -347,7 +347,7 @@ public class PlayerStateMachine : MonoBehaviour
 
 	public virtual void RotatingOvetTime()
 	{
-		if (!(rotationTimer.Seconds() >= rotationTime))
+		if (rotationTimer.Seconds() < rotationTime)
 		{
 			UnityEngine.Quaternion quaternion = default(UnityEngine.Quaternion);
 			// The slerp starts from the current rotation each frame, so the turn eases in faster
@@ -710,7 +710,7 @@ public class PlayerStateMachine : MonoBehaviour
 
 	public static void MovingCamera()
 	{
-		if (!(cameraTimer.Seconds() >= cameraTimeToMove))
+		if (cameraTimer.Seconds() < cameraTimeToMove)
 		{
 			float t = stateMachine.cameraMoveCurve.Evaluate(cameraTimer.Seconds() / cameraTimeToMove);
 			// Lerping from the holder's current position lets the path follow the player, shaped
@@ -727,7 +727,7 @@ public class PlayerStateMachine : MonoBehaviour
 
 	public static void CameraWait()
 	{
-		if (!(cameraTimer.Seconds() <= cameraTimeToHold))
+		if (cameraTimer.Seconds() > cameraTimeToHold)
 		{
 			cameraTimer.Reset();
             MotorMotionInput.cameraObject.parent = MotorMotionInput.cameraHolder;
@@ -737,7 +737,7 @@ public class PlayerStateMachine : MonoBehaviour
 
 	public static void CameraBack()
 	{
-		if (!(cameraTimer.Seconds() >= cameraTimeToMove))
+		if (cameraTimer.Seconds() < cameraTimeToMove)
 		{
 			float t = stateMachine.cameraMoveCurve.Evaluate(cameraTimer.Seconds() / cameraTimeToMove);
 			MotorMotionInput.cameraObject.position = UnityEngine.Vector3.Lerp(cameraDestObj.position, MotorMotionInput.cameraHolder.position, t);
