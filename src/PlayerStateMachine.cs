@@ -171,13 +171,13 @@ public class PlayerStateMachine : MonoBehaviour
 	public virtual void PushBodies()
 	{
 		// The layer mask 4096 selects layer 12 only, so only bodies on that layer get pushed.
-		int num = 4096;
-		Collider[] array = UnityEngine.Physics.OverlapSphere(transform.position, 0.3f, num);
-		for (int i = 0; i < array.Length; i++)
-			if ((Rigidbody)array[i].gameObject.GetComponent(typeof(Rigidbody)))
+		int layerMask = 4096;
+		Collider[] colliders = UnityEngine.Physics.OverlapSphere(transform.position, 0.3f, layerMask);
+		for (int i = 0; i < colliders.Length; i++)
+			if ((Rigidbody)colliders[i].gameObject.GetComponent(typeof(Rigidbody)))
 			{
-				UnityEngine.Vector3 vector = Vector3.Normalize(array[i].transform.position - transform.position);
-                ((Rigidbody)array[i].gameObject.GetComponent(typeof(Rigidbody))).AddForce(vector * 20, ForceMode.Impulse);
+				UnityEngine.Vector3 pushDirection = Vector3.Normalize(colliders[i].transform.position - transform.position);
+                ((Rigidbody)colliders[i].gameObject.GetComponent(typeof(Rigidbody))).AddForce(pushDirection * 20, ForceMode.Impulse);
 			}
 	}
 
@@ -349,16 +349,15 @@ public class PlayerStateMachine : MonoBehaviour
 	{
 		if (rotationTimer.Seconds() < rotationTime)
 		{
-			UnityEngine.Quaternion quaternion = default(UnityEngine.Quaternion);
 			// The slerp starts from the current rotation each frame, so the turn eases in faster
 			// than a linear blend over the given time.
-			quaternion = UnityEngine.Quaternion.Slerp(transform.rotation, rotationTarget, rotationTimer.Seconds() / rotationTime);
-			float y = quaternion.eulerAngles.y;
-			UnityEngine.Quaternion quaternion2 = transform.rotation;
-			UnityEngine.Vector3 eulerAngles = quaternion2.eulerAngles;
+			UnityEngine.Quaternion slerped = UnityEngine.Quaternion.Slerp(transform.rotation, rotationTarget, rotationTimer.Seconds() / rotationTime);
+			float y = slerped.eulerAngles.y;
+			UnityEngine.Quaternion rotation = transform.rotation;
+			UnityEngine.Vector3 eulerAngles = rotation.eulerAngles;
 			eulerAngles.y = y;
-			quaternion2.eulerAngles = eulerAngles;
-			transform.rotation = quaternion2;
+			rotation.eulerAngles = eulerAngles;
+			transform.rotation = rotation;
 		}
 		else
 			needRotation = false;
@@ -578,14 +577,13 @@ public class PlayerStateMachine : MonoBehaviour
 			transform.position = UnityEngine.Vector3.Lerp(transform.position, externalTransform.position, Time.deltaTime * 5);
 		if (updateExternalRotation)
 		{
-			UnityEngine.Quaternion quaternion = default(UnityEngine.Quaternion);
-			quaternion = UnityEngine.Quaternion.Slerp(transform.rotation, externalTransform.rotation, Time.deltaTime * 5);
-			float y = quaternion.eulerAngles.y;
-			UnityEngine.Quaternion quaternion2 = transform.rotation;
-			UnityEngine.Vector3 eulerAngles = quaternion2.eulerAngles;
+			UnityEngine.Quaternion slerped = UnityEngine.Quaternion.Slerp(transform.rotation, externalTransform.rotation, Time.deltaTime * 5);
+			float y = slerped.eulerAngles.y;
+			UnityEngine.Quaternion rotation = transform.rotation;
+			UnityEngine.Vector3 eulerAngles = rotation.eulerAngles;
 			eulerAngles.y = y;
-			quaternion2.eulerAngles = eulerAngles;
-			transform.rotation = quaternion2;
+			rotation.eulerAngles = eulerAngles;
+			transform.rotation = rotation;
 		}
 	}
 
