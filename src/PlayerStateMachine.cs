@@ -106,13 +106,13 @@ public class PlayerStateMachine : MonoBehaviour
 
 	public PlayerStateMachine()
 	{
-		currentAction2 = new System.Action(CheckForFalling);
+		currentAction2 = CheckForFalling;
 		fallTimer = new Timer();
 		triggerIsOn = true;
 	}
 
 	[System.NonSerialized]
-	public static System.Action currentAction = new System.Action(Wait);
+	public static System.Action currentAction = Wait;
 
 	public static void Wait()
 	{
@@ -188,7 +188,7 @@ public class PlayerStateMachine : MonoBehaviour
 			if (charCont.velocity.y < -0.2f)
 			{
 				fallTimer.Reset();
-				currentAction2 = new System.Action(CheckForPreFallTime);
+				currentAction2 = CheckForPreFallTime;
 			}
 	}
 
@@ -216,7 +216,7 @@ public class PlayerStateMachine : MonoBehaviour
 		charMot.canControl = false;
 		LockState();
 		aniCont.StartFalling();
-		currentAction2 = new System.Action(CheckRealFallTime);
+		currentAction2 = CheckRealFallTime;
 	}
 
 	public virtual void CheckRealFallTime()
@@ -261,7 +261,7 @@ public class PlayerStateMachine : MonoBehaviour
 		// time to play.
 		charMot.canControl = false;
 		aniCont.StopFalling();
-		currentAction2 = new System.Action(UnlockingFall);
+		currentAction2 = UnlockingFall;
 	}
 
 	public virtual void UnlockingFall()
@@ -272,7 +272,7 @@ public class PlayerStateMachine : MonoBehaviour
 		{
 			UnlockState();
 			charMot.canControl = true;
-			currentAction2 = new System.Action(CheckForFalling);
+			currentAction2 = CheckForFalling;
 		}
 	}
 
@@ -280,7 +280,7 @@ public class PlayerStateMachine : MonoBehaviour
 	{
 		aimed = false;
 		SetSpeed(maxRunSpeed);
-		aniCont.currentAnimation = new System.Action(aniCont.Free);
+		aniCont.currentAnimation = aniCont.Free;
 	}
 
 	public virtual void AimButtonAction()
@@ -370,7 +370,7 @@ public class PlayerStateMachine : MonoBehaviour
 			// sets the aimed flag and crosshair.
 			if (!cameraIsLocked)
 			{
-				aniCont.currentAnimation = new System.Action(aniCont.SideWalks);
+				aniCont.currentAnimation = aniCont.SideWalks;
 				SetSpeed(1.5f);
 			}
 			aimed = true;
@@ -381,7 +381,7 @@ public class PlayerStateMachine : MonoBehaviour
 
 	public virtual void CloseCameraMode()
 	{
-		aniCont.currentAnimation = new System.Action(aniCont.NonTriggerWalks);
+		aniCont.currentAnimation = aniCont.NonTriggerWalks;
 		cameraIsLocked = true;
 		motion.GetNearNoZoom();
 		inGameGui.ShowCross();
@@ -702,7 +702,7 @@ public class PlayerStateMachine : MonoBehaviour
 		// The camera is detached so it can move on its own; CameraWait reparents it before the
 		// trip back.
 		MotorMotionInput.cameraObject.parent = null;
-		currentAction = new System.Action(MovingCamera);
+		currentAction = MovingCamera;
 	}
 
 	public static void MovingCamera()
@@ -718,7 +718,7 @@ public class PlayerStateMachine : MonoBehaviour
 		else
 		{
 			cameraTimer.Reset();
-			currentAction = new System.Action(CameraWait);
+			currentAction = CameraWait;
 		}
 	}
 
@@ -728,7 +728,7 @@ public class PlayerStateMachine : MonoBehaviour
 		{
 			cameraTimer.Reset();
             MotorMotionInput.cameraObject.parent = MotorMotionInput.cameraHolder;
-            currentAction = new System.Action(CameraBack);
+            currentAction = CameraBack;
 		}
 	}
 
@@ -749,7 +749,7 @@ public class PlayerStateMachine : MonoBehaviour
 			NetLevelControl.guiHolder.gameObject.SetActive(true);
 			stateMachine.EnablePlayerAndCameraControl();
 			stateMachine.UnlockState();
-			currentAction = new System.Action(Wait);
+			currentAction = Wait;
 		}
 	}
 }
