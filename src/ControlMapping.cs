@@ -7,7 +7,7 @@ public class ControlMapping
 	/// </summary>
 	public string keyboardKey;
 
-	public UnityEngine.KeyCode joystickKey;
+	public KeyCode joystickKey;
 
-	public UnityEngine.GUITexture buttonRect;
+	public GUITexture buttonRect;
 }

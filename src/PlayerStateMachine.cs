@@ -42,7 +42,7 @@ public class PlayerStateMachine : MonoBehaviour
 	public bool updateExternalRotation;
 
 	[System.NonSerialized]
-	public UnityEngine.Transform externalTransform;
+	public Transform externalTransform;
 
 	[System.NonSerialized]
 	public bool lockPhysics;
@@ -72,13 +72,13 @@ public class PlayerStateMachine : MonoBehaviour
 	public bool needRotation;
 
 	[System.NonSerialized]
-	public UnityEngine.Quaternion rotationTarget;
+	public Quaternion rotationTarget;
 
 	[System.NonSerialized]
 	public static Timer cameraTimer;
 
 	[System.NonSerialized]
-	public static UnityEngine.Transform cameraDestObj;
+	public static Transform cameraDestObj;
 
 	[System.NonSerialized]
 	public static float cameraTimeToMove;
@@ -86,7 +86,7 @@ public class PlayerStateMachine : MonoBehaviour
 	[System.NonSerialized]
 	public static float cameraTimeToHold;
 
-	public UnityEngine.AnimationCurve cameraMoveCurve;
+	public AnimationCurve cameraMoveCurve;
 
 	public System.Action currentAction2;
 
@@ -96,9 +96,9 @@ public class PlayerStateMachine : MonoBehaviour
 
 	public float fallDamage;
 
-	public UnityEngine.Vector3 fallPosition;
+	public Vector3 fallPosition;
 
-	public UnityEngine.Vector3 lastVelocity;
+	public Vector3 lastVelocity;
 
 	public bool cameraIsLocked;
 
@@ -155,15 +155,15 @@ public class PlayerStateMachine : MonoBehaviour
 		currentAction2();
 		PushBodies();
 		if (Input.GetKeyDown("t"))
-			stateMachine.charMot.movement.velocity = UnityEngine.Vector3.zero;
+			stateMachine.charMot.movement.velocity = Vector3.zero;
 	}
 
 	public virtual void DebugSpeedUp()
 	{
-		if (UnityEngine.Application.isEditor && Input.GetKey("v"))
+		if (Application.isEditor && Input.GetKey("v"))
 			SetSpeed(maxRunSpeed * 3);
 		else
-			if (UnityEngine.Application.isEditor && Input.GetKeyUp("v"))
+			if (Application.isEditor && Input.GetKeyUp("v"))
 				SetSpeed(maxRunSpeed);
 	}
 
@@ -171,11 +171,11 @@ public class PlayerStateMachine : MonoBehaviour
 	{
 		// The layer mask 4096 selects layer 12 only, so only bodies on that layer get pushed.
 		int layerMask = 4096;
-		Collider[] colliders = UnityEngine.Physics.OverlapSphere(transform.position, 0.3f, layerMask);
+		Collider[] colliders = Physics.OverlapSphere(transform.position, 0.3f, layerMask);
 		for (int i = 0; i < colliders.Length; i++)
 			if ((Rigidbody)colliders[i].gameObject.GetComponent(typeof(Rigidbody)))
 			{
-				UnityEngine.Vector3 pushDirection = Vector3.Normalize(colliders[i].transform.position - transform.position);
+				Vector3 pushDirection = Vector3.Normalize(colliders[i].transform.position - transform.position);
                 ((Rigidbody)colliders[i].gameObject.GetComponent(typeof(Rigidbody))).AddForce(pushDirection * 20, ForceMode.Impulse);
 			}
 	}
@@ -184,7 +184,7 @@ public class PlayerStateMachine : MonoBehaviour
 	{
 		// The ray starts 1 unit above the feet and reaches 2 units, so it sees ground up to 1 unit
 		// below the feet on layer mask 512.
-		if (!UnityEngine.Physics.Raycast(transform.position + new UnityEngine.Vector3(0, 1, 0), -Vector3.up, out fallHit, 2f, 512))
+		if (!Physics.Raycast(transform.position + new Vector3(0, 1, 0), -Vector3.up, out fallHit, 2f, 512))
 			if (charCont.velocity.y < -0.2f)
 			{
 				fallTimer.Reset();
@@ -196,7 +196,7 @@ public class PlayerStateMachine : MonoBehaviour
 	{
 		// The confirm ray is shorter, 1.5 units, so the player must be half a unit clear; landing
 		// or slowing to -0.1 cancels with zero damage.
-		if (UnityEngine.Physics.Raycast(transform.position + new UnityEngine.Vector3(0, 1, 0), -Vector3.up, out fallHit, 1.5f, 512) || charCont.velocity.y > -0.1f)
+		if (Physics.Raycast(transform.position + new Vector3(0, 1, 0), -Vector3.up, out fallHit, 1.5f, 512) || charCont.velocity.y > -0.1f)
 		{
 			EndFallState(0);
 			return;
@@ -229,7 +229,7 @@ public class PlayerStateMachine : MonoBehaviour
 		// decides the outcome.
 		if (fallDamage > 100)
 			aniCont.StartFallingToDeath();
-		if (!UnityEngine.Physics.Raycast(transform.position + new UnityEngine.Vector3(0, 1, 0), -Vector3.up, out fallHit, 1.5f, 512))
+		if (!Physics.Raycast(transform.position + new Vector3(0, 1, 0), -Vector3.up, out fallHit, 1.5f, 512))
 			if (charCont.velocity.y <= -0.1f)
 			{
 				return;
@@ -254,7 +254,7 @@ public class PlayerStateMachine : MonoBehaviour
 	{
 		if (idamage > 0)
 		{
-			DamageParams damageParams = new DamageParams(transform, transform.position + new UnityEngine.Vector3(0, 1, 0), 200, idamage);
+			DamageParams damageParams = new DamageParams(transform, transform.position + new Vector3(0, 1, 0), 200, idamage);
 			damage.GetDamage(damageParams);
 		}
 		// Control stays off here; UnlockingFall gives it back once the landing animation has had
@@ -298,7 +298,7 @@ public class PlayerStateMachine : MonoBehaviour
 		if (!lockedState && charMot.canControl)
 		{
 			LockState();
-			charMot.movement.velocity = UnityEngine.Vector3.zero;
+			charMot.movement.velocity = Vector3.zero;
 			charMot.canControl = false;
 			// The current weapon is hidden and slot 0 is shown for the stab; EndMeleeAttacks
 			// reverses both, so slot 0 must hold the melee weapon.
@@ -316,7 +316,7 @@ public class PlayerStateMachine : MonoBehaviour
 		if (!lockedState && charMot.canControl)
 		{
 			LockState();
-			charMot.movement.velocity = UnityEngine.Vector3.zero;
+			charMot.movement.velocity = Vector3.zero;
 			charMot.canControl = false;
 			weaponCont.weapons[weaponCont.currentWeapon].gameObject.SetActive(false);
 			weaponCont.weapons[0].gameObject.SetActive(true);
@@ -336,7 +336,7 @@ public class PlayerStateMachine : MonoBehaviour
 	/// <summary>
 	/// The target turn only changes yaw; pitch and roll are kept as they are.
 	/// </summary>
-	public virtual void RotateToOverTime(UnityEngine.Quaternion rot, float time)
+	public virtual void RotateToOverTime(Quaternion rot, float time)
 	{
 		rotationTimer.Reset();
 		rotationTime = time;
@@ -350,10 +350,10 @@ public class PlayerStateMachine : MonoBehaviour
 		{
 			// The slerp starts from the current rotation each frame, so the turn eases in faster
 			// than a linear blend over the given time.
-			UnityEngine.Quaternion slerped = UnityEngine.Quaternion.Slerp(transform.rotation, rotationTarget, rotationTimer.Seconds() / rotationTime);
+			Quaternion slerped = Quaternion.Slerp(transform.rotation, rotationTarget, rotationTimer.Seconds() / rotationTime);
 			float y = slerped.eulerAngles.y;
-			UnityEngine.Quaternion rotation = transform.rotation;
-			UnityEngine.Vector3 eulerAngles = rotation.eulerAngles;
+			Quaternion rotation = transform.rotation;
+			Vector3 eulerAngles = rotation.eulerAngles;
 			eulerAngles.y = y;
 			rotation.eulerAngles = eulerAngles;
 			transform.rotation = rotation;
@@ -563,7 +563,7 @@ public class PlayerStateMachine : MonoBehaviour
 		UnlockState();
 	}
 
-	public virtual void PlaceRelativeExternal(UnityEngine.Transform external, bool position, bool rotation)
+	public virtual void PlaceRelativeExternal(Transform external, bool position, bool rotation)
 	{
 		externalTransform = external;
 		updateExternalPosition = position;
@@ -573,13 +573,13 @@ public class PlayerStateMachine : MonoBehaviour
 	public virtual void ExternalPositionChange()
 	{
 		if (updateExternalPosition)
-			transform.position = UnityEngine.Vector3.Lerp(transform.position, externalTransform.position, Time.deltaTime * 5);
+			transform.position = Vector3.Lerp(transform.position, externalTransform.position, Time.deltaTime * 5);
 		if (updateExternalRotation)
 		{
-			UnityEngine.Quaternion slerped = UnityEngine.Quaternion.Slerp(transform.rotation, externalTransform.rotation, Time.deltaTime * 5);
+			Quaternion slerped = Quaternion.Slerp(transform.rotation, externalTransform.rotation, Time.deltaTime * 5);
 			float y = slerped.eulerAngles.y;
-			UnityEngine.Quaternion rotation = transform.rotation;
-			UnityEngine.Vector3 eulerAngles = rotation.eulerAngles;
+			Quaternion rotation = transform.rotation;
+			Vector3 eulerAngles = rotation.eulerAngles;
 			eulerAngles.y = y;
 			rotation.eulerAngles = eulerAngles;
 			transform.rotation = rotation;
@@ -685,14 +685,14 @@ public class PlayerStateMachine : MonoBehaviour
 		UnlockState();
 	}
 
-	public static void MoveCameraTo(UnityEngine.Transform destination, float timeToMove, float timeToHold)
+	public static void MoveCameraTo(Transform destination, float timeToMove, float timeToHold)
 	{
 		stateMachine.LockState();
 		stateMachine.CameraDisaim();
 		stateMachine.DisablePlayerAndCameraControl();
 		UniversalJoystick.StopJoystick();
 		stateMachine.joystick.TryToDisaim();
-		stateMachine.charMot.movement.velocity = UnityEngine.Vector3.zero;
+		stateMachine.charMot.movement.velocity = Vector3.zero;
 		stateMachine.motion.motor.canControl = false;
 		NetLevelControl.guiHolder.gameObject.SetActive(false);
 		cameraDestObj = destination;
@@ -712,8 +712,8 @@ public class PlayerStateMachine : MonoBehaviour
 			float t = stateMachine.cameraMoveCurve.Evaluate(cameraTimer.Seconds() / cameraTimeToMove);
 			// Lerping from the holder's current position lets the path follow the player, shaped
 			// by cameraMoveCurve over timeToMove.
-			MotorMotionInput.cameraObject.position = UnityEngine.Vector3.Lerp(MotorMotionInput.cameraHolder.position, cameraDestObj.position, t);
-			MotorMotionInput.cameraObject.rotation = UnityEngine.Quaternion.Lerp(MotorMotionInput.cameraHolder.rotation, cameraDestObj.rotation, t);
+			MotorMotionInput.cameraObject.position = Vector3.Lerp(MotorMotionInput.cameraHolder.position, cameraDestObj.position, t);
+			MotorMotionInput.cameraObject.rotation = Quaternion.Lerp(MotorMotionInput.cameraHolder.rotation, cameraDestObj.rotation, t);
 		}
 		else
 		{
@@ -737,8 +737,8 @@ public class PlayerStateMachine : MonoBehaviour
 		if (cameraTimer.Seconds() < cameraTimeToMove)
 		{
 			float t = stateMachine.cameraMoveCurve.Evaluate(cameraTimer.Seconds() / cameraTimeToMove);
-			MotorMotionInput.cameraObject.position = UnityEngine.Vector3.Lerp(cameraDestObj.position, MotorMotionInput.cameraHolder.position, t);
-			MotorMotionInput.cameraObject.rotation = UnityEngine.Quaternion.Lerp(cameraDestObj.rotation, MotorMotionInput.cameraHolder.rotation, t);
+			MotorMotionInput.cameraObject.position = Vector3.Lerp(cameraDestObj.position, MotorMotionInput.cameraHolder.position, t);
+			MotorMotionInput.cameraObject.rotation = Quaternion.Lerp(cameraDestObj.rotation, MotorMotionInput.cameraHolder.rotation, t);
 		}
 		else
 		{
