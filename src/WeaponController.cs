@@ -222,7 +222,7 @@ public class WeaponController : MonoBehaviour {
 		actionButtonIsActive = true;
 		// With nothing nearby, the action button falls back to grenade aiming while any grenades
 		// are held.
-		if (RuntimeServices.EqualityOperator(colliders.Length, 0))
+		if (colliders.Length == 0)
 		{
 			state.inGameGui.DisableMessage();
 			if (grenades > 0)
@@ -253,7 +253,7 @@ public class WeaponController : MonoBehaviour {
 			}
 			searchActionDescription = null;
 			searchActionDescription = smallest.gameObject.GetComponent<Description>();
-			if (RuntimeServices.EqualityOperator(smallest.tag, "Weapon"))
+			if (smallest.tag == "Weapon")
 			{
 				bool yes = CheckForDuplicates(smallest.transform);
 				// Sent even for a duplicate, so its ammo can still be taken. A duplicate only gets
@@ -269,7 +269,7 @@ public class WeaponController : MonoBehaviour {
 					}
 					else if (emptySlots == 0 && currentWeapon > 0)
 					{
-						if (RuntimeServices.EqualityOperator(currentWeapon, 1))
+						if (currentWeapon == 1)
 						{
 							state.inGameGui.SetMessageText(state.inGameGui.GetMenuTranslatedString("CANTREPLACE"));
 							action = Return;
@@ -286,9 +286,9 @@ public class WeaponController : MonoBehaviour {
 					actionButtonIsActive = false;
 				}
 			}
-			else if (RuntimeServices.EqualityOperator(smallest.tag, "Grenade"))
+			else if (smallest.tag == "Grenade")
 			{
-				if (RuntimeServices.EqualityOperator(grenades < maxGrenades, true))
+				if (grenades < maxGrenades)
 				{
 					AddGrenade();
 					// Moving the pickup far below the level takes it out of the search sphere
@@ -296,23 +296,23 @@ public class WeaponController : MonoBehaviour {
 					smallest.transform.position = new Vector3(0, -500, 0);
 				}
 			}
-			else if (RuntimeServices.EqualityOperator(smallest.tag, "HealthPack"))
+			else if (smallest.tag == "HealthPack")
 			{
 				actionButtonIsActive = false;
 				// Only one health pack can be carried.
-				if (RuntimeServices.EqualityOperator(gotHealthPack, 1))
+				if (gotHealthPack == 1)
 				{
 					return;
 				}
 				smallest.transform.position = new Vector3(0, -500, 0);
 				AddHealthPack();
 			}
-			else if (RuntimeServices.EqualityOperator(smallest.tag, "Ammo"))
+			else if (smallest.tag == "Ammo")
 			{
 				actionButtonIsActive = false;
 				smallest.SendMessage("PickAmmo", gameObject, SendMessageOptions.DontRequireReceiver);
 			}
-			else if (RuntimeServices.EqualityOperator(smallest.tag, "Tripwire"))
+			else if (smallest.tag == "Tripwire")
 			{
 				if (grenades > 0)
 				{
@@ -325,7 +325,7 @@ public class WeaponController : MonoBehaviour {
 					actionButtonIsActive = false;
 				}
 			}
-			else if (RuntimeServices.EqualityOperator(smallest.tag, "Action"))
+			else if (smallest.tag == "Action")
 			{
 				state.inGameGui.SetMessageText(state.inGameGui.GetMenuTranslatedString(searchActionDescription.GetText()));
 				action = UseAction;
@@ -355,7 +355,7 @@ public class WeaponController : MonoBehaviour {
 	}
 
 	public virtual void UseHealthPack() {
-		if (RuntimeServices.EqualityOperator(gotHealthPack, 1))
+		if (gotHealthPack == 1)
 		{
 			if (state.damage.health >= 100)
 			{
@@ -374,7 +374,7 @@ public class WeaponController : MonoBehaviour {
 	public virtual bool FoundEnemyToStab() {
 		// Finds colliders on layer 13 (mask 8192) within 1.5 units.
 		Collider[] cols = Physics.OverlapSphere(transform.position, (float)1.5, 8192);
-		if (RuntimeServices.EqualityOperator(cols.Length, 0))
+		if (cols.Length == 0)
 		{
 			enemy = null;
 			return false;
@@ -389,7 +389,7 @@ public class WeaponController : MonoBehaviour {
 				newEnemies.Add(cols[i].gameObject);
 			}
 		}
-		if (RuntimeServices.EqualityOperator(newEnemies.length, 0))
+		if (newEnemies.length == 0)
 		{
 			return false;
 		}
@@ -417,7 +417,7 @@ public class WeaponController : MonoBehaviour {
 		// player gives about 180°, so a front stab. One facing away gives about 0°, so a back
 		// stab.
 		float backstabAngle = Vector3.Angle(enemy.transform.forward, lookDir);
-		if (RuntimeServices.EqualityOperator(backstabAngle > 120, true))
+		if (backstabAngle > 120)
 		{
 			state.aniCont.SetFrontStabAnimation(enemyScript.ReturnFrontstabAnimation());
 			state.FrontMeleeAttack();
@@ -439,7 +439,7 @@ public class WeaponController : MonoBehaviour {
 			{
 				continue;
 			}
-			if (RuntimeServices.EqualityOperator((object) weapons[i].name, (object) sample.name))
+			if (weapons[i].name == sample.name)
 			{
 				return true;
 			}
@@ -595,17 +595,17 @@ public class WeaponController : MonoBehaviour {
 		int i = 0;
 		while (i < weapons.Length)
 		{
-			if (RuntimeServices.EqualityOperator(i == slot, true) && weapons[i] == null || slot > weapons.Length - 1)
+			if (i == slot && weapons[i] == null || slot > weapons.Length - 1)
 			{
 				break;
 			}
-			if (RuntimeServices.EqualityOperator(i == slot, true) && weapons[i] != null)
+			if (i == slot && weapons[i] != null)
 			{
 				currentWeaponScript = weapons[i].GetComponent<NetWeapon>();
 				currentWeaponScript.Setup();
 				currentWeapon = i;
 			}
-			else if (RuntimeServices.EqualityOperator(weapons[i] != null, true) && RuntimeServices.EqualityOperator(weapons[slot] != null, true))
+			else if (weapons[i] != null && weapons[slot] != null)
 			{
 				weapons[i].SendMessage("Disable", SendMessageOptions.DontRequireReceiver);
 			}
@@ -642,7 +642,7 @@ public class WeaponController : MonoBehaviour {
 		bool @virtual = true;
 		// A trigger press while state.triggerIsOn is false fires straight away. Otherwise the
 		// auto-aim below runs.
-		if (RuntimeServices.EqualityOperator(state.triggerIsOn, false) && RuntimeServices.EqualityOperator(trigger, @virtual))
+		if (!state.triggerIsOn && trigger == @virtual)
 		{
 			state.aniCont.thisAnimation.Blend(state.aniCont.aimAnimation.name, 1, (float)0.1);
 			Fire();
@@ -682,12 +682,12 @@ public class WeaponController : MonoBehaviour {
 							// restarts. Example: a target appears after 2 s idle, both timers
 							// reset, and FireState is first called about 0.2 s later. Continuous
 							// engagement keeps firing.
-							if (RuntimeServices.EqualityOperator(lastAttackTimer.Seconds() > (float)0.8, true))
+							if (lastAttackTimer.Seconds() > (float)0.8)
 							{
 								reactionTimer.Reset();
 								lastAttackTimer.Reset();
 							}
-							if (RuntimeServices.EqualityOperator(reactionTimer.Seconds() > (float)0.2, true))
+							if (reactionTimer.Seconds() > (float)0.2)
 							{
 								state.FireState();
 								lastAttackTimer.Reset();
@@ -747,11 +747,11 @@ public class WeaponController : MonoBehaviour {
 	/// 2 leaves the selection as it is.
 	/// </summary>
 	public virtual void SwitchWeapon() {
-		if (RuntimeServices.EqualityOperator(currentWeapon, 1))
+		if (currentWeapon == 1)
 		{
 			SelectWeapon(2);
 		}
-		else if (RuntimeServices.EqualityOperator(currentWeapon, 2))
+		else if (currentWeapon == 2)
 		{
 			if (weapons[3])
 			{
@@ -803,7 +803,7 @@ public class WeaponController : MonoBehaviour {
 	public virtual Transform GetFreeBackholder() {
 		for (int i = 0; i < backHolders.Length; i++)
 		{
-			if (RuntimeServices.EqualityOperator(backHolders[i].childCount, 0))
+			if (backHolders[i].childCount == 0)
 			{
 				return backHolders[i];
 			}
