@@ -28,7 +28,7 @@ public class WeaponController : MonoBehaviour {
 
 	public int currentWeapon;
 
-	public float overallDamage = (float)1;
+	public float overallDamage = 1f;
 
 	[NonSerialized]
 	public int itemsLayer = 10;
@@ -94,7 +94,7 @@ public class WeaponController : MonoBehaviour {
 	public Timer searchTimer;
 
 	[NonSerialized]
-	public float searchRate = (float)0.2;
+	public float searchRate = 0.2f;
 
 	[NonSerialized]
 	public bool sameHit;
@@ -218,7 +218,7 @@ public class WeaponController : MonoBehaviour {
 	public virtual void Search() {
 		// With itemsLayer 10 this is a mask of 1024. The "& 31" keeps the shift in range.
 		int itemLayer = 1 << (itemsLayer & 31);
-		colliders = Physics.OverlapSphere(transform.position, (float)0.6, itemLayer);
+		colliders = Physics.OverlapSphere(transform.position, 0.6f, itemLayer);
 		actionButtonIsActive = true;
 		// With nothing nearby, the action button falls back to grenade aiming while any grenades
 		// are held.
@@ -373,7 +373,7 @@ public class WeaponController : MonoBehaviour {
 
 	public virtual bool FoundEnemyToStab() {
 		// Finds colliders on layer 13 (mask 8192) within 1.5 units.
-		Collider[] cols = Physics.OverlapSphere(transform.position, (float)1.5, 8192);
+		Collider[] cols = Physics.OverlapSphere(transform.position, 1.5f, 8192);
 		if (cols.Length == 0)
 		{
 			enemy = null;
@@ -384,7 +384,7 @@ public class WeaponController : MonoBehaviour {
 		{
 			// Line of sight is tested one unit above both pivots. Anything on layer 9 (mask 512)
 			// blocks it.
-			if (!(Physics.Linecast(transform.position + new Vector3(0, 1, 0), cols[i].transform.position + new Vector3(0, 1, 0), 512)))
+			if (!Physics.Linecast(transform.position + new Vector3(0, 1, 0), cols[i].transform.position + new Vector3(0, 1, 0), 512))
 			{
 				newEnemies.Add(cols[i].gameObject);
 			}
@@ -412,7 +412,7 @@ public class WeaponController : MonoBehaviour {
 		Vector3 lookDir = enemy.transform.position - transform.position;
 		float angleToTurn = Vector3.Angle(transform.forward, lookDir);
 		Quaternion lookRot = Quaternion.LookRotation(lookDir);
-		state.RotateToOverTime(lookRot, (float)0.5);
+		state.RotateToOverTime(lookRot, 0.5f);
 		// Compares the enemy's facing with the direction from player to enemy. An enemy facing the
 		// player gives about 180°, so a front stab. One facing away gives about 0°, so a back
 		// stab.
@@ -529,7 +529,7 @@ public class WeaponController : MonoBehaviour {
 		sound.PlayOneShot(ammoPickSound);
 		bullets += number;
 		// Capped at maximumBullets. Arrows and sub-grenades further down have no cap.
-		bullets = (int) Mathf.Clamp((float)bullets, (float)0, maximumBullets.autoBullets);
+		bullets = Mathf.Clamp(bullets, 0, maximumBullets.autoBullets);
 		state.inGameGui.LogMessage(state.inGameGui.GetMenuTranslatedString("PICKEDUP") + " " + number + " " + state.inGameGui.GetMenuTranslatedString("BULLETS"), 2, false);
 		currentWeaponScript.UpdateTotalBullets();
 	}
@@ -537,7 +537,7 @@ public class WeaponController : MonoBehaviour {
 	public virtual void AddMm42(int number) {
 		sound.PlayOneShot(ammoPickSound);
 		mm42 += number;
-		mm42 = (int) Mathf.Clamp((float)mm42, (float)0, maximumBullets.pistolBullets);
+		mm42 = Mathf.Clamp(mm42, 0, maximumBullets.pistolBullets);
 		state.inGameGui.LogMessage(state.inGameGui.GetMenuTranslatedString("PICKEDUP") + " " + number + " " + state.inGameGui.GetMenuTranslatedString("PISTOLBULLETS"), 2, false);
 		currentWeaponScript.UpdateTotalBullets();
 	}
@@ -545,7 +545,7 @@ public class WeaponController : MonoBehaviour {
 	public virtual void AddShells(int number) {
 		sound.PlayOneShot(ammoPickSound);
 		shells += number;
-		shells = (int) Mathf.Clamp((float)shells, (float)0, maximumBullets.shotgunBullets);
+		shells = Mathf.Clamp(shells, 0, maximumBullets.shotgunBullets);
 		state.inGameGui.LogMessage(state.inGameGui.GetMenuTranslatedString("PICKEDUP") + " " + number + " " + state.inGameGui.GetMenuTranslatedString("SHELLS"), 2, false);
 		currentWeaponScript.UpdateTotalBullets();
 	}
@@ -576,11 +576,11 @@ public class WeaponController : MonoBehaviour {
 		// Worked example with mult 2: +100 bullets, +50 mm42, +32 shells, +20 arrows and +6
 		// sub-grenades, before caps.
 		bullets += 50 * mult;
-		bullets = (int) Mathf.Clamp((float)bullets, (float)0, maximumBullets.autoBullets);
+		bullets = Mathf.Clamp(bullets, 0, maximumBullets.autoBullets);
 		mm42 += 25 * mult;
-		mm42 = (int) Mathf.Clamp((float)mm42, (float)0, maximumBullets.pistolBullets);
+		mm42 = Mathf.Clamp(mm42, 0, maximumBullets.pistolBullets);
 		shells += 16 * mult;
-		shells = (int) Mathf.Clamp((float)shells, (float)0, maximumBullets.shotgunBullets);
+		shells = Mathf.Clamp(shells, 0, maximumBullets.shotgunBullets);
 		arrows += 10 * mult;
 		subGrenades += 3 * mult;
 		state.inGameGui.LogMessage(state.inGameGui.GetMenuTranslatedString("PICKEDAMMOPACK"), 2, false);
@@ -644,16 +644,16 @@ public class WeaponController : MonoBehaviour {
 		// auto-aim below runs.
 		if (!state.triggerIsOn && trigger == @virtual)
 		{
-			state.aniCont.thisAnimation.Blend(state.aniCont.aimAnimation.name, 1, (float)0.1);
+			state.aniCont.thisAnimation.Blend(state.aniCont.aimAnimation.name, 1, 0.1f);
 			Fire();
 		}
 		else
 		{
 			Vector3 p1 = MotorMotionInput.cameraHolder.position;
 			Vector3 p2 = MotorMotionInput.cameraHolder.position + MotorMotionInput.cameraHolder.TransformDirection(Vector3.forward);
-			float r = (float)0.2;
+			float r = 0.2f;
 			RaycastHit[] hits = null;
-			state.aniCont.thisAnimation.Blend(state.aniCont.aimAnimation.name, 1, (float)0.2);
+			state.aniCont.thisAnimation.Blend(state.aniCont.aimAnimation.name, 1, 0.2f);
 			Vector3 deliverdNormal = MotorMotionInput.cameraHolder.TransformDirection(Vector3.forward);
 			if (trigger)
 			{
@@ -682,12 +682,12 @@ public class WeaponController : MonoBehaviour {
 							// restarts. Example: a target appears after 2 s idle, both timers
 							// reset, and FireState is first called about 0.2 s later. Continuous
 							// engagement keeps firing.
-							if (lastAttackTimer.Seconds() > (float)0.8)
+							if (lastAttackTimer.Seconds() > 0.8f)
 							{
 								reactionTimer.Reset();
 								lastAttackTimer.Reset();
 							}
-							if (reactionTimer.Seconds() > (float)0.2)
+							if (reactionTimer.Seconds() > 0.2f)
 							{
 								state.FireState();
 								lastAttackTimer.Reset();
@@ -717,14 +717,14 @@ public class WeaponController : MonoBehaviour {
 	public virtual void ThrowGrenade() {
 		// No count check here. AimGrenade is only bound while grenades > 0.
 		grenades--;
-		GameObject grenadeCopy = (GameObject) UnityEngine.Object.Instantiate(grenade, handTransform.position, Quaternion.identity);
+		GameObject grenadeCopy = UnityEngine.Object.Instantiate(grenade, handTransform.position, Quaternion.identity);
 		// The grenade object is removed 7 s after the throw whatever happens to it.
 		UnityEngine.Object.Destroy(grenadeCopy, 7);
 		grenadeScript = grenadeCopy.GetComponent<Grenade>();
 		// Camera forward plus 0.3 upward, times 10. A level camera (0,0,1) throws with (0,3,10).
-		grenadeScript.Throw((MotorMotionInput.cameraHolder.TransformDirection(Vector3.forward) + new Vector3(0, (float)0.3, 0)) * 10);
+		grenadeScript.Throw((MotorMotionInput.cameraHolder.TransformDirection(Vector3.forward) + new Vector3(0, 0.3f, 0)) * 10);
 		state.inGameGui.SetGrenadeGui(grenades);
-		Invoke("EndThrowGrenade", (float)0.5);
+		Invoke("EndThrowGrenade", 0.5f);
 	}
 
 	public virtual void EndThrowGrenade() {
@@ -778,7 +778,7 @@ public class WeaponController : MonoBehaviour {
 		// 5 alerts within 5 units.
 		if (!(velocty <= 3))
 		{
-			LoudSphere(velocty, (object)(float)0.5);
+			LoudSphere(velocty, 0.5f);
 		}
 		stepTimer.Reset();
 	}
