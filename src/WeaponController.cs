@@ -216,9 +216,9 @@ public class WeaponController : MonoBehaviour {
 	}
 
 	public virtual void Search() {
-		// With itemsLayer 10 this is a mask of 1024. The "& 31" keeps the shift in range.
-		int itemLayer = 1 << (itemsLayer & 31);
-		colliders = Physics.OverlapSphere(transform.position, 0.6f, itemLayer);
+		// With itemsLayer 10 this is a mask of 1024.
+		int itemsMask = 1 << itemsLayer;
+		colliders = Physics.OverlapSphere(transform.position, 0.6f, itemsMask);
 		actionButtonIsActive = true;
 		// With nothing nearby, the action button falls back to grenade aiming while any grenades
 		// are held.
@@ -255,12 +255,12 @@ public class WeaponController : MonoBehaviour {
 			searchActionDescription = smallest.gameObject.GetComponent<Description>();
 			if (smallest.tag == "Weapon")
 			{
-				bool yes = CheckForDuplicates(smallest.transform);
+				bool sameWeapon = CheckForDuplicates(smallest.transform);
 				// Sent even for a duplicate, so its ammo can still be taken. A duplicate only gets
 				// the button disabled.
 				smallest.SendMessage("PickAmmo", gameObject, SendMessageOptions.DontRequireReceiver);
 				hittedObject = smallest.transform;
-				if (!yes)
+				if (!sameWeapon)
 				{
 					if (emptySlots > 0)
 					{
@@ -639,10 +639,9 @@ public class WeaponController : MonoBehaviour {
 	}
 
 	public virtual void AimWeapon() {
-		bool @virtual = true;
 		// A trigger press while state.triggerIsOn is false fires straight away. Otherwise the
 		// auto-aim below runs.
-		if (!state.triggerIsOn && trigger == @virtual)
+		if (!state.triggerIsOn && trigger)
 		{
 			state.aniCont.thisAnimation.Blend(state.aniCont.aimAnimation.name, 1, 0.1f);
 			Fire();
@@ -651,7 +650,7 @@ public class WeaponController : MonoBehaviour {
 		{
 			Vector3 p1 = MotorMotionInput.cameraHolder.position;
 			Vector3 p2 = MotorMotionInput.cameraHolder.position + MotorMotionInput.cameraHolder.TransformDirection(Vector3.forward);
-			float r = 0.2f;
+			float radius = 0.2f;
 			RaycastHit[] hits = null;
 			state.aniCont.thisAnimation.Blend(state.aniCont.aimAnimation.name, 1, 0.2f);
 			Vector3 deliverdNormal = MotorMotionInput.cameraHolder.TransformDirection(Vector3.forward);
@@ -659,7 +658,7 @@ public class WeaponController : MonoBehaviour {
 			{
 				// A 0.2-radius capsule cast from the camera, 100 units forward, on all layers but
 				// 8.
-				hits = Physics.CapsuleCastAll(p1, p2, r, deliverdNormal, 100, ignoreLayer);
+				hits = Physics.CapsuleCastAll(p1, p2, radius, deliverdNormal, 100, ignoreLayer);
 				for (int i = 0; i < hits.Length; i++)
 				{
 					// Targets are layer-11 colliders whose root is neither this object's tag nor
@@ -776,7 +775,7 @@ public class WeaponController : MonoBehaviour {
 		float velocty = state.aniCont.horizontalVelocity.magnitude;
 		// Only speeds above 3 make noise, and the hearing radius equals the speed. Example: speed
 		// 5 alerts within 5 units.
-		if (!(velocty <= 3))
+		if (velocty > 3)
 		{
 			LoudSphere(velocty, 0.5f);
 		}
