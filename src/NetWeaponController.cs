@@ -197,7 +197,7 @@ public class NetWeaponController : MonoBehaviour
 	{
 		LayerMask mask = 1 << itemsLayer;
 		// Items are searched for within 0.6 units on the items layer only.
-		Collider[] colliders = Physics.OverlapSphere(transform.position + new Vector3(0, 0, 0), 0.6f, mask);
+		Collider[] colliders = Physics.OverlapSphere(transform.position, 0.6f, mask);
 		actionButtonIsActive = true;
 
 		// With no item nearby, the action button becomes a grenade aim when grenades are held.
@@ -233,7 +233,7 @@ public class NetWeaponController : MonoBehaviour
 
 			// When sameHit is set, the nearest item is still found, but action and the message
 			// keep their previous values.
-			if (sameHit == true)
+			if (sameHit)
 			{
 				return;
 			}
@@ -552,7 +552,7 @@ public class NetWeaponController : MonoBehaviour
 		bullets += number;
 		// The pool is capped after adding. For example, 90 bullets plus 50 picked up with a cap of
 		// 100 gives 100. The log still reports the full 50 picked up.
-		bullets = (int)Mathf.Clamp(bullets, 0, maximumBullets.autoBullets);
+		bullets = Mathf.Clamp(bullets, 0, maximumBullets.autoBullets);
 		state.inGameGui.LogMessage(state.inGameGui.GetMenuTranslatedString("PICKEDUP") + " " + number + " " + state.inGameGui.GetMenuTranslatedString("BULLETS"), 2, false);
 		currentWeaponScript.UpdateTotalBullets();
 	}
@@ -561,7 +561,7 @@ public class NetWeaponController : MonoBehaviour
 	{
 		sound.PlayOneShot(ammoPickSound);
 		mm42 += number;
-		mm42 = (int)Mathf.Clamp(mm42, 0, maximumBullets.pistolBullets);
+		mm42 = Mathf.Clamp(mm42, 0, maximumBullets.pistolBullets);
 		state.inGameGui.LogMessage(state.inGameGui.GetMenuTranslatedString("PICKEDUP") + " " + number + " " + state.inGameGui.GetMenuTranslatedString("PISTOLBULLETS"), 2, false);
 		currentWeaponScript.UpdateTotalBullets();
 	}
@@ -570,7 +570,7 @@ public class NetWeaponController : MonoBehaviour
 	{
 		sound.PlayOneShot(ammoPickSound);
 		shells += number;
-		shells = (int)Mathf.Clamp(shells, 0, maximumBullets.shotgunBullets);
+		shells = Mathf.Clamp(shells, 0, maximumBullets.shotgunBullets);
 		state.inGameGui.LogMessage(state.inGameGui.GetMenuTranslatedString("PICKEDUP") + " " + number + " " + state.inGameGui.GetMenuTranslatedString("SHELLS"), 2, false);
 		currentWeaponScript.UpdateTotalBullets();
 	}
@@ -606,11 +606,11 @@ public class NetWeaponController : MonoBehaviour
 		// Amounts scale with mult. With mult 2 the pack adds 100 bullets, 50 mm42, 32 shells, 20
 		// arrows and 6 subGrenades, and the first three are then clamped.
 		bullets += 50 * mult;
-		bullets = (int)Mathf.Clamp(bullets, 0, maximumBullets.autoBullets);
+		bullets = Mathf.Clamp(bullets, 0, maximumBullets.autoBullets);
 		mm42 += 25 * mult;
-		mm42 = (int)Mathf.Clamp(mm42, 0, maximumBullets.pistolBullets);
+		mm42 = Mathf.Clamp(mm42, 0, maximumBullets.pistolBullets);
 		shells += 16 * mult;
-		shells = (int)Mathf.Clamp(shells, 0, maximumBullets.shotgunBullets);
+		shells = Mathf.Clamp(shells, 0, maximumBullets.shotgunBullets);
 		arrows += 10 * mult;
 		subGrenades += 3 * mult;
 		state.inGameGui.LogMessage(state.inGameGui.GetMenuTranslatedString("PICKEDAMMOPACK"), 2, false);
@@ -676,11 +676,9 @@ public class NetWeaponController : MonoBehaviour
 
 	public virtual void AimWeapon()
 	{
-		bool isTrigger = true;
-		
 		// Fires when trigger is set while state.triggerIsOn is not. Otherwise it looks for a
 		// target along the camera.
-		if (!state.triggerIsOn && trigger == isTrigger)
+		if (!state.triggerIsOn && trigger)
 		{
 			state.aniCont.thisAnimation.Blend(state.aniCont.aimAnimation.name, 1, 0.1f);
 			Fire();
@@ -761,7 +759,7 @@ public class NetWeaponController : MonoBehaviour
 	public virtual void ThrowGrenade()
 	{
 		grenades--;
-		GameObject thrownGrenade = Instantiate(grenade, handTransform.position, Quaternion.identity) as GameObject;
+		GameObject thrownGrenade = Instantiate(grenade, handTransform.position, Quaternion.identity);
 		// The thrown grenade is removed 7 s after release, whatever happens to it.
 		Destroy(thrownGrenade, 7);
 		grenadeScript = thrownGrenade.GetComponent<Grenade>();
