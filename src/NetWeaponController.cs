@@ -832,10 +832,9 @@ public class NetWeaponController : MonoBehaviour
 		stepTimer.Reset();
 	}
 
-	public virtual void LoudSphere(float range, object panicEffect)
+	public virtual void LoudSphere(float range, float panicEffect)
 	{
-		// panicEffect must hold a boxed float, such as 0.5f, or this cast throws.
-		var parameters = new SoundParemeters(transform, (float)panicEffect);
+		var parameters = new SoundParemeters(transform, panicEffect);
 		var layer = 8192;
 		var enemies = Physics.OverlapSphere(transform.position, range, layer);
 		

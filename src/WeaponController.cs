@@ -782,9 +782,8 @@ public class WeaponController : MonoBehaviour {
 		stepTimer.Reset();
 	}
 
-	public virtual void LoudSphere(float range, object panicEffect) {
-		// panicEffect arrives as an object and is unboxed to float here.
-		SoundParemeters param = new SoundParemeters(transform, RuntimeServices.UnboxSingle(panicEffect));
+	public virtual void LoudSphere(float range, float panicEffect) {
+		SoundParemeters param = new SoundParemeters(transform, panicEffect);
 		int enemyLayer;
 		// This local mask hides the enemyLayer field. 8192 is layer 13, the same mask used for
 		// stab targets.
