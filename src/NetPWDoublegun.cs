@@ -90,7 +90,7 @@ public class NetPWDoublegun : NetWeapon
         if(this.bulletsInMag > 0)
         {
             // Fires only when strictly more than fireRate seconds have passed since the last shot.
-            if(!(timeInterval <= this.fireRate))
+            if(timeInterval > this.fireRate)
             {
                 for(var i = 0; i < this.directions.Length; i++)
                 {

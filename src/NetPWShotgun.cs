@@ -84,7 +84,7 @@ public class NetPWShotgun : NetWeapon
         this.radius = UnityEngine.Random.Range(this.shootRadius - 3, this.shootRadius + 3);
         if(this.bulletsInMag > 0)
         {
-            if(!(timeInterval <= this.fireRate))
+            if(timeInterval > this.fireRate)
             {
                 for(var i = 0; i < this.directions.Length; i++)
                 {
@@ -142,7 +142,7 @@ public class NetPWShotgun : NetWeapon
         var timeInterval = Time.time - this.lastRealodTime;
         // The reload finishes once the animation length minus that cut has passed; if the cut
         // exceeds the clip length it finishes on the next Update.
-        if(!(timeInterval <= this.reloadAnimation.length - this.reloadingTimeFix))
+        if(timeInterval > this.reloadAnimation.length - this.reloadingTimeFix)
         {
             this.weaponController.state.EndReloading();
             this.reloading = false;

@@ -154,7 +154,7 @@ public class NetWeapon : MonoBehaviour
         var hit = new RaycastHit();
         if(this.bulletsInMag > 0)
         {
-            if(!(timeInterval <= this.fireRate))
+            if(timeInterval > this.fireRate)
             {
                 if(Physics.Raycast(this.playerCam.position, direction, out hit, this.maxDistance, layerMask))
                 {
@@ -206,7 +206,7 @@ public class NetWeapon : MonoBehaviour
     public virtual void CheckReloading ()
     {
         var timeInterval = Time.time - this.lastRealodTime;
-        if(!(timeInterval <= this.reloadAnimation.length))
+        if(timeInterval > this.reloadAnimation.length)
         {
             this.weaponController.state.EndReloading();
             this.reloading = false;
