@@ -26,11 +26,11 @@ public class NetWeaponLoader : MonoBehaviour
 		LoadWeaponFile();
 		// Each line is split on ':'. The third field is the Resources path of the weapon prefab,
 		// and id is a line index.
-		var a = setList[id].Split(":"[0]);
-		GameObject tObj = (GameObject)Resources.Load(a[2], typeof(GameObject));
-		GameObject nObj = MonoBehaviour.Instantiate(tObj, new Vector3(0, 0, 0), Quaternion.identity) as GameObject;
-		nObj.name = tObj.name;
-		return nObj.transform;
+		var fields = setList[id].Split(":"[0]);
+		GameObject prefab = (GameObject)Resources.Load(fields[2], typeof(GameObject));
+		GameObject weapon = MonoBehaviour.Instantiate(prefab, new Vector3(0, 0, 0), Quaternion.identity);
+		weapon.name = prefab.name;
+		return weapon.transform;
 	}
 
 	public virtual void Main()
