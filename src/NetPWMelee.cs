@@ -27,10 +27,10 @@ public class NetPWMelee : NetWeapon
         this.weaponController = this.owner.GetComponent<NetWeaponController>();
         transform.parent = this.weaponController.handTransform;
         transform.localPosition = new Vector3(0,0,0);
-        var tempRotat = new Vector3(0,0,90);
-        var tempRotator = transform.localRotation;
-        tempRotator.eulerAngles = tempRotat;
-        transform.localRotation = tempRotator;
+        var angles = new Vector3(0,0,90);
+        var rotation = transform.localRotation;
+        rotation.eulerAngles = angles;
+        transform.localRotation = rotation;
         this.weaponController.SetAimToMelee();
     }
 

@@ -113,10 +113,10 @@ public class NetWeapon : MonoBehaviour
         HideInPocket();
         transform.parent = this.weaponController.handTransform;
         transform.localPosition = new Vector3(0,0,0);
-        var tempRotat = new Vector3(0,90,90);
-        var tempRotator = transform.localRotation;
-        tempRotator.eulerAngles = tempRotat;
-        transform.localRotation = tempRotator;
+        var angles = new Vector3(0,90,90);
+        var rotation = transform.localRotation;
+        rotation.eulerAngles = angles;
+        transform.localRotation = rotation;
         this.playerCam = MotorMotionInput.cameraHolder;
         this.weaponController.SetAimToShooting();
         GlobalVar.playerState.aniCont.ReplaceAnimations(this.stayAnimation, this.walkAnimation, this.runAnimation, this.aimAnimation, this.shootAnimation, this.reloadAnimation);
@@ -138,10 +138,10 @@ public class NetWeapon : MonoBehaviour
         HideInPocket();
         transform.parent = this.weaponHolder;
         transform.localPosition = new Vector3(0,0,0);
-        var tempRotat = new Vector3(0,0,0);
-        var tempRotator = transform.localRotation;
-        tempRotator.eulerAngles = tempRotat;
-        transform.localRotation = tempRotator;
+        var angles = new Vector3(0,0,0);
+        var rotation = transform.localRotation;
+        rotation.eulerAngles = angles;
+        transform.localRotation = rotation;
     }
 
     public virtual void Fire ()
@@ -269,10 +269,10 @@ public class NetWeapon : MonoBehaviour
         // latest shot.
         CancelInvoke();
         this.flash.enabled = true;
-        var lMuzzle = this.muzzle.localEulerAngles;
-        var lRandRange = UnityEngine.Random.Range(0, 360);
-        lMuzzle.z = lRandRange;
-        this.muzzle.localEulerAngles = lMuzzle;
+        var muzzleAngles = this.muzzle.localEulerAngles;
+        var rollAngle = UnityEngine.Random.Range(0, 360);
+        muzzleAngles.z = rollAngle;
+        this.muzzle.localEulerAngles = muzzleAngles;
         this.muzzleRenderer.enabled = true;
         Invoke("TurnLightOff", 0.05f);
     }
