@@ -66,7 +66,7 @@ public class NetPlayerDamageReciever : MonoBehaviour {
 	 	// Each line of Settings/Difficulty is colon-separated; fields 1..4 are damage multiplier,
 	 	// regen cap, critical exit threshold and regen speed. Difficulty defaults to line index 1
 	 	// when no preference is saved.
-	 	TextAsset diffSets = ((TextAsset)(Resources.Load("Settings/Difficulty", typeof(TextAsset))));
+	 	TextAsset diffSets = (TextAsset)Resources.Load("Settings/Difficulty", typeof(TextAsset));
 		string[] diffset = diffSets.text.Split("\n"[0]);
 		
 		int num;
@@ -78,20 +78,20 @@ public class NetPlayerDamageReciever : MonoBehaviour {
 		critModeUpon = float.Parse(singleSet[3], CultureInfo.InvariantCulture);
 		healthRestoreSpeed = float.Parse(singleSet[4], CultureInfo.InvariantCulture);
 		
-		GlobalVar.playerDamage = ((NetPlayerDamageReciever)(gameObject.GetComponent<NetPlayerDamageReciever>()));
+		GlobalVar.playerDamage = gameObject.GetComponent<NetPlayerDamageReciever>();
 	}
 	
 	public virtual void Start () {
-		playerCamera = ((Transform)(GameObject.Find("PlayerCamera").transform));
+		playerCamera = GameObject.Find("PlayerCamera").transform;
 		healthRestoreTimer = new Timer();
-		bloodSplash = ((GameObject)(Resources.Load("Prefabs/Particles/BloodOrigin")));
-		thisAni = ((Animation)(GetComponent<Animation>()));
-		state = ((NetPlayerStateMachine)(GetComponent<NetPlayerStateMachine>()));
+		bloodSplash = (GameObject)Resources.Load("Prefabs/Particles/BloodOrigin");
+		thisAni = GetComponent<Animation>();
+		state = GetComponent<NetPlayerStateMachine>();
 		
 		SetPhysicsOff();
 		
-		oneBeatSound = ((AudioClip)(Resources.Load("Sounds/Player/OneHeartBeat")));
-		endHeartbeat = ((AudioClip)(Resources.Load("Sounds/Player/HeartBeatEnd")));
+		oneBeatSound = (AudioClip)Resources.Load("Sounds/Player/OneHeartBeat");
+		endHeartbeat = (AudioClip)Resources.Load("Sounds/Player/HeartBeatEnd");
 		heartBeatTimer = new Timer();
 	}
 	
@@ -100,10 +100,9 @@ public class NetPlayerDamageReciever : MonoBehaviour {
 	/// last movement velocity.
 	/// </summary>
 	public virtual void Update () {
-		bool deadByFallLocal = ((bool)(true));
-		if (deadByFall == deadByFallLocal) {
+		if (deadByFall) {
 			SetFallVelocity(state.lastVelocity);
-			deadByFall = ((bool)(false));
+			deadByFall = false;
 		}
 		if (!dead)
 		HealthRestore();
@@ -115,7 +114,7 @@ public class NetPlayerDamageReciever : MonoBehaviour {
 	public virtual void AnimationHurt (float val) {
 		DamageParams damage = null;
 		
-		damage = new DamageParams (transform, transform.position, 0, ((float)(val)));
+		damage = new DamageParams (transform, transform.position, 0, val);
 		GetDamage(damage);
 	}
 	
@@ -151,7 +150,7 @@ public class NetPlayerDamageReciever : MonoBehaviour {
 		}
 		
 		if (showBlood) {
-			GameObject obj = ((GameObject)(Instantiate(bloodSplash, damage.hitPoint, Quaternion.identity)));
+			GameObject obj = (GameObject)Instantiate(bloodSplash, damage.hitPoint, Quaternion.identity);
 			Destroy(obj, 1);
 			
 			state.aniCont.AnimateGettingHit();
@@ -167,15 +166,15 @@ public class NetPlayerDamageReciever : MonoBehaviour {
 	/// colliding.
 	/// </summary>
 	public virtual void SetPhysicsOff () {
-		Component[] comps = ((Component[])(transform.GetComponentsInChildren(typeof(Transform))));
+		Component[] comps = transform.GetComponentsInChildren(typeof(Transform));
 		foreach (Component obj in comps) {
-			if ((bool)(((Rigidbody)(obj.gameObject.GetComponent(typeof(Rigidbody)))))) {
-				((Rigidbody)(obj.gameObject.GetComponent(typeof(Rigidbody)))).GetComponent<Rigidbody>().useGravity = ((bool)(false));
-				((Rigidbody)(obj.gameObject.GetComponent(typeof(Rigidbody)))).GetComponent<Rigidbody>().isKinematic = ((bool)(true));
-				((Rigidbody)(obj.gameObject.GetComponent(typeof(Rigidbody)))).GetComponent<Collider>().isTrigger = ((bool)(true));
+			if (obj.GetComponent<Rigidbody>()) {
+				obj.GetComponent<Rigidbody>().useGravity = false;
+				obj.GetComponent<Rigidbody>().isKinematic = true;
+				obj.GetComponent<Collider>().isTrigger = true;
 			}
 		}
-		thisAni.enabled = ((bool)(true));
+		thisAni.enabled = true;
 	}
 	
 	/// <summary>
@@ -184,24 +183,24 @@ public class NetPlayerDamageReciever : MonoBehaviour {
 	/// </summary>
 	public virtual void SetPhysicsOn () {
 		gameObject.layer = 15;
-		Component[] comps = ((Component[])(transform.GetComponentsInChildren(typeof(Transform))));
+		Component[] comps = transform.GetComponentsInChildren(typeof(Transform));
 		foreach (Component obj in comps) {
-			if ((bool)(((Rigidbody)(obj.gameObject.GetComponent(typeof(Rigidbody)))))) {
-				((Rigidbody)(obj.gameObject.GetComponent(typeof(Rigidbody)))).GetComponent<Collider>().isTrigger = ((bool)(false));
-				((Rigidbody)(obj.gameObject.GetComponent(typeof(Rigidbody)))).GetComponent<Rigidbody>().useGravity = ((bool)(true));
-				((Rigidbody)(obj.gameObject.GetComponent(typeof(Rigidbody)))).GetComponent<Rigidbody>().isKinematic = ((bool)(false));
+			if (obj.GetComponent<Rigidbody>()) {
+				obj.GetComponent<Collider>().isTrigger = false;
+				obj.GetComponent<Rigidbody>().useGravity = true;
+				obj.GetComponent<Rigidbody>().isKinematic = false;
 				obj.gameObject.layer = 15;
 			}
 		}
-		thisAni.enabled = ((bool)(false));
+		thisAni.enabled = false;
 	}
 	
 	public virtual void SetFallVelocity (Vector3 vel) {
-		Component[] comps = ((Component[])(transform.GetComponentsInChildren(typeof(Transform))));
+		Component[] comps = transform.GetComponentsInChildren(typeof(Transform));
 		print(vel);
 		foreach (Component obj in comps) {
-			if ((bool)(((Rigidbody)(obj.gameObject.GetComponent(typeof(Rigidbody)))))) {
-				((Rigidbody)(obj.gameObject.GetComponent(typeof(Rigidbody)))).GetComponent<Rigidbody>().AddForce(vel, ForceMode.VelocityChange);
+			if (obj.GetComponent<Rigidbody>()) {
+				obj.GetComponent<Rigidbody>().AddForce(vel, ForceMode.VelocityChange);
 			}
 		}
 	}
@@ -212,7 +211,7 @@ public class NetPlayerDamageReciever : MonoBehaviour {
 		criticalDamageMode = true;
 		heartBeatTimer.Reset();
 		temporaryInvincible = true;
-		state.inGameGui.lockScreenBlood = ((bool)(true));
+		state.inGameGui.lockScreenBlood = true;
 		state.inGameGui.BlinkFindCoverText();
 	}
 	
@@ -240,7 +239,7 @@ public class NetPlayerDamageReciever : MonoBehaviour {
 	/// </summary>
 	public virtual void HealthRestore () {
 		if (healthRestoreTimer.Seconds() > restoreHealthAfter) {
-			temporaryInvincible = ((bool)(false));
+			temporaryInvincible = false;
 			if (health < restoreHealthUpon)
 			health += Time.deltaTime * healthRestoreSpeed;
 		}
@@ -254,7 +253,7 @@ public class NetPlayerDamageReciever : MonoBehaviour {
 				state.inGameGui.StopBlinkingText();
 			}
 			allowCritMode = true;
-			state.inGameGui.lockScreenBlood = ((bool)(false));
+			state.inGameGui.lockScreenBlood = false;
 		}
 		state.inGameGui.UpdateHealthText(health);
 	}
