@@ -69,10 +69,10 @@ public class NetPlayerDamageReciever : MonoBehaviour {
 	 	TextAsset diffSets = (TextAsset)Resources.Load("Settings/Difficulty", typeof(TextAsset));
 		string[] diffset = diffSets.text.Split("\n"[0]);
 		
-		int num;
-		if (!PlayerPrefs.HasKey("Difficulty")) num = 1; else num = PlayerPrefs.GetInt("Difficulty");
+		int difficulty;
+		if (!PlayerPrefs.HasKey("Difficulty")) difficulty = 1; else difficulty = PlayerPrefs.GetInt("Difficulty");
 
-		string[] singleSet = diffset[num].Split(":"[0]);
+		string[] singleSet = diffset[difficulty].Split(":"[0]);
 	 	damageMultiplyer = float.Parse(singleSet[1], CultureInfo.InvariantCulture);
 		restoreHealthUpon = float.Parse(singleSet[2], CultureInfo.InvariantCulture);
 		critModeUpon = float.Parse(singleSet[3], CultureInfo.InvariantCulture);
@@ -150,8 +150,8 @@ public class NetPlayerDamageReciever : MonoBehaviour {
 		}
 		
 		if (showBlood) {
-			GameObject obj = (GameObject)Instantiate(bloodSplash, damage.hitPoint, Quaternion.identity);
-			Destroy(obj, 1);
+			GameObject blood = (GameObject)Instantiate(bloodSplash, damage.hitPoint, Quaternion.identity);
+			Destroy(blood, 1);
 			
 			state.aniCont.AnimateGettingHit();
 		}
@@ -167,11 +167,11 @@ public class NetPlayerDamageReciever : MonoBehaviour {
 	/// </summary>
 	public virtual void SetPhysicsOff () {
 		Component[] comps = transform.GetComponentsInChildren(typeof(Transform));
-		foreach (Component obj in comps) {
-			if (obj.GetComponent<Rigidbody>()) {
-				obj.GetComponent<Rigidbody>().useGravity = false;
-				obj.GetComponent<Rigidbody>().isKinematic = true;
-				obj.GetComponent<Collider>().isTrigger = true;
+		foreach (Component child in comps) {
+			if (child.GetComponent<Rigidbody>()) {
+				child.GetComponent<Rigidbody>().useGravity = false;
+				child.GetComponent<Rigidbody>().isKinematic = true;
+				child.GetComponent<Collider>().isTrigger = true;
 			}
 		}
 		thisAni.enabled = true;
@@ -184,12 +184,12 @@ public class NetPlayerDamageReciever : MonoBehaviour {
 	public virtual void SetPhysicsOn () {
 		gameObject.layer = 15;
 		Component[] comps = transform.GetComponentsInChildren(typeof(Transform));
-		foreach (Component obj in comps) {
-			if (obj.GetComponent<Rigidbody>()) {
-				obj.GetComponent<Collider>().isTrigger = false;
-				obj.GetComponent<Rigidbody>().useGravity = true;
-				obj.GetComponent<Rigidbody>().isKinematic = false;
-				obj.gameObject.layer = 15;
+		foreach (Component child in comps) {
+			if (child.GetComponent<Rigidbody>()) {
+				child.GetComponent<Collider>().isTrigger = false;
+				child.GetComponent<Rigidbody>().useGravity = true;
+				child.GetComponent<Rigidbody>().isKinematic = false;
+				child.gameObject.layer = 15;
 			}
 		}
 		thisAni.enabled = false;
@@ -198,9 +198,9 @@ public class NetPlayerDamageReciever : MonoBehaviour {
 	public virtual void SetFallVelocity (Vector3 vel) {
 		Component[] comps = transform.GetComponentsInChildren(typeof(Transform));
 		print(vel);
-		foreach (Component obj in comps) {
-			if (obj.GetComponent<Rigidbody>()) {
-				obj.GetComponent<Rigidbody>().AddForce(vel, ForceMode.VelocityChange);
+		foreach (Component child in comps) {
+			if (child.GetComponent<Rigidbody>()) {
+				child.GetComponent<Rigidbody>().AddForce(vel, ForceMode.VelocityChange);
 			}
 		}
 	}
