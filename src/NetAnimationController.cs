@@ -62,11 +62,11 @@ public class NetAnimationController : MonoBehaviour {
 	}
 
 	public virtual void Start () {
-		soundManager = ((SoundManager)(GetComponent<SoundManager>()));
-		charCont = ((CharacterController)(GetComponent("CharacterController")));
-		state = ((NetPlayerStateMachine)(GlobalVar.playerState));
-		motionInput = ((MotorMotionInput)(GlobalVar.motionInput));
-		thisAnimation = ((Animation)(GetComponent<Animation>()));
+		soundManager = GetComponent<SoundManager>();
+		charCont = (CharacterController)GetComponent("CharacterController");
+		state = GlobalVar.playerState;
+		motionInput = GlobalVar.motionInput;
+		thisAnimation = GetComponent<Animation>();
 		// These bone paths must match the rig hierarchy exactly; a missing bone leaves the field
 		// null and LateUpdate or the mixing transforms will throw.
 		chest = transform.Find("metarig/Hips/Spine/Spine1/Spine2");
@@ -156,7 +156,7 @@ public class NetAnimationController : MonoBehaviour {
 		thisAnimation.Blend("RickBackwards", 0, 0.2f);
 		thisAnimation.Blend("RickStrafe", 0, 0.2f);
 		// Aim and strafe clips fade out whenever plain locomotion is active.
-		if ((bool)(aimAnimation)) thisAnimation.Blend(aimAnimation.name, 0, 0.2f);
+		if (aimAnimation) thisAnimation.Blend(aimAnimation.name, 0, 0.2f);
 		
 		// Above 2 units/s the character runs; run speed is speed/6, so at 6 units/s the clip plays
 		// at normal rate.
@@ -260,7 +260,7 @@ public class NetAnimationController : MonoBehaviour {
 	/// when the camera is locked.
 	/// </summary>
 	public virtual void NonTriggerWalks () {
-		if ((bool)(aimAnimation) && state.cameraIsLocked) thisAnimation.Blend(aimAnimation.name, 0, 1);
+		if (aimAnimation && state.cameraIsLocked) thisAnimation.Blend(aimAnimation.name, 0, 1);
 		float angleForward = Vector3.Angle(horizontalVelocity, transform.TransformDirection(Vector3.forward));
 	
 		float angleRight = Vector3.Angle(horizontalVelocity, transform.TransformDirection(Vector3.right));
@@ -298,7 +298,7 @@ public class NetAnimationController : MonoBehaviour {
 	/// walk 5, aim 10, shoot 11, reload 12, all above the matching base locomotion.
 	/// </summary>
 	public virtual void ReplaceAnimations (AnimationClip stay, AnimationClip walk, AnimationClip run, AnimationClip aim, AnimationClip shoot, AnimationClip reload) {
-		if ((bool)(stay)) {
+		if (stay) {
 			if (weaponStayAnimation!=stay) {
 				// Fades out the old clip before the field is overwritten, otherwise it would stay
 				// at its last weight.
@@ -311,7 +311,7 @@ public class NetAnimationController : MonoBehaviour {
 			thisAnimation[weaponStayAnimation.name].AddMixingTransform(chest);
 			thisAnimation.CrossFade(weaponStayAnimation.name, 0.2f);
 		}
-		if ((bool)(walk))
+		if (walk)
 			if (weaponWalkAnimation!=walk) {
 				thisAnimation.Blend(weaponWalkAnimation.name, 0, 0.2f);
 				thisAnimation.AddClip(walk, walk.name);
@@ -323,7 +323,7 @@ public class NetAnimationController : MonoBehaviour {
 			}
 			
 			
-		if ((bool)(run)) {
+		if (run) {
 			if (weaponRunAnimation!=run) {
 				thisAnimation.Blend(weaponRunAnimation.name, 0, 0.2f);
 				thisAnimation.AddClip(run, run.name);
@@ -335,7 +335,7 @@ public class NetAnimationController : MonoBehaviour {
 		}
 		
 		
-		if ((bool)(aim))
+		if (aim)
 			if (aimAnimation!=aim) {
 				thisAnimation.AddClip(aim, aim.name);
 				aimAnimation = aim;
@@ -343,7 +343,7 @@ public class NetAnimationController : MonoBehaviour {
 				thisAnimation[aimAnimation.name].layer = 10;
 			}
 			
-		if ((bool)(shoot))
+		if (shoot)
 			if (shootAnimation!=shoot) {
 				thisAnimation.AddClip(shoot, shoot.name);
 				shootAnimation = shoot;
@@ -352,7 +352,7 @@ public class NetAnimationController : MonoBehaviour {
 			}
 			
 		// Reload is re-added on every call, even for the same clip.
-		if ((bool)(reload)) {
+		if (reload) {
 			thisAnimation.AddClip(reload, reload.name);
 			reloadAnimation = reload;
 			thisAnimation[reloadAnimation.name].AddMixingTransform(chest);
@@ -384,7 +384,7 @@ public class NetAnimationController : MonoBehaviour {
 	}
 	
 	public virtual void AnimateFrontMeleeAttack () {
-		int randInt = ((int)(UnityEngine.Random.Range(0, 2)));
+		int randInt = UnityEngine.Random.Range(0, 2);
 	
 		thisAnimation["FrontStab"].normalizedTime = 0;
 		thisAnimation.CrossFade("FrontStab", 0.2f);
