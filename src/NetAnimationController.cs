@@ -162,9 +162,9 @@ public class NetAnimationController : MonoBehaviour {
 		// at normal rate.
 		if (horizontalVelocity.magnitude > 2) {
 			soundManager.autoplaySteps = true;
-			float num = horizontalVelocity.magnitude / 6;
-			thisAnimation["RickDefaultRun"].speed = num;
-			thisAnimation[weaponRunAnimation.name].speed = num;
+			float runAniSpeed = horizontalVelocity.magnitude / 6;
+			thisAnimation["RickDefaultRun"].speed = runAniSpeed;
+			thisAnimation[weaponRunAnimation.name].speed = runAniSpeed;
 			
 			thisAnimation.Blend("RickDefaultWalk", 0, 0.2f);
 			thisAnimation.Blend(weaponWalkAnimation.name, 0, 0.2f);
@@ -178,9 +178,9 @@ public class NetAnimationController : MonoBehaviour {
 			soundManager.volumeChange = horizontalVelocity.magnitude / 6;
 		} else if (horizontalVelocity.magnitude > 0.1f) {
 			soundManager.autoplaySteps = true;
-			float num = horizontalVelocity.magnitude / 2;
-			thisAnimation["RickDefaultWalk"].speed = num * 1.8f;
-			thisAnimation[weaponWalkAnimation.name].speed = num;
+			float walkAniSpeed = horizontalVelocity.magnitude / 2;
+			thisAnimation["RickDefaultWalk"].speed = walkAniSpeed * 1.8f;
+			thisAnimation[weaponWalkAnimation.name].speed = walkAniSpeed;
 			
 			thisAnimation.Blend("RickDefaultWalk", 1, 0.2f);
 			thisAnimation.Blend(weaponWalkAnimation.name, 1, 0.2f);
@@ -283,8 +283,8 @@ public class NetAnimationController : MonoBehaviour {
 				thisAnimation["RickStrafe"].speed = -horizontalVelocity.magnitude / 1.2f;
 			} else thisAnimation.Blend("RickStrafe", 0, 0.3f);
 			
-			float num = horizontalVelocity.magnitude / 6;
-			thisAnimation["RickDefaultRun"].speed = num;
+			float runAniSpeed = horizontalVelocity.magnitude / 6;
+			thisAnimation["RickDefaultRun"].speed = runAniSpeed;
 			thisAnimation["RickBackwards"].speed = horizontalVelocity.magnitude;
 		} else {
 			thisAnimation.Blend("RickDefaultRun", 0, 0.2f);
