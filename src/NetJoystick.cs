@@ -100,18 +100,18 @@ public partial class NetJoystick : MonoBehaviour
         // Cache the transforms of our gui objects
         joystickFrame = transform.Find("JoystickFrame");
         joystickButton = transform.Find("JoystickButton");
-        joystickButtonGui = ((GUITexture)joystickButton.GetComponent(typeof(GUITexture)));
+        joystickButtonGui = (GUITexture)joystickButton.GetComponent(typeof(GUITexture));
         joystickArea = transform.Find("JoystickArea");
         aimArea = transform.Find("AimArea");
         aimButton = transform.Find("AimButton");
-        aimButtonGui = ((GUITexture)aimButton.GetComponent(typeof(GUITexture)));
+        aimButtonGui = (GUITexture)aimButton.GetComponent(typeof(GUITexture));
         aimButtonAimTexture = (Texture2D)Resources.Load("Textures/Gui/AimButton");
         aimButtonStabTexture = (Texture2D)Resources.Load("Textures/Gui/StabButton");
         actionButton = transform.Find("ActionButton");
         actionArea = transform.Find("ActionArea");
-        actionButtonGui = ((GUITexture)actionButton.GetComponent(typeof(GUITexture)));
+        actionButtonGui = (GUITexture)actionButton.GetComponent(typeof(GUITexture));
         grenadeButton = transform.Find("GrenadeButton");
-        grenadeButtonGui = ((GUITexture)grenadeButton.GetComponent(typeof(GUITexture)));
+        grenadeButtonGui = (GUITexture)grenadeButton.GetComponent(typeof(GUITexture));
         weaponChangeButton = transform.root.Find("/_global/Gui/Onscreen/WeaponIcon");
         // Resize GUI according to screen size
         Resize.WidthRelative(joystickFrame, true);
@@ -204,7 +204,7 @@ public partial class NetJoystick : MonoBehaviour
     public virtual void CalculateJoystickData()
     {
         // A dead player gets no movement from the button offset.
-        if (state.damage.dead == true)
+        if (state.damage.dead)
         {
            NetJoystick.joystickData = new Vector2(0, 0);
            return;

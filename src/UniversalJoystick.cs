@@ -101,9 +101,9 @@ public partial class UniversalJoystick : MonoBehaviour
             sensivity = viewSensivity;
             mainGui = transform.root.gameObject.GetComponent<NetGameGui>();
             player = GameObject.Find("Player");
-            motionInput = ((MotorMotionInput)(player.GetComponent("MotorMotionInput")));
-            weaponScript = ((NetWeaponController)(player.GetComponent("NetWeaponController")));
-            state = ((NetPlayerStateMachine)(player.GetComponent("NetPlayerStateMachine")));
+            motionInput = (MotorMotionInput)player.GetComponent("MotorMotionInput");
+            weaponScript = (NetWeaponController)player.GetComponent("NetWeaponController");
+            state = (NetPlayerStateMachine)player.GetComponent("NetPlayerStateMachine");
             joystickFrame = transform.Find("JoystickFrame");
             joystickButton = transform.Find("JoystickButton");
             joystickButtonGui = joystickButton.GetComponent<GUITexture>();
@@ -111,8 +111,8 @@ public partial class UniversalJoystick : MonoBehaviour
             aimArea = transform.Find("AimArea");
             aimButton = transform.Find("AimButton");
             aimButtonGui = aimButton.GetComponent<GUITexture>();
-            aimButtonAimTexture = ((Texture2D)(Resources.Load("Textures/Gui/AimButton")));
-            aimButtonStabTexture = ((Texture2D)(Resources.Load("Textures/Gui/StabButton")));
+            aimButtonAimTexture = (Texture2D)Resources.Load("Textures/Gui/AimButton");
+            aimButtonStabTexture = (Texture2D)Resources.Load("Textures/Gui/StabButton");
             actionButton = transform.Find("ActionButton");
             actionArea = transform.Find("ActionArea");
             actionButtonGui = actionButton.GetComponent<GUITexture>();
@@ -247,8 +247,7 @@ public partial class UniversalJoystick : MonoBehaviour
         
         public virtual void CalculateJoystickData()
         {
-            bool by = true;
-            if (state.damage.dead == by)
+            if (state.damage.dead)
             {
                 joystickData = new Vector2(0f, 0f);
                 return;
