@@ -225,15 +225,15 @@ public class AnimationController : MonoBehaviour {
 		thisAnimation.Blend("RickDefaultRun", 0, 0.2f);
 		// Angles are 0..180 degrees. The 0.2 speed gate below keeps near-zero velocity from
 		// choosing a direction.
-		float direction1 = Vector3.Angle(horizontalVelocity, transform.TransformDirection(Vector3.forward));
-		float direction2 = Vector3.Angle(horizontalVelocity, transform.TransformDirection(Vector3.right));
+		float angleForward = Vector3.Angle(horizontalVelocity, transform.TransformDirection(Vector3.forward));
+		float angleRight = Vector3.Angle(horizontalVelocity, transform.TransformDirection(Vector3.right));
 		if(horizontalVelocity.magnitude > 0.2f) {
 		
 			// Under 45 degrees from forward plays walk, over 120 plays backwards. In between, both
 			// fade out and only strafe remains.
-			if(direction1 < 45)
+			if(angleForward < 45)
 				thisAnimation.CrossFade("RickDefaultWalk");
-			else if(direction1 > 120)
+			else if(angleForward > 120)
 				thisAnimation.CrossFade("RickBackwards");
 			else {
 				thisAnimation.Blend("RickDefaultWalk", 0, 0.3f);
@@ -242,11 +242,11 @@ public class AnimationController : MonoBehaviour {
 			
 			// Near the right axis strafe plays forward. Near the left (over 110) the same clip
 			// plays with negative speed. Speed 2.4 gives a strafe rate of 2.
-			if(direction2 < 50) {
+			if(angleRight < 50) {
 				thisAnimation.Blend("RickStrafe", 1, 0.3f);
 				thisAnimation["RickStrafe"].speed = horizontalVelocity.magnitude/1.2f;
 			}
-			else if(direction2 > 110) {
+			else if(angleRight > 110) {
 				thisAnimation.Blend("RickStrafe", 1, 0.3f);
 				thisAnimation["RickStrafe"].speed = -horizontalVelocity.magnitude/1.2f;
 			}
@@ -272,24 +272,24 @@ public class AnimationController : MonoBehaviour {
 		if(aimAnimation && state.cameraIsLocked)
 			thisAnimation.Blend(aimAnimation.name, 1, 0.3f);
 		
-		float direction1 = Vector3.Angle(horizontalVelocity, transform.TransformDirection(Vector3.forward));
-		float direction2 = Vector3.Angle(horizontalVelocity, transform.TransformDirection(Vector3.right));
+		float angleForward = Vector3.Angle(horizontalVelocity, transform.TransformDirection(Vector3.forward));
+		float angleRight = Vector3.Angle(horizontalVelocity, transform.TransformDirection(Vector3.right));
 		if(horizontalVelocity.magnitude > 0.2f) {
 		
-			if(direction1 < 45)
+			if(angleForward < 45)
 				thisAnimation.CrossFade("RickDefaultRun");
-			else if(direction1 > 120)
+			else if(angleForward > 120)
 				thisAnimation.CrossFade("RickBackwards");
 			else {
 				thisAnimation.Blend("RickDefaultRun", 0, 0.3f);
 				thisAnimation.Blend("RickBackwards", 0, 0.3f);
 			}
 			
-			if(direction2 < 50) {
+			if(angleRight < 50) {
 				thisAnimation.Blend("RickStrafe", 1, 0.3f);
 				thisAnimation["RickStrafe"].speed = horizontalVelocity.magnitude/1.2f;
 			}
-			else if(direction2 > 110) {
+			else if(angleRight > 110) {
 				thisAnimation.Blend("RickStrafe", 1, 0.3f);
 				thisAnimation["RickStrafe"].speed = -horizontalVelocity.magnitude/1.2f;
 			}
