@@ -96,7 +96,7 @@ public class NetLevelControl : MonoBehaviour {
 
 	public virtual void Awake () {
 		allowPause = true;
-		musicPlayer = GetComponentInChildren<MusicPlayer>() as MusicPlayer;
+		musicPlayer = GetComponentInChildren<MusicPlayer>();
 		LoadSceneParameters ();
 		AssignPlayer ();		
 	}
@@ -169,7 +169,7 @@ public class NetLevelControl : MonoBehaviour {
 	}
 
 	public virtual void LoadSceneParameters () {
-		@params = GameObject.Find("_SceneParameters").GetComponent<SceneParams>() as SceneParams;
+		@params = GameObject.Find("_SceneParameters").GetComponent<SceneParams>();
 		currentLevelCodename = @params.sceneName;
 		sectorModules = @params.sectorModules;
 		playerSpawners = @params.playerSpawners;
@@ -220,8 +220,8 @@ public class NetLevelControl : MonoBehaviour {
 	}
 
 	public virtual void LoadLastSession () {
-		if (PlayerPrefs.HasKey(((string)(currentLevelCodename + "SavedData")))) {
-			string savedData = PlayerPrefs.GetString(((string)(currentLevelCodename + "SavedData")));
+		if (PlayerPrefs.HasKey(currentLevelCodename + "SavedData")) {
+			string savedData = PlayerPrefs.GetString(currentLevelCodename + "SavedData");
 			string[] separator = savedData.Split(':');
 			// These indices must match the field order written by SaveLevelData.
 			player.transform.position = new Vector3(float.Parse(separator[0]), float.Parse(separator[1]), float.Parse(separator[2]));
@@ -284,15 +284,15 @@ public class NetLevelControl : MonoBehaviour {
 		string pistol = null;
 		string shotgun = null;
 		
-		if ((UnityEngine.Object)playerWeapon.weapons[2]) {
-			pistol = ((NetWeapon)((GameObject)((Transform)playerWeapon.weapons[2]).gameObject).GetComponent<NetWeapon>()).id + string.Empty;
-			if ((UnityEngine.Object)playerWeapon.weapons[3]) {
-				shotgun = ((NetWeapon)((GameObject)((Transform)playerWeapon.weapons[3]).gameObject).GetComponent<NetWeapon>()).id + string.Empty;
+		if (playerWeapon.weapons[2]) {
+			pistol = playerWeapon.weapons[2].gameObject.GetComponent<NetWeapon>().id + string.Empty;
+			if (playerWeapon.weapons[3]) {
+				shotgun = playerWeapon.weapons[3].gameObject.GetComponent<NetWeapon>().id + string.Empty;
 			} else {
 				shotgun = "0";
 			}
 		} else {
-			Debug.Log( ( new System.Text.StringBuilder( "player have no weapon" ) ) . ToString() );
+			Debug.Log("player have no weapon");
 			pistol = "0";
 			shotgun = "0";
 		}
@@ -301,15 +301,15 @@ public class NetLevelControl : MonoBehaviour {
 		// weapon, 11 grenades, 12 shells, 13 mm42, 14 bullets, 15 health, 16 health pack, 17
 		// arrows, 18 sub-grenades. New fields must go at the end. Position and rotation are
 		// rounded to 2 decimals, so position (1.234, 0, -5.678) is saved as "1.23:0:-5.68".
-		string save = Math.Round(((double)player.transform.position.x), 2) + ":" + Math.Round(((double)player.transform.position.y), 2) + ":" + Math.Round(((double)player.transform.position.z), 2) + ":" + Math.Round(((double)player.transform.rotation.x), 2) + ":" + Math.Round(((double)player.transform.rotation.y), 2) + ":" + Math.Round(((double)player.transform.rotation.z), 2) + ":" + Math.Round(((double)player.transform.rotation.w), 2) + ":" + currentSector + ":" + pistol + ":" + shotgun + ":" + playerWeapon.currentWeapon + ":" + playerWeapon.grenades + ":" + playerWeapon.shells + ":" + playerWeapon.mm42 + ":" + playerWeapon.bullets + ":" + playerDamage.health + ":" + playerWeapon.gotHealthPack + ":" + playerWeapon.arrows + ":" + playerWeapon.subGrenades;
-		PlayerPrefs.SetString(((string)(currentLevelCodename + "SavedData")), save);
-		print((new System.Text.StringBuilder( "game saved with data " ) ).Append( save ).ToString() );
+		string save = Math.Round(player.transform.position.x, 2) + ":" + Math.Round(player.transform.position.y, 2) + ":" + Math.Round(player.transform.position.z, 2) + ":" + Math.Round(player.transform.rotation.x, 2) + ":" + Math.Round(player.transform.rotation.y, 2) + ":" + Math.Round(player.transform.rotation.z, 2) + ":" + Math.Round(player.transform.rotation.w, 2) + ":" + currentSector + ":" + pistol + ":" + shotgun + ":" + playerWeapon.currentWeapon + ":" + playerWeapon.grenades + ":" + playerWeapon.shells + ":" + playerWeapon.mm42 + ":" + playerWeapon.bullets + ":" + playerDamage.health + ":" + playerWeapon.gotHealthPack + ":" + playerWeapon.arrows + ":" + playerWeapon.subGrenades;
+		PlayerPrefs.SetString(currentLevelCodename + "SavedData", save);
+		print("game saved with data " + save);
 	}
 
 	public virtual void AutoloadSwitch ( bool val ) {
 		loadAtStart = val;
 		// The setting is stored as 1 or 0.
-		PlayerPrefs.SetInt("Autoload", val == true ? ((int)1) : ((int)0));
+		PlayerPrefs.SetInt("Autoload", val ? 1 : 0);
 	}
 
 	public static void SetToRespawnLine () {
@@ -332,7 +332,7 @@ public class NetLevelControl : MonoBehaviour {
 	/// </summary>
 	public virtual void DestroyLastSector () {
 		for (int i = 0; i < enemiesOnSector.Length; i++)
-			Destroy(((Transform)enemiesOnSector[i])
+			Destroy(enemiesOnSector[i]
 					.gameObject);
 		currentPatrolPoints = null;
 	}
@@ -342,7 +342,7 @@ public class NetLevelControl : MonoBehaviour {
 	/// </summary>
 	public virtual void DestroyAllEnemies () {
 		for (int i = 0; i < enemiesOnSector.Length; i++)
-			Destroy(((Transform)enemiesOnSector[i]).gameObject);
+			Destroy(enemiesOnSector[i].gameObject);
 		enemiesOnSector = new Transform[0];
 	}
 
@@ -364,12 +364,12 @@ public class NetLevelControl : MonoBehaviour {
 		// currentSector must be a valid index into sectorModules.
 		currentSectorModule = sectorModules[currentSector].transform;
 		if (currentSectorModule == null)
-			Debug.Log( ( new System.Text.StringBuilder( ( new System.Text.StringBuilder( string.Empty ) ) . Append( currentSector ) . ToString() ) ) . Append( " does not exist" ) . ToString() );
+			Debug.Log(currentSector + " does not exist");
 		// The patrol point group is the child named after the sector number, for example "2" for
 		// sector 2.
-		currentPatrolPoints = ((Transform)@params.levelPatrolPoints.Find(currentSector + string.Empty))
+		currentPatrolPoints = @params.levelPatrolPoints.Find(currentSector + string.Empty)
 				.gameObject;
-		print((new System.Text.StringBuilder( "current patrol points is " ) ).Append( ((UnityEngine.Object)currentPatrolPoints).name ).ToString() );
+		print("current patrol points is " + currentPatrolPoints.name);
 		Transform spawnersToLoadEnemies = currentSectorModule.Find("Spawners");
 		if (spawnersToLoadEnemies)
 			spawners = new Transform[spawnersToLoadEnemies.childCount];
@@ -385,7 +385,7 @@ public class NetLevelControl : MonoBehaviour {
 		// arrays from the previous sector.
 		for (int i = 0; i < spawners.Length; i++) {
 			spawners[i] = spawnersToLoadEnemies.GetChild(i);
-			spawnScript = ((GameObject)(spawners[i]).gameObject).GetComponent<NetEnemySpawner>() as NetEnemySpawner;
+			spawnScript = spawners[i].gameObject.GetComponent<NetEnemySpawner>();
 			if (spawnScript.generationType == gType.Spec && !spawnScript.generateOnly) {
 					specList.Push(spawnersToLoadEnemies.GetChild(i));
 			} else if (spawnScript.generationType == gType.Thug && !spawnScript.generateOnly) {
@@ -410,11 +410,10 @@ public class NetLevelControl : MonoBehaviour {
 	public virtual void GenerateEnemies () {
 		NetEnemySpawner spawnerSpawner = null;
 		int enemyVarId = 0;
-		int spawnerLimitCounter;
-		spawnerLimitCounter = default(int);
+		int spawnerLimitCounter = 0;
 		UnityScript.Lang.Array availSpawners = new UnityScript.Lang.Array();
-		for (int i = 0; i < (int)spawners.Length; i++) {
-			spawnerSpawner = ((GameObject)((Transform)spawners[i]).gameObject).GetComponent<NetEnemySpawner>() as NetEnemySpawner;
+		for (int i = 0; i < spawners.Length; i++) {
+			spawnerSpawner = spawners[i].gameObject.GetComponent<NetEnemySpawner>();
 			// Spawners whose first generation is None add nothing to the capacity and get no
 			// enemies.
 			if (spawnerSpawner.firstGeneration == firstGen.None) {
@@ -428,12 +427,12 @@ public class NetLevelControl : MonoBehaviour {
 		maxEnemiesInSector = spawnerLimitCounter;
 		enemiesOnSector = new Transform[maxEnemiesInSector];
 		Transform[] availSpawnersArray = (availSpawners.ToBuiltin(typeof( Transform ))) as Transform[];
-		for (int i = 0; i < (int)availSpawnersArray.Length; i++) {
-			spawnerSpawner = ((GameObject)((Transform)availSpawnersArray[i]).gameObject).GetComponent<NetEnemySpawner>() as NetEnemySpawner;
+		for (int i = 0; i < availSpawnersArray.Length; i++) {
+			spawnerSpawner = availSpawnersArray[i].gameObject.GetComponent<NetEnemySpawner>();
 			for (int l = 0; l < spawnerSpawner.generationLimit; l++) {
-				Transform gEnemy = ((NetEnemySpawner)((GameObject)((Transform)availSpawnersArray[i]).gameObject).GetComponent<NetEnemySpawner>() as NetEnemySpawner).GenerateNewEnemy();
-				((MainDamageReciever)((GameObject)((Transform)gEnemy).gameObject).GetComponent<MainDamageReciever>() as MainDamageReciever).levelControl = ((NetLevelControl)((GameObject)this.gameObject).GetComponent<NetLevelControl>() as NetLevelControl);
-				((UnityEngine.Object)((GameObject)((Transform)gEnemy).gameObject)).name = ((UnityEngine.Object)((GameObject)((Transform)gEnemy).gameObject)).name + " no " + i;
+				Transform gEnemy = availSpawnersArray[i].gameObject.GetComponent<NetEnemySpawner>().GenerateNewEnemy();
+				gEnemy.gameObject.GetComponent<MainDamageReciever>().levelControl = this.gameObject.GetComponent<NetLevelControl>();
+				gEnemy.gameObject.name = gEnemy.gameObject.name + " no " + i;
 				enemiesOnSector[enemyVarId] = gEnemy;
 				enemyVarId = ChangeToNextId(enemyVarId, maxEnemiesInSector);
 			}
@@ -454,16 +453,15 @@ public class NetLevelControl : MonoBehaviour {
 	}
 
 	public virtual Transform GenerateEnemyAtRuntime ( Transform mSpawner ) {
-		NetEnemySpawner spawnerSpawner = null;
-		spawnerSpawner = ((GameObject)((Transform)mSpawner).gameObject).GetComponent<NetEnemySpawner>() as NetEnemySpawner;
+		NetEnemySpawner spawnerSpawner = mSpawner.gameObject.GetComponent<NetEnemySpawner>();
 		Transform gEnemy = spawnerSpawner.GenerateNewEnemy();
-		((MainDamageReciever)((GameObject)((Transform)gEnemy).gameObject).GetComponent<MainDamageReciever>() as MainDamageReciever).levelControl = ((NetLevelControl)((GameObject)this.gameObject).GetComponent<NetLevelControl>() as NetLevelControl);
+		gEnemy.gameObject.GetComponent<MainDamageReciever>().levelControl = this.gameObject.GetComponent<NetLevelControl>();
 		// The array grows by one, so the new enemy takes part in later respawn searches.
 		UnityScript.Lang.Array futureList = new UnityScript.Lang.Array();
 		for (int i = 0; i < enemiesOnSector.Length; i++) futureList.Add(enemiesOnSector[i]);
 		futureList.Add(gEnemy);
 		enemiesOnSector = (futureList.ToBuiltin(typeof( Transform ))) as Transform[];
-		return ((Transform)gEnemy);
+		return gEnemy;
 	}
 
 	public virtual void FindEnemyToRespawn () {
@@ -471,13 +469,13 @@ public class NetLevelControl : MonoBehaviour {
 		// respawnTime later.
 		respawnTimer.Reset();
 		for (int i = 0; i < enemiesOnSector.Length; i++) {
-			MainDamageReciever r = ((GameObject)((Transform)enemiesOnSector[i]).gameObject).GetComponent<MainDamageReciever>() as MainDamageReciever;
+			MainDamageReciever r = enemiesOnSector[i].gameObject.GetComponent<MainDamageReciever>();
 			// At most one enemy revives per call, and it must be off screen at the time.
 			if (r.readyToRespawn && !IsVisibleByCamera(playerCamera, enemiesOnSector[i].gameObject)) {
-				Transform spawner = FindBestSpawnerOfType(((Transform)enemiesOnSector[i]).tag);
-				((Transform)enemiesOnSector[i]).position = ((Transform)spawner).position;
-				((Transform)enemiesOnSector[i]).rotation = ((Transform)spawner).rotation;
-				((Transform)enemiesOnSector[i]).SendMessage("MainRevive");
+				Transform spawner = FindBestSpawnerOfType(enemiesOnSector[i].tag);
+				enemiesOnSector[i].position = spawner.position;
+				enemiesOnSector[i].rotation = spawner.rotation;
+				enemiesOnSector[i].SendMessage("MainRevive");
 				enemiesWaitingForRespawn--;
 				break;
 			}
@@ -490,23 +488,23 @@ public class NetLevelControl : MonoBehaviour {
 	public virtual void ReviveAllDead () {
 		respawnTimer.Reset();
 		for (int i = 0; i < enemiesOnSector.Length; i++) {
-			MainDamageReciever r = ((GameObject)((Transform)enemiesOnSector[i]).gameObject).GetComponent<MainDamageReciever>() as MainDamageReciever;
+			MainDamageReciever r = enemiesOnSector[i].gameObject.GetComponent<MainDamageReciever>();
 			if (r.readyToRespawn) {
-				Transform spawner = FindBestSpawnerOfType(((Transform)enemiesOnSector[i]).tag);
-				((Transform)enemiesOnSector[i]).position = ((Transform)spawner).position;
-				((Transform)enemiesOnSector[i]).rotation = ((Transform)spawner).rotation;
-				((Transform)enemiesOnSector[i]).SendMessage("MainRevive");
+				Transform spawner = FindBestSpawnerOfType(enemiesOnSector[i].tag);
+				enemiesOnSector[i].position = spawner.position;
+				enemiesOnSector[i].rotation = spawner.rotation;
+				enemiesOnSector[i].SendMessage("MainRevive");
 				enemiesWaitingForRespawn--;
 			}
 		}
 	}
 
 	public virtual bool IsVisibleByCamera ( Camera cam, GameObject go ) {
-		Plane[] fruciList1 = GeometryUtility.CalculateFrustumPlanes(cam);
+		Plane[] frustumPlanes = GeometryUtility.CalculateFrustumPlanes(cam);
 		// The object needs at least one SkinnedMeshRenderer among its children. The first one
 		// found decides visibility by its bounds.
-		skinnedMesh = (SkinnedMeshRenderer)go.GetComponentsInChildren<SkinnedMeshRenderer>()[0];
-		return GeometryUtility.TestPlanesAABB(fruciList1, ((Renderer)skinnedMesh).bounds);
+		skinnedMesh = go.GetComponentsInChildren<SkinnedMeshRenderer>()[0];
+		return GeometryUtility.TestPlanesAABB(frustumPlanes, skinnedMesh.bounds);
 	}
 
 	public virtual Transform FindBestSpawnerOfType ( string eTag ) {
@@ -562,7 +560,7 @@ public class NetLevelControl : MonoBehaviour {
 	/// first, then living ones, then new ones are generated, until there is one enemy per spawner.
 	/// </summary>
 	public virtual void ManualPlaceEnemies ( Transform[] spawners ) {
-		NetEnemySpawner spawnerSpawner = ((GameObject)((Transform)spawners[0]).gameObject).GetComponent<NetEnemySpawner>() as NetEnemySpawner;
+		NetEnemySpawner spawnerSpawner = spawners[0].gameObject.GetComponent<NetEnemySpawner>();
 		int spawnerLimitCounter = spawners.Length;
 		UnityScript.Lang.Array readySpawners = new UnityScript.Lang.Array();
 		UnityScript.Lang.Array waitSpawners = new UnityScript.Lang.Array();
@@ -577,10 +575,10 @@ public class NetLevelControl : MonoBehaviour {
 				if (spawnerLimitCounter == 0) {
 					break;
 				}
-				if (((Transform)enemiesOnSector[i]).tag != spawnerSpawner.generationTag) {
+				if (enemiesOnSector[i].tag != spawnerSpawner.generationTag) {
 					continue;
 				}
-				MainDamageReciever r = ((GameObject)((Transform)enemiesOnSector[i]).gameObject).GetComponent<MainDamageReciever>() as MainDamageReciever;
+				MainDamageReciever r = enemiesOnSector[i].gameObject.GetComponent<MainDamageReciever>();
 				if (r.readyToRespawn) {
 					readySpawners.Add(enemiesOnSector[i]);
 					spawnerLimitCounter--;
@@ -616,7 +614,7 @@ public class NetLevelControl : MonoBehaviour {
 			// position is set directly rather than through the agent.
 			for (int j = 0; j < spawners.Length; j++) {
 				NavMeshAgent ai = readySpawnersArray[j].GetComponent<NavMeshAgent>();
-				((Behaviour)ai).enabled = false;
+				ai.enabled = false;
 				readySpawnersArray[j].position = spawners[j].position;
 				readySpawnersArray[j].rotation = spawners[j].rotation;
 				readySpawnersArray[j].SendMessage("MainRevive");
