@@ -45,8 +45,8 @@ public class NetObjectPools : MonoBehaviour
 		lastHoleId = 0;
 		// Grenades get three slots; their rotating index lives at weaponIds[9], so weaponIds needs
 		// at least ten entries.
-		grenades = new GameObject[3] as GameObject[];
-		weaponIds = new int[10] as int[];
+		grenades = new GameObject[3];
+		weaponIds = new int[10];
 		// The level's enemy kinds, one "type/name" line each, matched by index with their prefabs.
 		pathListFile = (TextAsset)Resources.Load("Settings/EnemyPathList", typeof(TextAsset));
 		enemyPathList = pathListFile.text.Split('\n');
@@ -169,9 +169,8 @@ public class NetObjectPools : MonoBehaviour
 
 	public virtual void DropWeaponId(GameObject[] arr, Vector3 pos, int id)
 	{
-		var oldpos = pos;
 		// A slot whose weapon has a parent is skipped, and the next slot is tried.
-		if (arr[weaponIds[id]].transform.parent == (Transform)null)
+		if (arr[weaponIds[id]].transform.parent == null)
 		{
 			// The weapon is lifted 0.1 above the drop point, laid on its side, and spun to a
 			// random angle around its own axis.
@@ -187,8 +186,8 @@ public class NetObjectPools : MonoBehaviour
 		{
 			weaponIds[id] = ChangeToNextId(weaponIds[id], arr.Length);
 			// With every copy held there is nothing to drop.
-			if (Array.Exists(arr, w => w.transform.parent == (Transform)null))
-				DropWeaponId(arr, oldpos, id);
+			if (Array.Exists(arr, w => w.transform.parent == null))
+				DropWeaponId(arr, pos, id);
 		}
 	}
 
