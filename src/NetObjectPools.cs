@@ -61,20 +61,20 @@ public class NetObjectPools : MonoBehaviour
 	/// </summary>
 	public static GameObject GetEnemyByType(string typ)
 	{
-		GameObject objekt = null;
+		GameObject enemy = null;
 		// enemyPathList and enemies are matched by index, so both must be set and must line up.
 		for (var i = 0; i < enemyPathList.Length; i++)
 		{
 			if (enemyPathList[i] == typ)
 			{
-				objekt = enemies[i];
+				enemy = enemies[i];
 			}
 		}
-		if (!objekt)
+		if (!enemy)
 		{
 			Debug.LogWarning("Enemy type is not found in pool");
 		}
-		return objekt;
+		return enemy;
 	}
 
 	/// <summary>
