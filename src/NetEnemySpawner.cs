@@ -21,8 +21,8 @@ public class NetEnemySpawner : MonoBehaviour
 		// GlobalVar.levelControl must be set before this Awake runs, or this stays null.
 		levelControl = GlobalVar.levelControl;
 		// The marker renderer is hidden at runtime, so a MeshRenderer is required on the spawner.
-		MeshRenderer component = (MeshRenderer)GetComponent(typeof(MeshRenderer));
-		component.enabled = false;
+		MeshRenderer markerRenderer = (MeshRenderer)GetComponent(typeof(MeshRenderer));
+		markerRenderer.enabled = false;
 		if (generationType == gType.Spec)
 		{
 			generationTag = "Swat";
@@ -58,24 +58,24 @@ public class NetEnemySpawner : MonoBehaviour
 			enemyByType = (GameObject)Resources.Load("Prefabs/Enemies/" + generationType + "/" + firstGeneration, typeof(GameObject));
 			Debug.LogWarning("Loading enemy from Resources. It's very drastic!");
 		}
-		GameObject gameObject = (GameObject)Instantiate(enemyByType, transform.position, transform.rotation);
+		GameObject enemy = (GameObject)Instantiate(enemyByType, transform.position, transform.rotation);
 		if (dontSetToRespawn)
 		{
 			// Assumes every enemy prefab has a MainDamageReciever; without one this line throws.
-			MainDamageReciever mainDamageReciever = (MainDamageReciever)gameObject.GetComponent(typeof(MainDamageReciever));
+			MainDamageReciever mainDamageReciever = (MainDamageReciever)enemy.GetComponent(typeof(MainDamageReciever));
 			mainDamageReciever.wasBornInEditor = true;
 		}
 		if (enemyStartsFrom == startAction.Wait)
 		{
 			// SendMessage requires a receiver by default, so the prefab must implement
 			// makeEnemyWait or makeEnemyRun.
-			gameObject.SendMessage("makeEnemyWait");
+			enemy.SendMessage("makeEnemyWait");
 		}
 		else if (enemyStartsFrom == startAction.Run)
 		{
-			gameObject.SendMessage("makeEnemyRun");
+			enemy.SendMessage("makeEnemyRun");
 		}
-		return gameObject.transform;
+		return enemy.transform;
 	}
 
 	public virtual void RegenerateEnemy(string nameId)
