@@ -61,9 +61,7 @@ public class NetSplashScreen : MonoBehaviour
 
 	public virtual void Start()
 	{
-		var s = "LOADSCREEN";
-		var res = GlobalVar.gameGui.GetMenuTranslatedString(s);
-		text.text = res;
+		text.text = GlobalVar.gameGui.GetMenuTranslatedString("LOADSCREEN");
 		TurnSplashOn();
 	}
 
@@ -86,7 +84,7 @@ public class NetSplashScreen : MonoBehaviour
 
 	public virtual void FadeOut()
 	{
-		if (!(fadeTimer.Seconds() >= fadeTime))
+		if (fadeTimer.Seconds() < fadeTime)
 		{
 			// Alpha goes linearly from 1 to 0. With fadeTime 2 and 0.5 s elapsed, alpha is 0.75.
 			currentA = 1 - fadeTimer.Seconds() / fadeTime;
@@ -137,7 +135,7 @@ public class NetSplashScreen : MonoBehaviour
 
 	public virtual void FadeIn()
 	{
-		if (!(fadeTimer.Seconds() >= fadeTime))
+		if (fadeTimer.Seconds() < fadeTime)
 		{
 			// Alpha goes from 0 to 1. With fadeTime 1 and 0.25 s elapsed, alpha is 0.25.
 			currentA = fadeTimer.Seconds() / fadeTime;
