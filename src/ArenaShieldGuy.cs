@@ -160,8 +160,8 @@ public class ArenaShieldGuy : ArenaBot
 		// blocks nothing and takes no damage.
 		int layerMask = (1 << 8) | (1 << 9) | (1 << 11);
 		Quaternion rotateTo = Quaternion.LookRotation(aimDirection);
-		Vector3 v = thisTransform.rotation * new Vector3(0, 1.6f, 0) + thisTransform.position;		
-		Vector3 relativePoint = rotateTo * new Vector3(0, 0, 0.00f) + v;
+		Vector3 headPoint = thisTransform.rotation * new Vector3(0, 1.6f, 0) + thisTransform.position;		
+		Vector3 relativePoint = rotateTo * new Vector3(0, 0, 0.00f) + headPoint;
 		RaycastHit hit = new RaycastHit();				
 		// The first ray is local forward with x and y jitter of up to plus or minus disaccuracy,
 		// e.g. 0.5 gives a cone about 27 degrees wide each side.
@@ -240,8 +240,8 @@ public class ArenaShieldGuy : ArenaBot
 		CancelInvoke();
 		flash.enabled = true;
 		// Random roll of the muzzle sprite around its z axis so successive flashes look different.
-		var randomLight = Random.Range(0, 360);
-		muzzle.localEulerAngles = muzzle.localEulerAngles = new Vector3(muzzle.localEulerAngles.x, muzzle.localEulerAngles.y, randomLight);
+		var randomRoll = Random.Range(0, 360);
+		muzzle.localEulerAngles = new Vector3(muzzle.localEulerAngles.x, muzzle.localEulerAngles.y, randomRoll);
 		muzzleRenderer.enabled = true;
 		Invoke("TurnLightOff", 0.05f);
 	}
