@@ -71,8 +71,8 @@ public class MainDamageReciever : MonoBehaviour
 
 	public virtual void GenerateBlood()
 	{
-		GameObject obj = (GameObject)Instantiate(bloodSplash, transform.position + new Vector3(0, 1.2f, 0), Quaternion.identity);
-		Destroy(obj, 1);
+		GameObject blood = (GameObject)Instantiate(bloodSplash, transform.position + new Vector3(0, 1.2f, 0), Quaternion.identity);
+		Destroy(blood, 1);
 	}
 
 	/// <summary>
