@@ -604,8 +604,8 @@ public class NetLevelControl : MonoBehaviour {
 			if (spawnerLimitCounter > 0) {
 				int toGenerate = spawnerLimitCounter;
 				for (int l = 0; l < toGenerate; l++) {
-					Transform f = GenerateEnemyAtRuntime(spawners[0]);
-					readySpawners.Add(f);
+					Transform newEnemy = GenerateEnemyAtRuntime(spawners[0]);
+					readySpawners.Add(newEnemy);
 					spawnerLimitCounter--;
 				}
 			}
