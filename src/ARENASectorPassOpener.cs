@@ -18,8 +18,7 @@ public class ARENASectorPassOpener : MonoBehaviour
     /// </summary>
     public virtual void StartAction(Transform owner)
     {
-        bool a = true;
-        if (ArenaStatus.waveInProgress == a) return;
+        if (ArenaStatus.waveInProgress) return;
         NetLevelControl.playerStateMachine.ExternalAction(actionAnimation, actionAnimation.length, 0.1f, gameObject, true);
         NetLevelControl.playerStateMachine.RotateToOverTime(Quaternion.LookRotation(transform.position - owner.position), 0.3f);
         thisCollider.enabled = false;

@@ -66,7 +66,7 @@ using UnityEngine;
 		{
 			// When moveTime is reached it stops lerping without snapping, so the last frame may
 			// stop just short of endPos.
-			if ((double)moveTimer.Seconds() >= (double)moveTime)
+			if (moveTimer.Seconds() >= moveTime)
 			{
 				currentAction = new Action(this.WaitALittle);
 				waitTimer.Reset();
@@ -83,7 +83,7 @@ using UnityEngine;
 		{
 			// Starts the descent after waitTime; control already returned on arrival, so the
 			// return needs no player input.
-			if ((double)waitTimer.Seconds() > (double)waitTime)
+			if (waitTimer.Seconds() > waitTime)
 			{
 				moveTimer.Reset();
 				currentAction = new Action(this.MoveDown);
@@ -92,7 +92,7 @@ using UnityEngine;
 
 		public virtual void MoveDown()
 		{
-			if ((double)moveTimer.Seconds() >= (double)moveTime)
+			if (moveTimer.Seconds() >= moveTime)
 			{
 				currentAction = new Action(this.Wait);
 				// The elevator can be used again only after it is back down.

@@ -50,7 +50,7 @@ public class ArenaStatus
 	{
 		int difficulty;
 		// Missing preference defaults to difficulty 1, loading ArenaDiffMult1.
-		difficulty = ((!PlayerPrefs.HasKey("Difficulty")) ? 1 : PlayerPrefs.GetInt("Difficulty"));
+		difficulty = !PlayerPrefs.HasKey("Difficulty") ? 1 : PlayerPrefs.GetInt("Difficulty");
 		string fullDiffPath = "Settings/ArenaDiffMult" + difficulty;
 		diffMatrix = (TextAsset)Resources.Load(fullDiffPath, typeof(TextAsset));
 		diffMatrixString = diffMatrix.text.Split('\n');

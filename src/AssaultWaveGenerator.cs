@@ -106,7 +106,7 @@ public class AssaultWaveGenerator : MonoBehaviour
 	public virtual void OnTriggerEnter(Collider col)
 	{
 		// Only layer 8 starts the wave; disabling the trigger stops re-entry from restarting it.
-		if (!(col.gameObject.layer != 8))
+		if (col.gameObject.layer == 8)
 		{
 			gameObject.GetComponent<Collider>().enabled = false;
 			StartAction();
@@ -135,7 +135,7 @@ public class AssaultWaveGenerator : MonoBehaviour
 	public virtual void PlaceSupportNearPlayer()
 	{
 		GameObject sup = ArenaStore.supportGO;
-		if (!(sup == null))
+		if (sup != null)
 		{
 			NavMeshAgent agent = sup.GetComponent<NavMeshAgent>();
 			// Same pattern as spawning: teleporting with the agent enabled would be overridden by
@@ -173,7 +173,7 @@ public class AssaultWaveGenerator : MonoBehaviour
 	{
 		// With the list exhausted, the death check runs at most once per spawnTime interval,
 		// because the timer is reset whether or not the wave ends.
-		if (nextSpawnId == spawnList.Length && !(lastSpawnTimer.Seconds() <= spawnTime))
+		if (nextSpawnId == spawnList.Length && lastSpawnTimer.Seconds() > spawnTime)
 		{
 			lastSpawnTimer.Reset();
 			if (AllEnemiesAreDead())
@@ -183,7 +183,7 @@ public class AssaultWaveGenerator : MonoBehaviour
 		}
 		// A kill raises enemiesWaitingForRespawn elsewhere; each queued slot spawns the next list
 		// entry, at most one per spawnTime seconds.
-		if (NetLevelControl.enemiesWaitingForRespawn > 0 && !(lastSpawnTimer.Seconds() <= spawnTime))
+		if (NetLevelControl.enemiesWaitingForRespawn > 0 && lastSpawnTimer.Seconds() > spawnTime)
 		{
 			lastSpawnTimer.Reset();
 			PlaceNewEnemyFromList();
@@ -243,7 +243,7 @@ public class AssaultWaveGenerator : MonoBehaviour
 	public virtual Transform GenerateNewEnemy(string type)
 	{
 		enemyPrefab = NetObjectPools.GetEnemyByType(type);
-		if ((bool)enemyPrefab)
+		if (enemyPrefab)
 		{
 			GameObject newEnemy = UnityEngine.Object.Instantiate(enemyPrefab, spawners[randomSpawner].position, spawners[randomSpawner].rotation);
 			NavMeshAgent agent = newEnemy.GetComponent<NavMeshAgent>();
