@@ -199,7 +199,7 @@ public class AssaultWaveGenerator : MonoBehaviour
 		spawnPathCode = enemyPath;
 		nextSpawnId++;
 		int enemyNumberForReviveIfMatch = 0;
-		bool needNewInstance = false;
+		bool reuseReadyEnemy = false;
 		// randomSpawner takes the spawner index from before the advance, so spawners are used in
 		// round-robin order starting at 0.
 		randomSpawner = lastSpawnerId;
@@ -217,11 +217,11 @@ public class AssaultWaveGenerator : MonoBehaviour
 			// a destroy and create.
 			if (damRec.respawnPath == enemyPath)
 			{
-				needNewInstance = true;
+				reuseReadyEnemy = true;
 				break;
 			}
 		}
-		if (needNewInstance)
+		if (reuseReadyEnemy)
 		{
 			levelControl.enemiesOnSector[enemyNumberForReviveIfMatch].position = spawners[randomSpawner].position;
 			levelControl.enemiesOnSector[enemyNumberForReviveIfMatch].rotation = spawners[randomSpawner].rotation;
@@ -272,17 +272,17 @@ public class AssaultWaveGenerator : MonoBehaviour
 
 	public virtual bool AllEnemiesAreDead()
 	{
-		bool dd = true;
+		bool allDead = true;
 		for (int i = 0; i < levelControl.enemiesOnSector.Length; i++)
 		{
 			damRec = levelControl.enemiesOnSector[i].GetComponent<MainDamageReciever>();
 			if (!damRec.dead)
 			{
-				dd = false;
+				allDead = false;
 				break;
 			}
 		}
-		return dd;
+		return allDead;
 	}
 
 	public virtual void NextSpawnerId()
