@@ -68,9 +68,9 @@ public class ArenaStore
         // every child.
         arenaTerminal = (GameObject) UnityEngine.Object.Instantiate(arenaTerminal, Vector3.zero, Quaternion.identity);
 
-        weaponStore = arenaTerminal.transform.Find("WeaponStore") as Transform;
-        ammoStore = arenaTerminal.transform.Find("AmmoStore") as Transform;
-        supportStore = arenaTerminal.transform.Find("SupportStore") as Transform;
+        weaponStore = arenaTerminal.transform.Find("WeaponStore");
+        ammoStore = arenaTerminal.transform.Find("AmmoStore");
+        supportStore = arenaTerminal.transform.Find("SupportStore");
         weaponStore.gameObject.SetActive(true);
         ammoStore.gameObject.SetActive(true);
         supportStore.gameObject.SetActive(true);
@@ -78,23 +78,23 @@ public class ArenaStore
         // Runs before the text widgets are cached, so each label's authored text is still the
         // translation code.
         TranslateAllMenus();
-        lvlText = arenaTerminal.transform.Find("MoneyNCache/Lvl").GetComponent<Text>() as Text;
-        expBar = arenaTerminal.transform.Find("MoneyNCache/ExpBar").GetComponent<Image>() as Image;
-        cacheText = arenaTerminal.transform.Find("MoneyNCache/D").GetComponent<Text>() as Text;
-        cacheAni = cacheText.gameObject.GetComponent<Animation>() as Animation;
+        lvlText = arenaTerminal.transform.Find("MoneyNCache/Lvl").GetComponent<Text>();
+        expBar = arenaTerminal.transform.Find("MoneyNCache/ExpBar").GetComponent<Image>();
+        cacheText = arenaTerminal.transform.Find("MoneyNCache/D").GetComponent<Text>();
+        cacheAni = cacheText.gameObject.GetComponent<Animation>();
 
-        pistolBulletText = arenaTerminal.transform.Find("AmmoStore/CurrentStats/PB/Count/BulletText").GetComponent<Text>() as Text;
-        smgText = arenaTerminal.transform.Find("AmmoStore/CurrentStats/SMG/Count/BulletText").GetComponent<Text>() as Text;
-        shotgunText = arenaTerminal.transform.Find("AmmoStore/CurrentStats/SG/Count/BulletText").GetComponent<Text>() as Text;
-        grenadesText = arenaTerminal.transform.Find("AmmoStore/CurrentStats/GREN/Count/BulletText").GetComponent<Text>() as Text;
-        medPackText = arenaTerminal.transform.Find("AmmoStore/CurrentStats/HP/Count/BulletText").GetComponent<Text>() as Text;
-        crossbowAmmoText = arenaTerminal.transform.Find("AmmoStore/CurrentStats/AR/Count/BulletText").GetComponent<Text>() as Text;
-        launcherbowAmmoText = arenaTerminal.transform.Find("AmmoStore/CurrentStats/PL/Count/BulletText").GetComponent<Text>() as Text;
+        pistolBulletText = arenaTerminal.transform.Find("AmmoStore/CurrentStats/PB/Count/BulletText").GetComponent<Text>();
+        smgText = arenaTerminal.transform.Find("AmmoStore/CurrentStats/SMG/Count/BulletText").GetComponent<Text>();
+        shotgunText = arenaTerminal.transform.Find("AmmoStore/CurrentStats/SG/Count/BulletText").GetComponent<Text>();
+        grenadesText = arenaTerminal.transform.Find("AmmoStore/CurrentStats/GREN/Count/BulletText").GetComponent<Text>();
+        medPackText = arenaTerminal.transform.Find("AmmoStore/CurrentStats/HP/Count/BulletText").GetComponent<Text>();
+        crossbowAmmoText = arenaTerminal.transform.Find("AmmoStore/CurrentStats/AR/Count/BulletText").GetComponent<Text>();
+        launcherbowAmmoText = arenaTerminal.transform.Find("AmmoStore/CurrentStats/PL/Count/BulletText").GetComponent<Text>();
 
         UpdateStats();
 
-        @global = GameObject.Find("_global") as GameObject;
-        Transform menuCanvas = @global.transform.Find("/_global/Menu Canvas") as Transform;
+        @global = GameObject.Find("_global");
+        Transform menuCanvas = @global.transform.Find("/_global/Menu Canvas");
 
         // Reparenting can change the scale, so it is reset to 1 right after.
         arenaTerminal.transform.SetParent(menuCanvas);
