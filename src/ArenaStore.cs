@@ -116,10 +116,8 @@ public class ArenaStore
     /// </summary>
     public static void TranslateAllMenus()
     {
-        Text element = null;
-        foreach (Text textBox in arenaTerminal.GetComponentsInChildren<Text>(true))
+        foreach (Text element in arenaTerminal.GetComponentsInChildren<Text>(true))
         {
-            element = textBox;
             string code = element.text;
             string txt = GetTranslate.ByCode(code);
             if (txt != null)
@@ -356,8 +354,8 @@ public class ArenaStore
         Exp.cache -= cost;
         UpdateStats();
 
-        GameObject loadedGun = (GameObject)Resources.Load(currentSupport[3], typeof(GameObject));
-        supportGO = (GameObject)UnityEngine.Object.Instantiate(loadedGun, terminalTransform.position + -terminalTransform.right, terminalTransform.rotation);
+        GameObject loadedSupport = (GameObject)Resources.Load(currentSupport[3], typeof(GameObject));
+        supportGO = (GameObject)UnityEngine.Object.Instantiate(loadedSupport, terminalTransform.position + -terminalTransform.right, terminalTransform.rotation);
         supportGO.SendMessage("TurnArenaMode");
 
         foreach (Transform element in arenaTerminal.GetComponentsInChildren<Transform>(true))
@@ -373,9 +371,8 @@ public class ArenaStore
     public static void GetSupport(int id)
     {
         string[] currentSupport = supportList[id].Split(new char[] { ':' });
-        GameObject loadedGun = (GameObject)Resources.Load(currentSupport[3], typeof(GameObject));
-        GameObject currentGun = (GameObject)UnityEngine.Object.Instantiate(loadedGun, NetLevelControl.playerWeapon.transform.position, Quaternion.identity);
-        supportGO = currentGun;
+        GameObject loadedSupport = (GameObject)Resources.Load(currentSupport[3], typeof(GameObject));
+        supportGO = (GameObject)UnityEngine.Object.Instantiate(loadedSupport, NetLevelControl.playerWeapon.transform.position, Quaternion.identity);
 
         supportGO.SendMessage("TurnArenaMode");
     }
