@@ -34,15 +34,15 @@ public class ArenaOpenSectorButton : MonoBehaviour
 
     public void Initialize()
     {
-        int[] arenaArray1 = NetLevelControl.staticParams.arenaOpenableSectors;
+        int[] openableSectors = NetLevelControl.staticParams.arenaOpenableSectors;
 
         // Hidden first, then shown if any entry of arenaOpenableSectors matches; an empty list
         // keeps it hidden.
         gameObject.SetActive(false);
 
-        for (int i = 0; i < arenaArray1.Length; i++)
+        for (int i = 0; i < openableSectors.Length; i++)
         {
-            if (sectorId == arenaArray1[i])
+            if (sectorId == openableSectors[i])
             {
                 gameObject.SetActive(true);
             }
@@ -58,17 +58,17 @@ public class ArenaOpenSectorButton : MonoBehaviour
 
         // Each line of the settings file is one entry, indexed by sectorId, with fields split by
         // ':'. Field 1 is the name code, 2 the level, 3 the price, 4 the icon resource path.
-        TextAsset textAsset1 = (TextAsset)Resources.Load("Settings/ArenaOpenSector", typeof(TextAsset));
-        string[] stringArray11 = textAsset1.text.Split('\n');
-        string[] stringArray12 = stringArray11[sectorId].Split(':');
+        TextAsset settingsFile = (TextAsset)Resources.Load("Settings/ArenaOpenSector", typeof(TextAsset));
+        string[] lines = settingsFile.text.Split('\n');
+        string[] fields = lines[sectorId].Split(':');
 
-        icon = (Sprite)Resources.Load(stringArray12[4], typeof(Sprite));
+        icon = (Sprite)Resources.Load(fields[4], typeof(Sprite));
 
         supportIcon.sprite = icon;
-        supportNameText.text = stringArray12[1];
+        supportNameText.text = fields[1];
         supportNameText.text = GetTranslate.ByCode(supportNameText.text) + " " + sectorId;
         // int.Parse throws if the level field is not a plain integer.
-        lvl = int.Parse(stringArray12[2]);
+        lvl = int.Parse(fields[2]);
 
         if (Exp.currentLvl < lvl)
         {
@@ -81,9 +81,9 @@ public class ArenaOpenSectorButton : MonoBehaviour
             lvlPic.color = Color.white;
         }
 
-        lvlText.text = "LVL" + stringArray12[2];
-        price = int.Parse(stringArray12[3]);
-        supportPriceText.text = "$" + stringArray12[3];
+        lvlText.text = "LVL" + fields[2];
+        price = int.Parse(fields[3]);
+        supportPriceText.text = "$" + fields[3];
 
         // Runs after the level check, so lacking money locks the button even when the level is
         // enough.

@@ -43,12 +43,12 @@ public class ArenaStoreButton : MonoBehaviour
 
         if (goods != Goods.Ammo)
         {
-            TextAsset textAsset1 = (TextAsset)Resources.Load(goods == Goods.Weapon ? "Settings/ArenaWeapon" : "Settings/ArenaSupport", typeof(TextAsset));
-            string[] stringArray12 = textAsset1.text.Split('\n')[id].Split(':');
-            nameText.text = GetTranslate.ByCode(stringArray12[0]);
-            lvl = int.Parse(stringArray12[1]);
-            lvlText.text = "LVL" + stringArray12[1];
-            price = float.Parse(stringArray12[2]);
+            TextAsset settingsFile = (TextAsset)Resources.Load(goods == Goods.Weapon ? "Settings/ArenaWeapon" : "Settings/ArenaSupport", typeof(TextAsset));
+            string[] fields = settingsFile.text.Split('\n')[id].Split(':');
+            nameText.text = GetTranslate.ByCode(fields[0]);
+            lvl = int.Parse(fields[1]);
+            lvlText.text = "LVL" + fields[1];
+            price = float.Parse(fields[2]);
         }
         priceText.text = "$" + price;
         Refresh();

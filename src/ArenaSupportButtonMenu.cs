@@ -46,13 +46,13 @@ public class ArenaSupportButtonMenu : MonoBehaviour
             BuyThis();
         });
 
-        TextAsset textAsset1 = (TextAsset)Resources.Load("Settings/ArenaSupport", typeof(TextAsset));
-        string[] stringArray11 = textAsset1.text.Split('\n');
-        string[] stringArray12 = stringArray11[id].Split(':');
+        TextAsset settingsFile = (TextAsset)Resources.Load("Settings/ArenaSupport", typeof(TextAsset));
+        string[] lines = settingsFile.text.Split('\n');
+        string[] fields = lines[id].Split(':');
 
         
 
-        lvl = int.Parse(stringArray12[1]);
+        lvl = int.Parse(fields[1]);
 
         if (Exp.currentLvl < lvl)
         {
@@ -65,7 +65,7 @@ public class ArenaSupportButtonMenu : MonoBehaviour
             lvlPic.color = Color.white;
         }
 
-        lvlText.text = "LVL" + stringArray12[1];
+        lvlText.text = "LVL" + fields[1];
     }
 
     /// <summary>
