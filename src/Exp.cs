@@ -85,11 +85,11 @@ public class Exp
         }
     }
 
-    public static void GainExp(float exp, Cred cac)
+    public static void GainExp(float exp, Cred cred)
     {
         // For example, 10 credits × cacheM 1.5 × multiplier 2 gives 30. Cash is still granted on
         // the last level.
-        float credit = Mathf.Round(cac.credits * cacheM * ArenaStatus.GetMultiplyers().x);
+        float credit = Mathf.Round(cred.credits * cacheM * ArenaStatus.GetMultiplyers().x);
         cache += credit;
         NetGameGui.ArenaMessage("+" + credit + "$");
         NetGameGui.UpdateArenaStats();
