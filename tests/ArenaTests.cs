@@ -6,7 +6,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-/// Jobs 9-12: the arena store, waves, doors and lift, difficulty and experience.
+/// The arena: the store, waves, doors and lift, difficulty and experience.
 public class ArenaTests : GameTest
 {
 	const string T = "_global/Menu Canvas/ArenaTerminal(Clone)";

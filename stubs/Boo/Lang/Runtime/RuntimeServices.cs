@@ -1,5 +1,5 @@
 // Stand-in for Boo.Lang.Runtime.RuntimeServices, the old UnityScript/Boo runtime's helpers that
-// decompiled UnityScript code calls for == between untyped values and for unboxing numbers.
+// compiled UnityScript code calls for == between untyped values and for unboxing numbers.
 using System;
 
 namespace Boo.Lang.Runtime
