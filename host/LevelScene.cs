@@ -10,7 +10,6 @@ public static partial class LevelScene
 {
 	const int PlayerLayer = 8;
 	const int GroundLayer = 9;
-	const int ItemsLayer = 10;
 
 	/// Script Execution Order: the scene parameters and the player's camera rig first; the GUI sets
 	/// GlobalVar before the player reads it; the player publishes itself before NetLevelControl
