@@ -86,7 +86,7 @@ namespace UnityEngine
 		}
 
 		public static bool Linecast(Vector3 start, Vector3 end, int layerMask = DefaultRaycastLayers) =>
-			Linecast(start, end, out RaycastHit hit, layerMask);
+			Linecast(start, end, out _, layerMask);
 
 		public static bool Linecast(Vector3 start, Vector3 end, out RaycastHit hitInfo, int layerMask = DefaultRaycastLayers) =>
 			Raycast(start, end - start, out hitInfo, (end - start).magnitude, layerMask);

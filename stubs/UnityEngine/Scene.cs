@@ -28,12 +28,6 @@ namespace UnityEngine
 			components.Add(c);
 		}
 
-		internal static IEnumerable<T> Live<T>() where T : Component
-		{
-			foreach (Component c in components.ToArray())
-				if (c is T t && !c.destroyed && c.go.activeInHierarchy) yield return t;
-		}
-
 		static int Rank(Component c)
 		{
 			for (int i = 0; i < scriptOrder.Count; i++) if (scriptOrder[i].IsInstanceOfType(c)) return i;
