@@ -46,7 +46,7 @@ public class ArenaTests : GameTest
 		Assert.Contains("already have this weapon", log);
 		Play("button " + T + "/WeaponStore/Weapon0");
 		Assert.Equal("PX4 Storm", Text(T + "/WeaponStore/Slot2/Text"));
-		screen = Play("button " + T + "/WeaponStore/Weapon2");
+		Play("button " + T + "/WeaponStore/Weapon2");
 		Assert.Equal("SMG", Text(T + "/WeaponStore/Slot2/Text"));
 		Assert.Equal("$80", Text(T + "/MoneyNCache/D"));
 

@@ -194,7 +194,7 @@ public class ToolsTests : GameTest
 	public void PickingUpCarriesSlowlyWithoutWeaponUntilPutDown()
 	{
 		EnterLevel();
-		GameObject weapon = ((Component)State.weaponCont.weapons[State.weaponCont.currentWeapon]).gameObject;
+		GameObject weapon = State.weaponCont.weapons[State.weaponCont.currentWeapon].gameObject;
 		State.StartPickObject(new AnimationClip { name = "RickPickBox", length = 1 });
 		Assert.False(weapon.activeSelf);
 		Assert.True(State.semiLockedState && State.lockedState);
@@ -223,7 +223,7 @@ public class ToolsTests : GameTest
 		EnterLevel();
 		EndActionProbe first = new GameObject("Lever").AddComponent<EndActionProbe>();
 		EndActionProbe second = new GameObject("Switch").AddComponent<EndActionProbe>();
-		GameObject weapon = ((Component)State.weaponCont.weapons[State.weaponCont.currentWeapon]).gameObject;
+		GameObject weapon = State.weaponCont.weapons[State.weaponCont.currentWeapon].gameObject;
 		AnimationClip pull = new AnimationClip { name = "RickPullLever", length = 1 };
 
 		State.ExternalAction(pull, 1, first.gameObject, true);
