@@ -9,10 +9,10 @@ public static partial class Prefabs
 	{
 		foreach (string line in Lines("Settings/NetWeaponLoadInfo"))
 		{
-			string[] f = line.Split(':');
-			int id = int.Parse(f[0]);
-			string name = f[1];
-			Engine.RegisterPrefab(f[2], () => Weapon(name, id));
+			string[] fields = line.Split(':');
+			int id = int.Parse(fields[0]);
+			string name = fields[1];
+			Engine.RegisterPrefab(fields[2], () => Weapon(name, id));
 		}
 		Engine.RegisterPrefab("Prefabs/Weapons/Grenade", GrenadePrefab);
 		Engine.RegisterPrefab("Prefabs/Enemies/Arena/ArenaShieldGuy", ShieldGuy);

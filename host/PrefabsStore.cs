@@ -49,12 +49,12 @@ public static partial class Prefabs
 		Transform stats = Ui("CurrentStats", ammo).transform;
 		foreach (string kind in new[] { "PB", "SMG", "SG", "GREN", "HP", "AR", "PL" })
 			Label("BulletText", Ui("Count", Ui(kind, stats).transform).transform, "0");
-		foreach (object[] o in ammoOffers)
+		foreach (object[] entry in ammoOffers)
 		{
-			ArenaStoreButton offer = Offer(ammo, "Ammo" + o[1], ArenaStoreButton.Goods.Ammo, 0, (string)o[0], "x" + o[3]);
-			offer.ammoType = (int)o[1];
-			offer.price = (float)o[2];
-			offer.count = (int)o[3];
+			ArenaStoreButton offer = Offer(ammo, "Ammo" + entry[1], ArenaStoreButton.Goods.Ammo, 0, (string)entry[0], "x" + entry[3]);
+			offer.ammoType = (int)entry[1];
+			offer.price = (float)entry[2];
+			offer.count = (int)entry[3];
 		}
 
 		Transform support = Ui("SupportStore", t).transform;

@@ -95,44 +95,44 @@ public static partial class Prefabs
 	static GameObject Weapon(string name, int id)
 	{
 		// damage, fireRate, magazineSize, disaccuracy, pushForce, maxDistance, loudRadius, reload time, recoil force
-		float[] v;
+		float[] stats;
 		Type kind;
 		switch (name)
 		{
-			case "PX4Storm": kind = typeof(NetPX4Storm); v = new[] { 30f, 0.3f, 12, 0.01f, 10, 70, 2, 1.5f, 1 }; break;
-			case "Pistol": kind = typeof(NetPWPistol); v = new[] { 40f, 0.33f, 12, 0.01f, 10, 70, 2, 1.5f, 1.5f }; break;
-			case "Smg": kind = typeof(NetPWSmg); v = new[] { 25f, 0.1f, 30, 0.03f, 10, 60, 4, 2, 0.6f }; break;
-			case "Shotgun": kind = typeof(NetPWShotgun); v = new[] { 20f, 0.9f, 6, 0.3f, 20, 30, 6, 3, 3 }; break;
-			case "Doublegun": kind = typeof(NetPWDoublegun); v = new[] { 25f, 0.3f, 2, 0.3f, 20, 30, 6, 2, 4 }; break;
+			case "PX4Storm": kind = typeof(NetPX4Storm); stats = new[] { 30f, 0.3f, 12, 0.01f, 10, 70, 2, 1.5f, 1 }; break;
+			case "Pistol": kind = typeof(NetPWPistol); stats = new[] { 40f, 0.33f, 12, 0.01f, 10, 70, 2, 1.5f, 1.5f }; break;
+			case "Smg": kind = typeof(NetPWSmg); stats = new[] { 25f, 0.1f, 30, 0.03f, 10, 60, 4, 2, 0.6f }; break;
+			case "Shotgun": kind = typeof(NetPWShotgun); stats = new[] { 20f, 0.9f, 6, 0.3f, 20, 30, 6, 3, 3 }; break;
+			case "Doublegun": kind = typeof(NetPWDoublegun); stats = new[] { 25f, 0.3f, 2, 0.3f, 20, 30, 6, 2, 4 }; break;
 			default: return Make.Obj(name, null, typeof(NetPWMelee));
 		}
 		GameObject go = Make.Obj(name, null, kind, typeof(BoxCollider));
 		go.tag = "Weapon";
 		go.layer = ItemsLayer;
 		go.GetComponent<BoxCollider>().isTrigger = true;
-		NetWeapon w = (NetWeapon)go.GetComponent(kind);
-		w.id = id;
-		w.damage = v[0];
-		w.fireRate = v[1];
-		w.magazineSize = (int)v[2];
-		w.disaccuracy = v[3];
-		w.pushForce = v[4];
-		w.maxDistance = v[5];
-		w.loudRadius = (int)v[6];
-		w.recoil = new Recoil { force = v[8] };
-		w.weaponIcon = Resources.Load<Texture2D>("Textures/Gui/Weapons/" + name);
-		w.weaponSound = Resources.Load<AudioClip>("Sounds/Weapons/" + name + "Shot");
-		w.weaponReloadSound = Resources.Load<AudioClip>("Sounds/Weapons/" + name + "Reload");
-		w.stayAnimation = Clip(name + "Stay", 1);
-		w.walkAnimation = Clip(name + "Walk", 0.8f);
-		w.runAnimation = Clip(name + "Run", 0.6f);
-		w.aimAnimation = Clip(name + "Aim", 0.3f);
-		w.shootAnimation = Clip(name + "Shoot", 0.2f);
-		w.reloadAnimation = Clip(name + "Reload", v[7]);
+		NetWeapon weapon = (NetWeapon)go.GetComponent(kind);
+		weapon.id = id;
+		weapon.damage = stats[0];
+		weapon.fireRate = stats[1];
+		weapon.magazineSize = (int)stats[2];
+		weapon.disaccuracy = stats[3];
+		weapon.pushForce = stats[4];
+		weapon.maxDistance = stats[5];
+		weapon.loudRadius = (int)stats[6];
+		weapon.recoil = new Recoil { force = stats[8] };
+		weapon.weaponIcon = Resources.Load<Texture2D>("Textures/Gui/Weapons/" + name);
+		weapon.weaponSound = Resources.Load<AudioClip>("Sounds/Weapons/" + name + "Shot");
+		weapon.weaponReloadSound = Resources.Load<AudioClip>("Sounds/Weapons/" + name + "Reload");
+		weapon.stayAnimation = Clip(name + "Stay", 1);
+		weapon.walkAnimation = Clip(name + "Walk", 0.8f);
+		weapon.runAnimation = Clip(name + "Run", 0.6f);
+		weapon.aimAnimation = Clip(name + "Aim", 0.3f);
+		weapon.shootAnimation = Clip(name + "Shoot", 0.2f);
+		weapon.reloadAnimation = Clip(name + "Reload", stats[7]);
 
 		Make.Obj("WeaponSpot", go.transform);
 		Make.Obj("AmmoIcon", go.transform).SetActive(false);
-		Clips(Make.Obj("Mesh", go.transform), Clip("Reload", v[7]));
+		Clips(Make.Obj("Mesh", go.transform), Clip("Reload", stats[7]));
 		Make.Obj("Flash", go.transform, typeof(Light)).GetComponent<Light>().enabled = false;
 		Make.Obj("Muzzle", go.transform, typeof(MeshRenderer)).GetComponent<MeshRenderer>().enabled = false;
 		return go;

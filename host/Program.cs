@@ -38,75 +38,75 @@ public static class Program
 		string[] lines = text.Split('\n');
 		if (lines.Length > 1)
 			text = lines[0].TrimEnd() + " " + lines[1].Trim();
-		int n;
-		if (!counts.TryGetValue(text, out n))
+		int count;
+		if (!counts.TryGetValue(text, out count))
 			pending.Add(text);
-		counts[text] = n + 1;
+		counts[text] = count + 1;
 	}
 
 	/// Applies one input line, runs the frames it implies and returns the log lines and the texts that changed.
 	public static string Apply(string line)
 	{
-		string[] w = line.Trim().Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
-		if (w.Length == 0)
+		string[] words = line.Trim().Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
+		if (words.Length == 0)
 			return Flush(false);
-		string rest = string.Join(" ", w, 1, w.Length - 1);
-		string head = w.Length > 2 ? string.Join(" ", w, 1, w.Length - 2) : "";
+		string rest = string.Join(" ", words, 1, words.Length - 1);
+		string head = words.Length > 2 ? string.Join(" ", words, 1, words.Length - 2) : "";
 		// Numbers after the command word; a trailing number of "key" is the hold time unless it
 		// is part of the name ("mouse 0", "joystick 1 button 10").
-		float[] n = new float[w.Length];
-		bool[] isNum = new bool[w.Length];
-		for (int i = 1; i < w.Length; i++)
-			isNum[i] = float.TryParse(w[i], NumberStyles.Float, CultureInfo.InvariantCulture, out n[i]);
-		int last = w.Length - 1;
+		float[] numbers = new float[words.Length];
+		bool[] isNum = new bool[words.Length];
+		for (int i = 1; i < words.Length; i++)
+			isNum[i] = float.TryParse(words[i], NumberStyles.Float, CultureInfo.InvariantCulture, out numbers[i]);
+		int last = words.Length - 1;
 		bool ok = true;
-		switch (w[0])
+		switch (words[0])
 		{
 			case "key":
-				bool timed = w.Length > 2 && isNum[last] && w[last - 1] != "mouse" && w[last - 1] != "button";
+				bool timed = words.Length > 2 && isNum[last] && words[last - 1] != "mouse" && words[last - 1] != "button";
 				string key = timed ? head : rest;
 				ok = key != "";
 				if (!ok) break;
 				Engine.SetKey(key, true);
-				if (timed) Engine.RunSeconds(n[last]); else Engine.Step();
+				if (timed) Engine.RunSeconds(numbers[last]); else Engine.Step();
 				Engine.SetKey(key, false);
 				break;
 			case "down":
 			case "up":
 				ok = rest != "";
-				if (ok) Engine.SetKey(rest, w[0] == "down");
+				if (ok) Engine.SetKey(rest, words[0] == "down");
 				break;
 			case "mouse":
-				ok = w.Length == 3 && isNum[1] && isNum[2];
+				ok = words.Length == 3 && isNum[1] && isNum[2];
 				if (!ok) break;
-				Engine.MoveMouse(n[1], n[2]);
+				Engine.MoveMouse(numbers[1], numbers[2]);
 				Engine.Step();
 				break;
 			case "click":
-				ok = w.Length == 1 || (w.Length == 2 && isNum[1]);
+				ok = words.Length == 1 || (words.Length == 2 && isNum[1]);
 				if (!ok) break;
-				string b = "mouse " + (w.Length > 1 ? w[1] : "0");
-				Engine.SetKey(b, true);
+				string mouseButton = "mouse " + (words.Length > 1 ? words[1] : "0");
+				Engine.SetKey(mouseButton, true);
 				Engine.Step();
-				Engine.SetKey(b, false);
+				Engine.SetKey(mouseButton, false);
 				break;
 			case "touch":
 			case "drag":
-				ok = w.Length == 4 && isNum[1] && isNum[2] && isNum[3];
+				ok = words.Length == 4 && isNum[1] && isNum[2] && isNum[3];
 				if (!ok) break;
-				Vector2 p = new Vector2(n[2], n[3]);
-				Engine.SetTouch((int)n[1], p, w[0] == "touch" ? TouchPhase.Began : TouchPhase.Moved);
-				if (w[0] == "touch") break;
+				Vector2 position = new Vector2(numbers[2], numbers[3]);
+				Engine.SetTouch((int)numbers[1], position, words[0] == "touch" ? TouchPhase.Began : TouchPhase.Moved);
+				if (words[0] == "touch") break;
 				Engine.Step();
-				Engine.SetTouch((int)n[1], p, TouchPhase.Stationary);
+				Engine.SetTouch((int)numbers[1], position, TouchPhase.Stationary);
 				break;
 			case "release":
-				ok = w.Length == 2 && isNum[1];
-				if (ok) Engine.EndTouch((int)n[1]);
+				ok = words.Length == 2 && isNum[1];
+				if (ok) Engine.EndTouch((int)numbers[1]);
 				break;
 			case "axis":
-				ok = w.Length > 2 && isNum[last];
-				if (ok) Engine.SetAxis(head, n[last]);
+				ok = words.Length > 2 && isNum[last];
+				if (ok) Engine.SetAxis(head, numbers[last]);
 				break;
 			case "button":
 				Button button = Find<Button>(rest);
@@ -117,24 +117,24 @@ public static class Program
 				Run(button.onClick.Invoke);
 				break;
 			case "slider":
-				ok = w.Length > 2 && isNum[last];
+				ok = words.Length > 2 && isNum[last];
 				if (!ok) break;
 				Slider slider = Find<Slider>(head);
 				if (slider == null || !slider.gameObject.activeInHierarchy || !slider.interactable)
 					return Flush(false) + head + ": no active slider here\n";
-				Run(() => slider.value = n[last]);
+				Run(() => slider.value = numbers[last]);
 				break;
 			case "toggle":
-				ok = w.Length > 2 && (w[last] == "on" || w[last] == "off");
+				ok = words.Length > 2 && (words[last] == "on" || words[last] == "off");
 				if (!ok) break;
 				Toggle toggle = Find<Toggle>(head);
 				if (toggle == null || !toggle.gameObject.activeInHierarchy || !toggle.interactable)
 					return Flush(false) + head + ": no active toggle here\n";
-				Run(() => toggle.isOn = w[last] == "on");
+				Run(() => toggle.isOn = words[last] == "on");
 				break;
 			case "wait":
-				ok = w.Length == 2 && isNum[1];
-				if (ok) Engine.RunSeconds(n[1]);
+				ok = words.Length == 2 && isNum[1];
+				if (ok) Engine.RunSeconds(numbers[1]);
 				return Flush(false) + (ok ? "" : Usage + "\n");
 			case "screen":
 				return Flush(true);
