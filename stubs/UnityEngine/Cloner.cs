@@ -29,9 +29,9 @@ namespace UnityEngine
 				foreach (Component c in g.components)
 					if (!(c is Transform))
 					{
-						Component cc = (Component)Activator.CreateInstance(c.GetType(), true);
-						copy.Attach(cc);
-						map[c] = cc;
+						Component clone = (Component)Activator.CreateInstance(c.GetType(), true);
+						copy.Attach(clone);
+						map[c] = clone;
 					}
 			}
 			foreach (GameObject g in tree)

@@ -40,11 +40,11 @@ namespace UnityEngine
 					done = stack.Count == 0;
 					continue;
 				}
-				object y = top.Current;
-				if (y is IEnumerator nested) { stack.Push(nested); continue; }
+				object yielded = top.Current;
+				if (yielded is IEnumerator nested) { stack.Push(nested); continue; }
 				waitFrame = Time.frameCount + 1;
-				waitUntil = y is WaitForSeconds w ? Time.time + w.seconds : 0f;
-				waitFor = y as Coroutine;
+				waitUntil = yielded is WaitForSeconds wait ? Time.time + wait.seconds : 0f;
+				waitFor = yielded as Coroutine;
 				return;
 			}
 		}

@@ -23,10 +23,10 @@ namespace UnityEngine
 		{
 			if (prefabs.TryGetValue(path, out GameObject g)) return g;
 			if (!prefabBuilders.TryGetValue(path, out Func<GameObject> build)) return null;
-			bool was = Scene.buildingPrefab;
+			bool wasBuildingPrefab = Scene.buildingPrefab;
 			Scene.buildingPrefab = true;
 			try { g = build(); }
-			finally { Scene.buildingPrefab = was; }
+			finally { Scene.buildingPrefab = wasBuildingPrefab; }
 			prefabs[path] = g;
 			return g;
 		}

@@ -84,11 +84,11 @@ namespace UnityEngine
 		// Unity's names: "a", "1", "up", "left shift", "left ctrl", "mouse 0", "joystick 1 button 10".
 		internal static string Of(KeyCode key)
 		{
-			string n = key.ToString();
-			if (n.StartsWith("Alpha")) return n.Substring(5);
-			if (n.EndsWith("Arrow")) return n.Substring(0, n.Length - 5).ToLowerInvariant();
+			string name = key.ToString();
+			if (name.StartsWith("Alpha")) return name.Substring(5);
+			if (name.EndsWith("Arrow")) return name.Substring(0, name.Length - 5).ToLowerInvariant();
 			if (key == KeyCode.LeftControl) return "left ctrl";
-			return Regex.Replace(n, "(?<=[a-z])(?=[A-Z0-9])|(?<=[0-9])(?=[A-Z])", " ").ToLowerInvariant();
+			return Regex.Replace(name, "(?<=[a-z])(?=[A-Z0-9])|(?<=[0-9])(?=[A-Z])", " ").ToLowerInvariant();
 		}
 	}
 }

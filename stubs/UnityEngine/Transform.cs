@@ -70,10 +70,10 @@ namespace UnityEngine
 			if (n.StartsWith("/"))
 			{
 				// An absolute path starts at a root object of the scene.
-				string[] p = n.Substring(1).Split(new[] { '/' }, 2);
-				GameObject r = Scene.objects.Find(g => !g.destroyed && g.transform.parent == null && g.name == p[0]);
-				if (r == null) return null;
-				return p.Length == 1 ? r.transform : r.transform.Find(p[1]);
+				string[] parts = n.Substring(1).Split(new[] { '/' }, 2);
+				GameObject rootObject = Scene.objects.Find(g => !g.destroyed && g.transform.parent == null && g.name == parts[0]);
+				if (rootObject == null) return null;
+				return parts.Length == 1 ? rootObject.transform : rootObject.transform.Find(parts[1]);
 			}
 			foreach (string part in n.Split('/'))
 			{
