@@ -9,7 +9,7 @@ using Xunit;
 /// The arena: the store, waves, doors and lift, difficulty and experience.
 public class ArenaTests : GameTest
 {
-	const string T = "_global/Menu Canvas/ArenaTerminal(Clone)";
+	const string Store = "_global/Menu Canvas/ArenaTerminal(Clone)";
 
 	/// Walks up to the store terminal and uses it.
 	string OpenTerminal()
@@ -31,35 +31,35 @@ public class ArenaTests : GameTest
 	public void StoreSellsWeaponsIntoSlotsAndAmmoUnderItsCapsThenCloses()
 	{
 		string screen = OpenTerminal();
-		Assert.Contains(T + "/MoneyNCache/D: $200", screen);
-		Assert.Contains(T + "/WeaponStore/Slot1/Text: Pistol", screen);
+		Assert.Contains(Store + "/MoneyNCache/D: $200", screen);
+		Assert.Contains(Store + "/WeaponStore/Slot1/Text: Pistol", screen);
 		Assert.Equal(0.01f, Time.timeScale);
 
-		screen = Play("button " + T + "/WeaponStore/Slot2", "button " + T + "/WeaponStore/Weapon2");
-		Assert.Contains(T + "/MoneyNCache/D: $80", screen);
-		Assert.Contains(T + "/WeaponStore/Slot2/Text: SMG", screen);
+		screen = Play("button " + Store + "/WeaponStore/Slot2", "button " + Store + "/WeaponStore/Weapon2");
+		Assert.Contains(Store + "/MoneyNCache/D: $80", screen);
+		Assert.Contains(Store + "/WeaponStore/Slot2/Text: SMG", screen);
 		NetWeaponController weapon = Comp<NetWeaponController>("Player");
 		Assert.IsType<NetPWSmg>(weapon.weapons[3].GetComponent<NetWeapon>());
 
 		// A weapon held in a slot is refused; an owned one comes back without charge.
-		Play("button " + T + "/WeaponStore/Weapon1");
+		Play("button " + Store + "/WeaponStore/Weapon1");
 		Assert.Contains("already have this weapon", log);
-		Play("button " + T + "/WeaponStore/Weapon0");
-		Assert.Equal("PX4 Storm", Text(T + "/WeaponStore/Slot2/Text"));
-		Play("button " + T + "/WeaponStore/Weapon2");
-		Assert.Equal("SMG", Text(T + "/WeaponStore/Slot2/Text"));
-		Assert.Equal("$80", Text(T + "/MoneyNCache/D"));
+		Play("button " + Store + "/WeaponStore/Weapon0");
+		Assert.Equal("PX4 Storm", Text(Store + "/WeaponStore/Slot2/Text"));
+		Play("button " + Store + "/WeaponStore/Weapon2");
+		Assert.Equal("SMG", Text(Store + "/WeaponStore/Slot2/Text"));
+		Assert.Equal("$80", Text(Store + "/MoneyNCache/D"));
 
-		screen = Play("button " + T + "/AmmoTab", "button " + T + "/AmmoStore/Ammo0");
-		Assert.Contains(T + "/AmmoStore/CurrentStats/PB/Count/BulletText: 36/60", screen);
-		Assert.Contains(T + "/MoneyNCache/D: $60", screen);
+		screen = Play("button " + Store + "/AmmoTab", "button " + Store + "/AmmoStore/Ammo0");
+		Assert.Contains(Store + "/AmmoStore/CurrentStats/PB/Count/BulletText: 36/60", screen);
+		Assert.Contains(Store + "/MoneyNCache/D: $60", screen);
 		// The health pack's cap is one.
-		Play("button " + T + "/AmmoStore/Ammo4", "button " + T + "/AmmoStore/Ammo4");
-		Assert.Equal("1/1", Text(T + "/AmmoStore/CurrentStats/HP/Count/BulletText"));
-		Assert.Equal("$10", Text(T + "/MoneyNCache/D"));
+		Play("button " + Store + "/AmmoStore/Ammo4", "button " + Store + "/AmmoStore/Ammo4");
+		Assert.Equal("1/1", Text(Store + "/AmmoStore/CurrentStats/HP/Count/BulletText"));
+		Assert.Equal("$10", Text(Store + "/MoneyNCache/D"));
 
 		screen = Play("key p");
-		Assert.False(Obj(T).activeSelf);
+		Assert.False(Obj(Store).activeSelf);
 		Assert.Contains("_global/Menu Canvas/ArenaStats/Cache: $10", screen);
 		Assert.Equal(1f, Time.timeScale);
 		NoErrors();
@@ -69,17 +69,17 @@ public class ArenaTests : GameTest
 	public void StoreOffersLockByLevelAndByMoneyUntilAKillPaysForThem()
 	{
 		OpenTerminal();
-		Assert.Contains("Weapon3: button not active or not interactable", Play("button " + T + "/WeaponStore/Weapon3"));
-		Play("button " + T + "/WeaponStore/Slot2", "button " + T + "/WeaponStore/Weapon2");
-		Play("button " + T + "/AmmoTab", "button " + T + "/AmmoStore/Ammo4");
-		Assert.Contains("Ammo3: button not active or not interactable", Play("button " + T + "/AmmoStore/Ammo3"));
-		Assert.Equal("$30", Text(T + "/MoneyNCache/D"));
+		Assert.Contains("Weapon3: button not active or not interactable", Play("button " + Store + "/WeaponStore/Weapon3"));
+		Play("button " + Store + "/WeaponStore/Slot2", "button " + Store + "/WeaponStore/Weapon2");
+		Play("button " + Store + "/AmmoTab", "button " + Store + "/AmmoStore/Ammo4");
+		Assert.Contains("Ammo3: button not active or not interactable", Play("button " + Store + "/AmmoStore/Ammo3"));
+		Assert.Equal("$30", Text(Store + "/MoneyNCache/D"));
 		// A kill pays $10: the grenade's $40 is there.
 		Play("key p");
 		FightUntil("Cache: $40");
-		Play("key f", "wait 0.02", "button " + T + "/AmmoTab");
-		Assert.Contains(T + "/AmmoStore/CurrentStats/GREN/Count/BulletText: 1/2", Play("button " + T + "/AmmoStore/Ammo3"));
-		Assert.Equal("$0", Text(T + "/MoneyNCache/D"));
+		Play("key f", "wait 0.02", "button " + Store + "/AmmoTab");
+		Assert.Contains(Store + "/AmmoStore/CurrentStats/GREN/Count/BulletText: 1/2", Play("button " + Store + "/AmmoStore/Ammo3"));
+		Assert.Equal("$0", Text(Store + "/MoneyNCache/D"));
 		NoErrors();
 	}
 
@@ -87,24 +87,24 @@ public class ArenaTests : GameTest
 	public void StoreSellsASectorPassAndASupportUnitWhileTheLevelLocksTheRest()
 	{
 		OpenTerminal();
-		string screen = Play("button " + T + "/SupportTab", "button " + T + "/SupportStore/SectorPass3");
+		string screen = Play("button " + Store + "/SupportTab", "button " + Store + "/SupportStore/SectorPass3");
 		Assert.Contains("SectorPass3: button not active or not interactable", screen);
 
-		screen = Play("button " + T + "/SupportStore/SectorPass2");
-		Assert.Contains(T + "/SupportStore/SectorPass2/Name: Pass to sector 2 is opened", screen);
-		Assert.Contains(T + "/MoneyNCache/D: $100", screen);
+		screen = Play("button " + Store + "/SupportStore/SectorPass2");
+		Assert.Contains(Store + "/SupportStore/SectorPass2/Name: Pass to sector 2 is opened", screen);
+		Assert.Contains(Store + "/MoneyNCache/D: $100", screen);
 		Assert.Equal(1, PlayerPrefs.GetInt("sectorArena12"));
-		Assert.Contains("not interactable", Play("button " + T + "/SupportStore/SectorPass2"));
+		Assert.Contains("not interactable", Play("button " + Store + "/SupportStore/SectorPass2"));
 
 		// The support unit stands beside the terminal and fights on the player's side.
-		screen = Play("button " + T + "/SupportStore/Support0");
-		Assert.Contains(T + "/MoneyNCache/D: $0", screen);
+		screen = Play("button " + Store + "/SupportStore/Support0");
+		Assert.Contains(Store + "/MoneyNCache/D: $0", screen);
 		ArenaBot bot = Comp<ArenaBot>("ArenaSupportBot(Clone)");
 		Assert.True(bot.arenaMode);
 		Assert.Equal("Player", bot.tag);
 		Assert.Equal(new Vector3(-1, 0, 2.2f), bot.transform.position);
 		// With no money left the pass to sector 2 stays locked after a refresh.
-		Assert.False(Comp<UnityEngine.UI.Button>(T + "/SupportStore/SectorPass3").interactable);
+		Assert.False(Comp<UnityEngine.UI.Button>(Store + "/SupportStore/SectorPass3").interactable);
 		NoErrors();
 	}
 
@@ -185,7 +185,7 @@ public class ArenaTests : GameTest
 			// A new start of the game reads the saved level.
 			Launch();
 			Assert.Equal(1, Exp.currentLvl);
-			Assert.Contains(T + "/MoneyNCache/Lvl: LVL:1", OpenTerminal());
+			Assert.Contains(Store + "/MoneyNCache/Lvl: LVL:1", OpenTerminal());
 		}
 		finally
 		{

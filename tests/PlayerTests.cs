@@ -132,9 +132,9 @@ public class PlayerTests : GameTest
 	public void WeaponPickupAndReplaceLeaveTheDroppedWeaponWhereTheNewOneLay()
 	{
 		EnterLevel();
-		string s = Play("key s 0.7");
-		Assert.Contains("Message: Pick up Shotgun", s);
-		Assert.Contains("LogMessage: Picked up 8 shells", s);
+		string screen = Play("key s 0.7");
+		Assert.Contains("Message: Pick up Shotgun", screen);
+		Assert.Contains("LogMessage: Picked up 8 shells", screen);
 		Assert.Contains("WeaponIconText: 6/10", Play("key f"));
 		Assert.Contains("Message: Replace Shotgun for Double-barrel gun", Play("key s 0.6", "wait 0.3"));
 		Assert.Contains("WeaponIconText: 2/22", Play("key f"));
@@ -225,9 +225,9 @@ public class PlayerTests : GameTest
 		Assert.Equal("hp: 5", Hud("HealthText"));
 		Assert.True(State.damage.criticalDamageMode);
 		GUIText hp = Comp<GUIText>("_global/Gui/Onscreen/HealthText");
-		float a = hp.color.a;
+		float alpha = hp.color.a;
 		Play("wait 0.2");
-		Assert.NotEqual(a, hp.color.a);
+		Assert.NotEqual(alpha, hp.color.a);
 		// One heartbeat a clip's length (a second).
 		var played = State.aniCont.soundManager.audioSrc.playedClips;
 		int beats = played.Count(c => c.name == "OneHeartBeat");
@@ -264,9 +264,9 @@ public class PlayerTests : GameTest
 	public void UnhealedHitsKillAndShowTheDeathPanel()
 	{
 		EnterLevel();
-		string s = Play("wait 15");
+		string screen = Play("wait 15");
 		Assert.True(State.damage.dead);
-		Assert.Contains("DeathPanel/Title: You are dead", s);
+		Assert.Contains("DeathPanel/Title: You are dead", screen);
 		Assert.False(State.charMot.canControl);
 		NoErrors();
 	}
