@@ -222,39 +222,39 @@ public class NetLevelControl : MonoBehaviour {
 	public virtual void LoadLastSession () {
 		if (PlayerPrefs.HasKey(currentLevelCodename + "SavedData")) {
 			string savedData = PlayerPrefs.GetString(currentLevelCodename + "SavedData");
-			string[] separator = savedData.Split(':');
+			string[] savedFields = savedData.Split(':');
 			// These indices must match the field order written by SaveLevelData.
-			player.transform.position = new Vector3(float.Parse(separator[0]), float.Parse(separator[1]), float.Parse(separator[2]));
-			Quaternion newRot = new Quaternion(float.Parse(separator[3]), float.Parse(separator[4]), float.Parse(separator[5]), float.Parse(separator[6]));
-			playerDamage.health = float.Parse(separator[15]);
+			player.transform.position = new Vector3(float.Parse(savedFields[0]), float.Parse(savedFields[1]), float.Parse(savedFields[2]));
+			Quaternion newRot = new Quaternion(float.Parse(savedFields[3]), float.Parse(savedFields[4]), float.Parse(savedFields[5]), float.Parse(savedFields[6]));
+			playerDamage.health = float.Parse(savedFields[15]);
 			gameGui.UpdateHealthText(playerDamage.health);
 			player.transform.rotation = newRot;
 			motionInput.SetCameraRotation(newRot);
 			joystick.SetAimingData();
-			currentSector = int.Parse(separator[7]);
-			if (int.Parse(separator[16]) == 1)
+			currentSector = int.Parse(savedFields[7]);
+			if (int.Parse(savedFields[16]) == 1)
 				playerWeapon.AddHealthPack ();
 			// Ammo, weapons and grenades are restored only when the saved sector is not 0. For
 			// sector 0 the player keeps the values already on the weapon controller.
 			if (currentSector != 0) {
-				playerWeapon.shells = int.Parse(separator[12]);
-				playerWeapon.mm42 = int.Parse(separator[13]);
-				playerWeapon.bullets = int.Parse(separator[14]);
-				playerWeapon.arrows = int.Parse(separator[17]);
-				playerWeapon.subGrenades = int.Parse(separator[18]);
-				if (int.Parse(separator[8]) != 0) {
-					Transform wpnt = NetWeaponLoader.GetWeaponById(int.Parse(separator[8]));
+				playerWeapon.shells = int.Parse(savedFields[12]);
+				playerWeapon.mm42 = int.Parse(savedFields[13]);
+				playerWeapon.bullets = int.Parse(savedFields[14]);
+				playerWeapon.arrows = int.Parse(savedFields[17]);
+				playerWeapon.subGrenades = int.Parse(savedFields[18]);
+				if (int.Parse(savedFields[8]) != 0) {
+					Transform wpnt = NetWeaponLoader.GetWeaponById(int.Parse(savedFields[8]));
 					playerWeapon.LoadWeapon(wpnt);
 					// A secondary weapon is loaded only after a primary one, and the saved current
 					// weapon is selected only when both exist.
-					if (int.Parse(separator[9]) != 0) {
-						Transform wpnt2 = NetWeaponLoader.GetWeaponById(int.Parse(separator[9]));
+					if (int.Parse(savedFields[9]) != 0) {
+						Transform wpnt2 = NetWeaponLoader.GetWeaponById(int.Parse(savedFields[9]));
 						playerWeapon.LoadWeapon(wpnt2);
-						playerWeapon.SelectWeapon(int.Parse(separator[10]));
+						playerWeapon.SelectWeapon(int.Parse(savedFields[10]));
 					}
 				}
-				if (int.Parse(separator[11]) != 0) {
-					playerWeapon.grenades = int.Parse(separator[11]);
+				if (int.Parse(savedFields[11]) != 0) {
+					playerWeapon.grenades = int.Parse(savedFields[11]);
 					playerWeapon.state.inGameGui.SetGrenadeGui(playerWeapon.grenades);
 				}
 			}
@@ -562,8 +562,8 @@ public class NetLevelControl : MonoBehaviour {
 	public virtual void ManualPlaceEnemies ( Transform[] spawners ) {
 		NetEnemySpawner spawnerSpawner = spawners[0].gameObject.GetComponent<NetEnemySpawner>();
 		int spawnerLimitCounter = spawners.Length;
-		UnityScript.Lang.Array readySpawners = new UnityScript.Lang.Array();
-		UnityScript.Lang.Array waitSpawners = new UnityScript.Lang.Array();
+		UnityScript.Lang.Array readyEnemies = new UnityScript.Lang.Array();
+		UnityScript.Lang.Array livingEnemies = new UnityScript.Lang.Array();
 		// With no enemies on the sector, new enemies are generated per spawner and left where each
 		// spawner's generator puts them. They are not moved or revived here.
 		if (enemiesOnSector.Length == 0) {
@@ -580,24 +580,24 @@ public class NetLevelControl : MonoBehaviour {
 				}
 				MainDamageReciever r = enemiesOnSector[i].gameObject.GetComponent<MainDamageReciever>();
 				if (r.readyToRespawn) {
-					readySpawners.Add(enemiesOnSector[i]);
+					readyEnemies.Add(enemiesOnSector[i]);
 					spawnerLimitCounter--;
 					// Each dead enemy taken here leaves the respawn queue, so the waiting count is
 					// lowered with it.
 					enemiesWaitingForRespawn--;
 				} else {
-					waitSpawners.Add(enemiesOnSector[i]);
+					livingEnemies.Add(enemiesOnSector[i]);
 				}
 			}
 			if (spawnerLimitCounter > 0) {
 				i = 0;
 				// Living enemies are pulled from wherever they are and repositioned too.
-				for (; i < waitSpawners.length; i++) {
-					if (waitSpawners.length == 0)
+				for (; i < livingEnemies.length; i++) {
+					if (livingEnemies.length == 0)
 						break;
 					if (spawnerLimitCounter == 0)
 						break;
-					readySpawners.Add(waitSpawners[i]);
+					readyEnemies.Add(livingEnemies[i]);
 					spawnerLimitCounter--;
 				}
 			}
@@ -605,19 +605,19 @@ public class NetLevelControl : MonoBehaviour {
 				int toGenerate = spawnerLimitCounter;
 				for (int l = 0; l < toGenerate; l++) {
 					Transform newEnemy = GenerateEnemyAtRuntime(spawners[0]);
-					readySpawners.Add(newEnemy);
+					readyEnemies.Add(newEnemy);
 					spawnerLimitCounter--;
 				}
 			}
-			Transform[] readySpawnersArray = (readySpawners.ToBuiltin(typeof( Transform ))) as Transform[];
+			Transform[] readyEnemiesArray = (readyEnemies.ToBuiltin(typeof( Transform ))) as Transform[];
 			// Enemy j goes to spawner j. The navigation agent is disabled first so the new
 			// position is set directly rather than through the agent.
 			for (int j = 0; j < spawners.Length; j++) {
-				NavMeshAgent ai = readySpawnersArray[j].GetComponent<NavMeshAgent>();
+				NavMeshAgent ai = readyEnemiesArray[j].GetComponent<NavMeshAgent>();
 				ai.enabled = false;
-				readySpawnersArray[j].position = spawners[j].position;
-				readySpawnersArray[j].rotation = spawners[j].rotation;
-				readySpawnersArray[j].SendMessage("MainRevive");
+				readyEnemiesArray[j].position = spawners[j].position;
+				readyEnemiesArray[j].rotation = spawners[j].rotation;
+				readyEnemiesArray[j].SendMessage("MainRevive");
 			}
 		}
 	}
