@@ -424,12 +424,12 @@ public class NetWeaponController : MonoBehaviour
 
 		var wantedRotation = Quaternion.LookRotation(direction);
 		state.RotateToOverTime(wantedRotation, 0.5f);
-		var angle2 = Vector3.Angle(enemy.transform.forward, direction);
+		var backstabAngle = Vector3.Angle(enemy.transform.forward, direction);
 
-		// angle2 compares the enemy's forward with the direction from the player to the enemy. An
+		// backstabAngle compares the enemy's forward with the direction from the player to the enemy. An
 		// enemy facing straight at the player gives about 180, which counts as a front stab. An
 		// enemy facing away gives about 0, which counts as a back stab.
-		if (angle2 > 120)
+		if (backstabAngle > 120)
 		{
 			state.aniCont.SetFrontStabAnimation(enemyScript.ReturnFrontstabAnimation());
 			state.FrontMeleeAttack();
