@@ -332,8 +332,7 @@ public class NetLevelControl : MonoBehaviour {
 	/// </summary>
 	public virtual void DestroyLastSector () {
 		for (int i = 0; i < enemiesOnSector.Length; i++)
-			Destroy(enemiesOnSector[i]
-					.gameObject);
+			Destroy(enemiesOnSector[i].gameObject);
 		currentPatrolPoints = null;
 	}
 
@@ -431,7 +430,7 @@ public class NetLevelControl : MonoBehaviour {
 			spawnerSpawner = availSpawnersArray[i].gameObject.GetComponent<NetEnemySpawner>();
 			for (int l = 0; l < spawnerSpawner.generationLimit; l++) {
 				Transform gEnemy = availSpawnersArray[i].gameObject.GetComponent<NetEnemySpawner>().GenerateNewEnemy();
-				gEnemy.gameObject.GetComponent<MainDamageReciever>().levelControl = this.gameObject.GetComponent<NetLevelControl>();
+				gEnemy.gameObject.GetComponent<MainDamageReciever>().levelControl = this;
 				gEnemy.gameObject.name = gEnemy.gameObject.name + " no " + i;
 				enemiesOnSector[enemyVarId] = gEnemy;
 				enemyVarId = ChangeToNextId(enemyVarId, maxEnemiesInSector);
@@ -455,7 +454,7 @@ public class NetLevelControl : MonoBehaviour {
 	public virtual Transform GenerateEnemyAtRuntime ( Transform mSpawner ) {
 		NetEnemySpawner spawnerSpawner = mSpawner.gameObject.GetComponent<NetEnemySpawner>();
 		Transform gEnemy = spawnerSpawner.GenerateNewEnemy();
-		gEnemy.gameObject.GetComponent<MainDamageReciever>().levelControl = this.gameObject.GetComponent<NetLevelControl>();
+		gEnemy.gameObject.GetComponent<MainDamageReciever>().levelControl = this;
 		// The array grows by one, so the new enemy takes part in later respawn searches.
 		UnityScript.Lang.Array futureList = new UnityScript.Lang.Array();
 		for (int i = 0; i < enemiesOnSector.Length; i++) futureList.Add(enemiesOnSector[i]);
